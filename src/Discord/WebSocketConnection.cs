@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Discord
+{
+    class WebSocketConnection
+    {
+        private WebSocketConnection(string connectionType, DataTable config)
+        {
+        }
+    }
+}
