@@ -150,11 +150,11 @@ namespace Discord
 
         private MethodInfo GetComponentMethod(string componentName, string methodName)
         {
-            // Only non-public instance methods are searched, so a public handler is never found.
+            // Public and non-public instance methods are searched, as InvocationConverter does.
             // The first method whose RPCHandler name matches is used.
             MemberInfo[] methodInfoList = components[componentName].GetType().FindMembers(
                     MemberTypes.Method,
-                    BindingFlags.Instance | BindingFlags.NonPublic,
+                    BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public,
                     null,
                     null);
             foreach (MemberInfo methodInfo in methodInfoList)

@@ -95,7 +95,7 @@ namespace Discord
 
         private void Update()
         {
-            var deltaTime = Time.deltaTime;
+            var deltaTime = UnityEngine.Time.deltaTime;
             if (this.IsNeedSendInvocations(deltaTime))
             {
                 this.SendInvocations();

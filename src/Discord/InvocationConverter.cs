@@ -94,8 +94,9 @@ namespace Discord
         }
 
         /// <summary>
-        /// Searches public instance methods only. The first method whose RPCHandler name matches
-        /// wins, and one method may answer to several names.
+        /// Searches public and non-public instance methods, as AbstractRpcClient.GetComponentMethod
+        /// does. The first method whose RPCHandler name matches wins, and one method may answer to
+        /// several names.
         /// </summary>
         private Type GetMethodArgumentsType(string componentName, string methodName)
         {
@@ -103,7 +104,7 @@ namespace Discord
 
             MemberInfo[] memberInfos = componentObject.GetType().FindMembers(
                 MemberTypes.Method,
-                BindingFlags.Public | BindingFlags.Instance,
+                BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance,
                 null,
                 null);
 
