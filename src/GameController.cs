@@ -758,10 +758,10 @@ public class GameController : MonoBehaviour
         UnityEngine.Debug.Log("[BoomBall] 6");
         audioController.PlayAudio("clipBallBoom", "sfx", false, null);
         Handheld.Vibrate();
-        gameInterface.EnableButtonPause(isValue: false);
+        gameInterface.EnableButtonPause(value: false);
         if (globalManager.GetCurrentQuest() != string.Empty)
         {
-            gameInterface.EnableButtonDaily(isValue: false);
+            gameInterface.EnableButtonDaily(value: false);
         }
         // Retries count every burst, also for guests.
         int num2 = globalManager.GetRetries() + 1;
@@ -1003,7 +1003,7 @@ public class GameController : MonoBehaviour
                 boardFinalBall.transform.parent.gameObject.GetComponent<Animator>().SetBool("parallax", false);
             }
             // Blocks are re-enabled last, once the new ball exists.
-            GetComponent<Block>().EnableBlock(isEnable: true);
+            GetComponent<Block>().EnableBlock(isRestart: true);
         }
     }
 
@@ -2088,10 +2088,10 @@ public class GameController : MonoBehaviour
             // With no lowering, the target equals the current water y, so the position does not
             // change.
             continueWaterPos = new Vector3(0f, gameObject.transform.localPosition.y - num, 0f);
-            gameInterface.EnableButtonPause(isValue: true);
+            gameInterface.EnableButtonPause(value: true);
             if (globalManager.GetCurrentQuest() != string.Empty)
             {
-                gameInterface.EnableButtonDaily(isValue: true);
+                gameInterface.EnableButtonDaily(value: true);
             }
             // Marks the single continue as spent, so BoomBallAnimEnd stops queuing
             // window_continue.

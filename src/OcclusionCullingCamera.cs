@@ -3,8 +3,6 @@ using System;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
 
-using Holoville.HOTween;
-using Holoville.HOTween.Plugins;
 
 
 public class OcclusionCullingCamera : MonoBehaviour

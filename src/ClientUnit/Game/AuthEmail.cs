@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using DevTodev.Core.JSON;
 using Discord;
 using UnityDI;
-using ClientUnit.State.Containers;
 
 namespace ClientUnit.Game
 {
