@@ -3,9 +3,10 @@ using UnityEngine;
 
 /// <summary>
 /// Plays music and sound clips from Resources/audio/{mus|sfx}/ on its own sources, muted by the
-/// settings, and calls a clip's callback once the clip has ended.
+/// settings, and calls a clip's callback once the clip has ended. Kept across scenes, so the menu
+/// themes play on through every scene.
 /// </summary>
-public class AudioController : Singleton<AudioController>
+public class AudioController : MonoBehaviour
 {
     public delegate void AudioCallback();
 
@@ -16,6 +17,11 @@ public class AudioController : Singleton<AudioController>
     private readonly List<AudioSource> sfxSources = new List<AudioSource>();
     private readonly Dictionary<AudioSource, AudioCallback> callbacks = new Dictionary<AudioSource, AudioCallback>();
     private int nextSfxSource;
+
+    void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
 
     public void PlayAudio(string clipName, string type, bool loop = false, AudioCallback callback = null)
     {

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A behaviour kept across scenes: the first instance stays (DontDestroyOnLoad) and later
-/// duplicates destroy their object. A subclass that declares its own Awake hides this one.
+/// Base of the behaviours that exist once per scene (EveryplayController, FBHandler). Instance is
+/// the one of the current scene.
 /// </summary>
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 {
@@ -15,14 +15,6 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 
     protected void Awake()
     {
-        if (instance == null)
-        {
-            instance = this as T;
-            DontDestroyOnLoad(gameObject);
-        }
-        else if (instance != this)
-        {
-            Destroy(gameObject);
-        }
+        instance = this as T;
     }
 }
