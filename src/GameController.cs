@@ -819,12 +819,13 @@ public class GameController : MonoBehaviour
             {
                 string str = globalManager.queueWindowName[0];
                 globalManager.queueWindowName[0] = "window_daily";
-                // Puts window_daily at the head of the ten-slot queue and pushes the former head
-                // back. Slot 9 receives whatever remains after the loop.
+                // Puts window_daily at the head of the ten-slot queue and pushes the others back
+                // one slot, each read before it is overwritten. Slot 9 receives the former slot 8.
                 for (int i = 1; i < 9; i++)
                 {
+                    string next = globalManager.queueWindowName[i];
                     globalManager.queueWindowName[i] = str;
-                    str = globalManager.queueWindowName[i + 1];
+                    str = next;
                 }
                 globalManager.queueWindowName[9] = str;
             }
@@ -1782,8 +1783,9 @@ public class GameController : MonoBehaviour
                     {
                         str = string.Empty;
                     }
+                    string next = globalManager.queueWindowName[i];
                     globalManager.queueWindowName[i] = str;
-                    str = globalManager.queueWindowName[i + 1];
+                    str = next;
                 }
                 globalManager.queueWindowName[9] = str;
                 return;
@@ -1798,8 +1800,9 @@ public class GameController : MonoBehaviour
                 {
                     str2 = string.Empty;
                 }
+                string next = globalManager.queueWindowName[j];
                 globalManager.queueWindowName[j] = str2;
-                str2 = globalManager.queueWindowName[j + 1];
+                str2 = next;
             }
             globalManager.queueWindowName[9] = str2;
         }

@@ -955,10 +955,12 @@ public class GameInterface : MonoBehaviour
 				string value = globalManager.queueWindowName[0];
 				globalManager.queueWindowName[0] = "window_daily";
 
+				// Each slot is read before it is overwritten, so every queued window moves back one.
 				for (int i = 1; i < 9; i++)
 				{
+					string next = globalManager.queueWindowName[i];
 					globalManager.queueWindowName[i] = value;
-					value = globalManager.queueWindowName[i + 1];
+					value = next;
 				}
 
 				globalManager.queueWindowName[9] = value;
@@ -978,10 +980,12 @@ public class GameInterface : MonoBehaviour
 				string value = globalManager.queueWindowName[0];
 				globalManager.queueWindowName[0] = "window_info_server_rewards";
 
+				// Each slot is read before it is overwritten, so every queued window moves back one.
 				for (int i = 1; i < 9; i++)
 				{
+					string next = globalManager.queueWindowName[i];
 					globalManager.queueWindowName[i] = value;
-					value = globalManager.queueWindowName[i + 1];
+					value = next;
 				}
 
 				globalManager.queueWindowName[9] = value;

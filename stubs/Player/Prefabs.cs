@@ -52,6 +52,7 @@ namespace Player
             Engine.RegisterPrefab("block_prefabe/body_block", BuildBodyBlock);
             Engine.RegisterPrefab("block_prefabe/pipe", BuildPipe);
             Engine.RegisterPrefab("block_prefabe/coin", BuildCoin);
+            Engine.RegisterPrefab("block_prefabe/pipe_wind", BuildPipeWind);
             Engine.RegisterPrefab("block_prefabe/frog", BuildFrog);
             Engine.RegisterPrefab("block_prefabe/rat", BuildRat);
             Engine.RegisterPrefab("block_prefabe/fx_smoke", () => BuildParticles("fx_smoke"));
@@ -180,6 +181,17 @@ namespace Player
             coins.fxPrefabeGetCoin = (GameObject)Resources.Load(FxGetCoin);
             go.AddComponent<PolygonCollider2D>().isTrigger = true;
             go.AddComponent<SpriteRenderer>();
+            return go;
+        }
+
+        private static GameObject BuildPipeWind()
+        {
+            // Wind acts only on its child named board_pipe_wind.
+            GameObject go = new GameObject("pipe_wind");
+            go.AddComponent<SpriteRenderer>();
+            GameObject wind = Make.Obj("board_pipe_wind", go);
+            wind.AddComponent<BoxCollider2D>().isTrigger = true;
+            wind.AddComponent<Wind>();
             return go;
         }
 

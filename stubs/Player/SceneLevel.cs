@@ -27,8 +27,20 @@ namespace Player
             waterCollider.AddComponent<BoxCollider2D>();
             waterCollider.AddComponent<WaterCollider>();
             Make.Sprite("water_glow_main", water).gameObject.AddComponent<Animator>();
+            GameObject fish = Make.Obj("fish_small_group", water);
+            fish.AddComponent<Animator>();
+            GameObject fishCollider = Make.Obj("fish_collider", fish);
+            fishCollider.AddComponent<BoxCollider2D>();
+            fishCollider.AddComponent<FishCollider>();
             Make.Obj("level_metr_group", root);
             GameObject pipeRoot = Make.Obj("board_pipe_group_root", root);
+
+            // Block starts before the culling colliders, which take its block list in their Start.
+            Block block = gc.AddComponent<Block>();
+            block.metr_bonus = 100;
+            block.levelMetrPrefabe = (GameObject)Resources.Load(Prefabs.LevelMetr);
+            block.boardCrackSprite = (GameObject)Resources.Load(Prefabs.BoardCrack);
+            block.boardPipeGroupRoot = pipeRoot;
 
             GameObject camera = controller.cameraObject.gameObject;
             Make.Get<Animator>(Make.Obj("camera_target_small", camera));
@@ -50,6 +62,7 @@ namespace Player
                 GameObject e = Make.Obj("fx_explosion_ball_" + skin, controller.fxExplosionGroup);
                 e.AddComponent<FxExplosion>();
                 e.AddComponent<Animator>();
+                e.AddComponent<WindowsEvent>(); // the explosion clip's BallExplosionEventEnd
                 e.AddComponent<SpriteRenderer>();
                 explosions.Add(e);
             }
@@ -71,12 +84,6 @@ namespace Player
             tutorial.tutorialBallShell = Make.Obj("tutorial_ball_shell", root, new Vector3(3.5f, -5.5f, -3.6f));
             tutorial.tutorialBallShell.AddComponent<Animator>();
             tutorial.tutorialBallShell.AddComponent<WindowsEvent>();
-
-            Block block = gc.AddComponent<Block>();
-            block.metr_bonus = 100;
-            block.levelMetrPrefabe = (GameObject)Resources.Load(Prefabs.LevelMetr);
-            block.boardCrackSprite = (GameObject)Resources.Load(Prefabs.BoardCrack);
-            block.boardPipeGroupRoot = pipeRoot;
 
             BuildGameInterface(root, controller, tutorial);
         }

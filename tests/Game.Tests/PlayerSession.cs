@@ -48,10 +48,11 @@ public static class PlayerSession
     }
 
     /// <summary>
-    /// A small level for every league: a tutorial block, then blocks of types 1 and 2, each type
-    /// with six variants holding a pipe and a crystal. Returns the folder for --level-data.
+    /// A small level for every league: a tutorial block, then blocks of types 1 and 2 (pairs of
+    /// them, at most six), each type with six variants holding a pipe and a crystal, type 1 also a
+    /// frog and type 2 a wind pipe. Returns the folder for --level-data.
     /// </summary>
-    public static string LevelData(string folder)
+    public static string LevelData(string folder, int pairs = 2)
     {
         string levels = Path.Combine(folder, "levels");
         Directory.CreateDirectory(levels);
@@ -62,7 +63,8 @@ public static class PlayerSession
         {
             for (int variant = 1; variant <= 6; variant++)
             {
-                blocks["block_" + type + "_" + variant] = "[" + body + "," + Item("pipe", 1, -1.5f, 3f) + "," + Item("coin", 2, 1f, 8f) + "]";
+                string extra = type == "1" ? Item("frog", 1, 2f, 14f) : Item("pipe_wind", 2, 0f, 14f);
+                blocks["block_" + type + "_" + variant] = "[" + body + "," + Item("pipe", 1, -1.5f, 3f) + "," + Item("coin", 2, 1f, 8f) + "," + extra + "]";
             }
         }
         string bases = "{" + string.Join(",", blocks.Select(b => "\"" + b.Key + "\":" + b.Value)) + "}";
@@ -70,7 +72,7 @@ public static class PlayerSession
         foreach (string league in new[] { "wood", "bronze", "silver", "gold", "platinum" })
         {
             File.WriteAllText(Path.Combine(levels, "league_" + league + ".bytes"),
-                DataProtection.Encrypt("[\"tutorial_start\",\"1\",\"2\",\"1\",\"2\"]", LevelKey));
+                DataProtection.Encrypt("[\"tutorial_start\"" + string.Concat(Enumerable.Repeat(",\"1\",\"2\"", pairs)) + "]", LevelKey));
         }
         return levels;
     }

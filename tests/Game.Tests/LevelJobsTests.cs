@@ -1,0 +1,192 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Player;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs 5 to 9: level build, flight, burst, continue and the losing window, through the player's
+/// level scene on the tests' own level (eleven blocks, seed 7), plus the window-queue insert.
+/// </summary>
+public class LevelJobsTests
+{
+    // Daily quest window, the ball's show clip and the first-run tutorial, as the clips and a
+    // player would go through them.
+    private const string IntoFlight = "frames 180; event window_daily WindowDayliEventShowEnd; click window_daily_button_ok; "
+        + "event window_daily WindowDayliEventHideEnd; frames 5; event ball_1 BallShowEventEnd; frames 1; "
+        + "event window_tutorial WindowTutorialEventShowEnd; tap; event window_tutorial WindowTutorialEventHideEnd; "
+        + "event tutorial_ball_shell TutorialBallShellEventStartEnd; event window_tutorial WindowTutorialEventShowEnd; tap; "
+        + "event window_tutorial WindowTutorialEventHideEnd";
+    private const string Guest = "click button_play; " + IntoFlight;
+    private const string Vk = "click button_vk; frames 2; event window_waiting WindowWaitingEventShowEnd; frames 10; "
+        + "event window_waiting WindowWaitingEventHideEnd; frames 20; " + IntoFlight;
+    private const string Cancel = "event window_continue WindowContinueEventShowEnd; click window_continue_button_cancel_click; "
+        + "event window_continue WindowContinueEventHideEnd; frames 2; event window_losing WindowLosingEventShowEnd";
+
+    private static string Run(string data, string commands)
+    {
+        string output = PlayerSession.Run(data, commands, "--level-data", PlayerSession.LevelData(data, 5), "--level-key", PlayerSession.LevelKey);
+        Assert.DoesNotContain("Exception:", output);
+        return output;
+    }
+
+    private static string Edges(string output, string command)
+    {
+        string after = PlayerSession.After(output, command);
+        int end = after.IndexOf("\n> ", 2);
+        return string.Join(",", Regex.Matches(end < 0 ? after : after.Substring(0, end), @"line_edge_block_\w+").Select(m => m.Value));
+    }
+
+    [Fact]
+    public void LevelIsBuiltFromTheLevelDataCulledAroundTheCameraAndReshuffledOnRestart()
+    {
+        string output = Run(PlayerSession.NewFolder(), Guest + "; show; trigger collider_culling_top line_edge_block_tutorial_start; "
+            + "trigger collider_culling_top line_edge_block_1_1; trigger collider_culling_camera line_edge_block_1_1; frames 1; show board_pipe_group_root; "
+            + "move ball_1 -1.5 23; hit pipe_1 ball_1; event fx_explosion_ball_1 BallExplosionEventEnd; frames 1; " + Cancel + "; "
+            + "click window_losing_button_restart; event window_losing WindowLosingEventHideEnd; frames 70; show board_pipe_group_root");
+
+        Assert.Contains("level_metr_text: \"180 m\"", output);
+        string shown = PlayerSession.After(output, "show board_pipe_group_root");
+        Assert.Contains("\n  block_tutorial_start (0, 0, 0)", shown);
+        Assert.Contains("\n  block_1_1 (0, 20.48, 0)", shown);
+        Assert.Contains("pipe_1 (-1.5, 23.48, 0)", shown);
+        Assert.Contains("coin_2 (1, 28.48, 0)", shown);
+        Assert.Contains("frog_1 (2, 34.48, 0)", shown);
+        Assert.DoesNotContain("\n  block_2_", shown.Substring(0, shown.IndexOf("\n> ", 2)));
+        Assert.Contains("block_name=block_1_1", output);
+        string first = Edges(output, "show board_pipe_group_root");
+        string restarted = Edges(output.Substring(output.IndexOf("> frames 70")), "show board_pipe_group_root");
+        Assert.Equal(11, first.Split(',').Length);
+        Assert.StartsWith("line_edge_block_tutorial_start,line_edge_block_1_", restarted);
+        Assert.NotEqual(first, restarted);
+    }
+
+    [Fact]
+    public void FlightFollowsTheBallAndPaysCrystalsBonusesAndOvertakes()
+    {
+        string output = Run(PlayerSession.NewFolder(), Vk + "; show top_panel_range_icons; trigger collider_culling_top line_edge_block_tutorial_start; "
+            + "trigger collider_culling_top line_edge_block_1_1; trigger collider_culling_top line_edge_block_2_1; frames 1; "
+            + "move ball_1 0 4; trigger coin_1 ball_1; frames 40; show coins_count; move ball_1 0 50; trigger board_pipe_wind ball_1 stay; frames 3; "
+            + "show ball_1; move ball_1 0 94.5; frames 3; show main_camera; show");
+
+        Assert.Contains("top_panel_enemy_icon_3 (0, 40, 0)", output);
+        Assert.Contains("Text \"1\"", PlayerSession.After(output, "show coins_count"));
+        Assert.Matches(@"ball_1 \(0, 50, -3\.6\)\n.*\n  Rigidbody2D velocity \(0\.01, 0\)", PlayerSession.After(output, "show ball_1"));
+        Assert.Contains("type_get=overtaking get_count=1", output);
+        Assert.Contains("main_camera (0, 94.5, 0)", output);
+        string shown = PlayerSession.After(output, "show");
+        Assert.Contains("hight_value: \"100 m\"", shown);
+        Assert.Contains("window_bonus_game_height: \"Height bonus: 100 m\"", shown);
+        Assert.Contains("window_bonus_game_count: \"+ 5\"", shown);
+        Assert.Contains("coins_count: \"8\"", shown);
+    }
+
+    [Fact]
+    public void BurstCountsAndSavesThenQueuesDailyContinueAndLosingWithItsChest()
+    {
+        string data = PlayerSession.NewFolder();
+        string output = Run(data, Guest + "; move water_group 0 120; move ball_1 0 120; frames 2; hit water_collider ball_1; "
+            + "event fx_explosion_ball_1 BallExplosionEventEnd; frames 1; show; event window_daily WindowDayliEventShowEnd; click window_daily_button_ok; "
+            + "event window_daily WindowDayliEventHideEnd; frames 2; show window_continue; " + Cancel + "; show window_losing; frames 300; "
+            + "show window_losing_rewards; click window_losing_bonus_chest; frames 30; scene");
+
+        Assert.Contains("CustomEventBalloonBurst cause_fail=water league_name=wood height=126", output);
+        Assert.Contains("window_daily_text_body: \"Daily quest done!\"", PlayerSession.After(output, "show"));
+        Assert.StartsWith("> show window_continue\nwindow_continue (", PlayerSession.After(output, "show window_continue"));
+        Assert.StartsWith("> show window_losing\nwindow_losing (", PlayerSession.After(output, "show window_losing"));
+        // Once the server time is known the chest is due: its field opens the chest scene.
+        Assert.Contains("window_losing_bonus_chest (", PlayerSession.After(output, "show window_losing_rewards"));
+        Assert.Contains("scene chest", PlayerSession.After(output, "scene"));
+        string saves = File.ReadAllText(Path.Combine(data, "persistent", "saves_guest.json"));
+        Assert.Contains("\"bestHeight\":126,\"retries\":1", saves);
+        Assert.Contains("\"tutorialCountDeath\":1", saves);
+    }
+
+    [Fact]
+    public void ContinueByRewardedVideoRevivesTheBallAndLowersTheWater()
+    {
+        string output = Run(PlayerSession.NewFolder(), Guest + "; move water_group 0 15; move ball_1 0 10; frames 2; hit water_collider ball_1; "
+            + "event fx_explosion_ball_1 BallExplosionEventEnd; frames 1; event window_continue WindowContinueEventShowEnd; click window_continue_button_ads; "
+            + "frames 1; event window_waiting WindowWaitingEventShowEnd; frames 1; event window_waiting WindowWaitingEventHideEnd; frames 70; "
+            + "event window_continue WindowContinueEventHideEnd; frames 60; show ball_1; show water_group");
+
+        Assert.Contains("[ads] Show rewardedVideo -> Finished", output);
+        Assert.Contains("[RewardedVideoCompleted]", output);
+        string ball = PlayerSession.After(output, "show ball_1");
+        Assert.Contains("Animator triggers [show, static, show]", ball);
+        Assert.Contains("fx_continue (", ball);
+        Assert.Contains("water_group (0, 13, 0)", PlayerSession.After(output, "show water_group"));
+    }
+
+    [Fact]
+    public void LosingWindowShowsTheTableAndTheRewardFieldAndOpensTheLeagues()
+    {
+        string output = Run(PlayerSession.NewFolder(), Vk + "; move water_group 0 10; move ball_1 0 10; frames 2; hit water_collider ball_1; "
+            + "event fx_explosion_ball_1 BallExplosionEventEnd; frames 1; " + Cancel + "; show; click window_losing_button_leagues; frames 30; scene");
+
+        string shown = PlayerSession.After(output, "show");
+        Assert.Contains("window_losing_player_1/name_player: \"Alex\"", shown);
+        Assert.Contains("window_losing_player_1/height: \"250m\"", shown);
+        Assert.Contains("window_losing_player_4/name_player: \"Dmitry Orlov\"", shown);
+        Assert.Contains("window_losing_player_4/position: \"5\"", shown);
+        Assert.Contains("window_losing_bonus_waiting_text: \"Checking the time...\"", shown);
+        Assert.Contains("scene leagues", PlayerSession.After(output, "scene"));
+    }
+
+    /// <summary>
+    /// Inserting a window at the head of the queue (level start's daily window, the burst's daily
+    /// window, a league-up) moves every queued window back one slot and loses none.
+    /// </summary>
+    [Fact]
+    public void WindowQueueInsertKeepsEveryQueuedWindow()
+    {
+        string data = PlayerSession.NewFolder();
+        string[] args = { "--data", data, "--seed", "7", "--level-data", PlayerSession.LevelData(data, 5), "--level-key", PlayerSession.LevelKey };
+        Engine.Reset();
+        try
+        {
+            using (Session session = new Session(Options.Parse(args)))
+            {
+                session.Start();
+                session.Execute("click button_play");
+                session.Execute("frames 1");
+                GlobalManager gm = GameObject.Find("global_manager").GetComponent<GlobalManager>();
+                string[] queue = gm.queueWindowName;
+                queue[0] = "window_info_server_rewards";
+                queue[1] = "window_continue";
+                session.Execute("frames 180");
+                // Level start: the daily window went in first and has been shown.
+                Assert.Equal(new[] { "window_info_server_rewards", "window_continue", "window_losing", "" }, queue.Take(4));
+
+                GameController gc = GameObject.Find("game_controller").GetComponent<GameController>();
+                gm.leagueServer = "silver";
+                Set(queue, "window_daily", "window_info_server_rewards", "window_continue");
+                gc.LeagueUpHandler();
+                Assert.Equal(new[] { "window_daily", "window_info_league_up", "window_info_server_rewards", "window_continue", "" }, queue.Take(5));
+                Set(queue, "window_info_server_rewards", "window_continue");
+                gc.LeagueUpHandler();
+                Assert.Equal(new[] { "window_info_league_up", "window_info_server_rewards", "window_continue", "" }, queue.Take(4));
+
+                // A burst above 120 m with the daily quest taken: the done window goes first.
+                gm.SetCurrentQuest("hight_120");
+                gc.currentHeight = 130;
+                Set(queue, "window_info_league_up", "window_info_server_rewards");
+                gc.BoomBallAnimEnd();
+                Assert.Equal(new[] { "window_info_league_up", "window_info_server_rewards", "window_continue", "window_losing", "" }, queue.Take(5));
+            }
+        }
+        finally
+        {
+            Engine.Reset();
+        }
+    }
+
+    private static void Set(string[] queue, params string[] names)
+    {
+        for (int i = 0; i < queue.Length; i++)
+        {
+            queue[i] = i < names.Length ? names[i] : string.Empty;
+        }
+    }
+}
