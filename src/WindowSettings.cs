@@ -71,8 +71,7 @@ public class WindowSettings : MonoBehaviour
 				windowSettingsButtonGuestVk.SetActive (true);
 				playerInfoVk.SetActive (true);
 				windowSettingsButtonGuestFb.SetActive (false);
-				// The Facebook icon is switched on in both branches.
-				playerInfoFb.SetActive (true);
+				playerInfoFb.SetActive (false);
 			}
 			else
 			{
@@ -188,7 +187,7 @@ public class WindowSettings : MonoBehaviour
 				windowSettingsButtonGuestVk.SetActive (true);
 				playerInfoVk.SetActive (true);
 				windowSettingsButtonGuestFb.SetActive (false);
-				playerInfoFb.SetActive (true);
+				playerInfoFb.SetActive (false);
 			}
 			else
 			{

@@ -569,6 +569,7 @@ namespace Player
             else if (c is Image)
             {
                 Image i = (Image)c;
+                s += i.sprite != null ? " sprite " + i.sprite.name : "";
                 if (i.fillAmount != 1f)
                 {
                     s += " fill " + F(i.fillAmount);

@@ -39,7 +39,7 @@ namespace Player
             GlobalManager globalManager = Global;
             string[] names = globalManager != null ? globalManager.GetLeaguesList() : new string[0];
             leagues.windowLeaguesArray = names.Select(n => Make.Get<Image>(Make.Obj("window_leagues_icon_" + n, strip)).gameObject).ToArray();
-            leagues.botPicture = new Sprite[0];
+            leagues.botPicture = Enumerable.Range(0, 10).Select(n => Sprite.Create(new Texture2D(50, 50) { name = "bot_picture_" + n }, new Rect(0f, 0f, 50f, 50f), new Vector2(0.5f, 0.5f))).ToArray();
 
             leagues.windowAuth = Make.Window("window_auth", w, null, false);
             Make.Label("window_auth_text", leagues.windowAuth, "str_window_auth_text");
@@ -79,6 +79,7 @@ namespace Player
             shop.windowShopskinWaiting = Make.Window("window_shopskin_waiting", w, null, false);
             shop.windowNetworkError = NetworkErrorWindow(w);
             shop.windowShopskinScrollcontainer = Make.Obj("window_shopskin_scrollcontainer", w);
+            shop.windowShopskinScrollcontainer.AddComponent<ShopScrollSnap>().shop = shop;
             shop.windowShopskinStorage = Make.Obj("window_shopskin_storage", w, false);
             Button("window_shopskin_button_backward", w);
         }
@@ -96,13 +97,13 @@ namespace Player
             Button("window_settings_button_support", group);
             Button("window_settings_button_terms", group);
             Button("window_settings_button_policy", group);
-            settings.windowSettingsButtonSocialPanel = Make.Obj("window_settings_button_social_panel", group, false);
+            settings.windowSettingsButtonSocialPanel = Make.Obj("window_settings_button_social_panel", group);
             settings.windowSettingsButtonFb = Button("window_settings_button_fb", settings.windowSettingsButtonSocialPanel);
             settings.windowSettingsButtonVk = Button("window_settings_button_vk", settings.windowSettingsButtonSocialPanel);
             settings.windowSettingsButtonGuest = Button("window_settings_button_guest", group, null, false);
             settings.windowSettingsButtonGuestVk = Make.Obj("window_settings_button_guest_vk", group, false);
             settings.windowSettingsButtonGuestFb = Make.Obj("window_settings_button_guest_fb", group, false);
-            settings.playerInfo = Make.Obj("player_info", group);
+            settings.playerInfo = Make.Obj("player_info", group, false);
             settings.playerInfoImage = Make.Get<Image>(Make.Obj("player_info_image", settings.playerInfo));
             settings.playerInfoName = Make.Label("player_info_name", settings.playerInfo, string.Empty);
             settings.playerInfoVk = Make.Obj("player_info_vk", settings.playerInfo, false);
@@ -142,6 +143,8 @@ namespace Player
             chest.windowChestButtonGetcrystals = Button("window_chest_button_getcrystals", w, null, false);
             chest.windowChestButtonExit = Button("window_chest_button_exit", w, null, false);
             chest.windowChestCountCrystal = Make.Label("window_chest_count_crystal", w, string.Empty).gameObject;
+            Make.Get<Animator>(chest.windowChestCountCrystal);
+            Make.Get<WindowsEvent>(chest.windowChestCountCrystal);
         }
 
         private static void BuildBoxskin()
@@ -163,6 +166,62 @@ namespace Player
             box.windowBoxskinButtonGet = Button("window_boxskin_button_get", w, null, false);
             box.windowBoxskinButtonGetball = Button("window_boxskin_button_getball", w, null, false);
             Button("window_boxskin_button_backward", w);
+        }
+    }
+    /// <summary>
+    /// The shop scene's scroll snap (a UI part of the scene, not one of the game's scripts): it
+    /// shows one page, a child of the scroll container, at a time and, as the scene hooks it,
+    /// tells the shop window which: UpdateValue(index, page name). The first page shows at the
+    /// start; a swipe comes as the player's event NextScreen, PreviousScreen or GoToScreen N, and
+    /// plays the scroll sound. The game's input lock holds swipes.
+    /// </summary>
+    public class ShopScrollSnap : MonoBehaviour
+    {
+        public WindowShopSkin shop;
+        private int page;
+
+        private void Start()
+        {
+            Show(0);
+        }
+
+        public void NextScreen()
+        {
+            Swipe(page + 1);
+        }
+
+        public void PreviousScreen()
+        {
+            Swipe(page - 1);
+        }
+
+        public void GoToScreen(string index)
+        {
+            Swipe(int.Parse(index));
+        }
+
+        private void Swipe(int index)
+        {
+            if (GameObject.Find("global_manager").GetComponent<GlobalManager>().IsLock())
+            {
+                Debug.Log("LOCK swipe");
+                return;
+            }
+            if (Show(index))
+            {
+                shop.ShopButtonClickSound();
+            }
+        }
+
+        private bool Show(int index)
+        {
+            if (index < 0 || index >= transform.childCount)
+            {
+                return false;
+            }
+            page = index;
+            shop.UpdateValue(index, transform.GetChild(index).name);
+            return true;
         }
     }
 }
