@@ -1033,11 +1033,10 @@ public class WindowsEvent : MonoBehaviour {
 				} else {
 					Debug.Log ("WindowLosingSettingsGroupHide");
 
-					// The else branch runs only when isCloseButtonSettings is already true. It
-					// sets the flag to the same value, switches the group's animator off and on,
-					// then deactivates the group at once with no hide animation, so no hide end
-					// event fires for it.
-					if (!gameController.isCloseButtonSettings) {
+					// A tap closes the group with its hide clip, whose end event releases the
+					// lock. A close forced by restart, continue or resume (isCloseButtonSettings
+					// false) resets the flag and drops the group at once.
+					if (gameController.isCloseButtonSettings) {
 						GetComponent<Animator> ().SetTrigger ("static");
 						windowLosingNullCheck.GetComponent<WindowLosing> ().WindowLosingSettingsGroupHide ();
 					} else {
@@ -1109,7 +1108,7 @@ public class WindowsEvent : MonoBehaviour {
 				} else {
 					Debug.Log ("WindowPauseSettingsGroupHide");
 
-					if (!gameController.isCloseButtonSettings) {
+					if (gameController.isCloseButtonSettings) {
 						GetComponent<Animator> ().SetTrigger ("static");
 						windowPauseNullCheck.GetComponent<WindowPause> ().WindowPauseSettingsGroupHide ();
 					} else {
