@@ -1045,7 +1045,7 @@ public class GameInterface : MonoBehaviour
 
 				globalManager.Lock(true, "default");					
 						
-				string titleText = GetComponent<GameXmlParser>().GetRowText("str_window_info_league_up_title");
+				string titleText = gameController.GetComponent<GameXmlParser>().GetRowText("str_window_info_league_up_title");
 
 				string bodyText = gameController.GetComponent<GameXmlParser>().GetRowText("str_window_info_league_up_body") + " " + gameController.GetComponent<GameXmlParser>().GetRowText("str_league_" + globalManager.GetLeague());
 

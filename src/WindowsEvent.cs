@@ -375,14 +375,15 @@ public class WindowsEvent : MonoBehaviour {
 		GetComponent<Animator> ().SetTrigger ("static");
 		if (SceneManager.GetActiveScene ().name.Contains ("level")) {
 			// An empty head of the queue means no window follows. windowActive is then restored to
-			// "window_losing" when the losing window is still open underneath.
+			// "window_losing" when the losing window is still open underneath. Otherwise the next
+			// queued window opens.
 			if (globalManager.queueWindowName [0] == string.Empty) {
 				globalManager.windowActive = "empty";
 				globalManager.Lock (false, "default");
 				if (gameInterface.windowLosing.activeSelf) {
 					globalManager.windowActive = "window_losing";	
 				}
-			} else if (globalManager.queueWindowName [0] == "window_losing") {
+			} else {
 				gameInterface.CheckQueueWindows ();
 			}
 		} else if (SceneManager.GetActiveScene ().name.Contains ("leagues")) {

@@ -50,6 +50,7 @@ namespace Player
 
             // Block.cs matches each level element's item type to a prefab of that name.
             Engine.RegisterPrefab("block_prefabe/body_block", BuildBodyBlock);
+            Engine.RegisterPrefab("block_prefabe/body_block_end", BuildBodyBlockEnd);
             Engine.RegisterPrefab("block_prefabe/pipe", BuildPipe);
             Engine.RegisterPrefab("block_prefabe/coin", BuildCoin);
             Engine.RegisterPrefab("block_prefabe/frog", BuildFrog);
@@ -161,6 +162,26 @@ namespace Player
             body.boardPipeGroup = Make.Obj("board_pipe_group", go);
             body.coinGroup = Make.Obj("coin_group", go);
             body.fxSmoke = Make.Obj("fx_smoke_group", go);
+            return go;
+        }
+
+        /// <summary>The last block: a body with the finish zone and the board that lifts the ball away.</summary>
+        private static GameObject BuildBodyBlockEnd()
+        {
+            GameObject go = BuildBodyBlock();
+            go.name = "body_block_end";
+            go.AddComponent<Animator>();
+            BlockEnd end = go.AddComponent<BlockEnd>();
+            end.boardBackLeafLeft = Make.Obj("board_back_leaf_left", go);
+            end.boardBackLeafLeft.AddComponent<Animator>();
+            end.boardBackLeafRight = Make.Obj("board_back_leaf_right", go);
+            end.boardBackLeafRight.AddComponent<Animator>();
+            GameObject board = Make.Obj("board_final_ball", go, new Vector3(0f, 10f, 0f));
+            board.AddComponent<Animator>();
+            board.AddComponent<WindowsEvent>();
+            GameObject zone = Make.Obj("finish_zone", go, new Vector3(0f, 8f, 0f));
+            zone.AddComponent<BoxCollider2D>().isTrigger = true;
+            zone.AddComponent<FinishZone>();
             return go;
         }
 

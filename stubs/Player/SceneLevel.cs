@@ -30,6 +30,13 @@ namespace Player
             Make.Obj("level_metr_group", root);
             GameObject pipeRoot = Make.Obj("board_pipe_group_root", root);
 
+            // Block starts before the culling colliders, which take its block list in their Start.
+            Block block = gc.AddComponent<Block>();
+            block.metr_bonus = 100;
+            block.levelMetrPrefabe = (GameObject)Resources.Load(Prefabs.LevelMetr);
+            block.boardCrackSprite = (GameObject)Resources.Load(Prefabs.BoardCrack);
+            block.boardPipeGroupRoot = pipeRoot;
+
             GameObject camera = controller.cameraObject.gameObject;
             Make.Get<Animator>(Make.Obj("camera_target_small", camera));
             GameObject cullTop = Make.Obj("collider_culling_top", camera, new Vector3(0f, 12f, 0f));
@@ -72,12 +79,6 @@ namespace Player
             tutorial.tutorialBallShell.AddComponent<Animator>();
             tutorial.tutorialBallShell.AddComponent<WindowsEvent>();
 
-            Block block = gc.AddComponent<Block>();
-            block.metr_bonus = 100;
-            block.levelMetrPrefabe = (GameObject)Resources.Load(Prefabs.LevelMetr);
-            block.boardCrackSprite = (GameObject)Resources.Load(Prefabs.BoardCrack);
-            block.boardPipeGroupRoot = pipeRoot;
-
             BuildGameInterface(root, controller, tutorial);
         }
 
@@ -98,8 +99,11 @@ namespace Player
         private static void BuildGameInterface(GameObject root, GameController controller, Tutorial tutorial)
         {
             GameObject ui = Make.Obj("game_interface", root);
+            // The windows the queue may open from GameInterface.Start hide themselves in their own
+            // Start, so that runs first, as in the scene's script order.
+            GameObject continueWindow = Make.Window("window_continue", ui, typeof(WindowContinue));
+            GameObject infoWindow = InfoWindow(ui);
             GameInterface gi = ui.AddComponent<GameInterface>();
-            ui.AddComponent<GameXmlParser>();
 
             // Top panel: heights, crystals, the rivals' strip.
             GameObject top = Make.Obj("top_panel_group", ui);
@@ -139,12 +143,12 @@ namespace Player
 
             gi.windowLosing = BuildLosingWindow(ui);
 
-            gi.windowContinue = Make.Window("window_continue", ui, typeof(WindowContinue));
+            gi.windowContinue = continueWindow;
             Make.Label("window_continue_title", gi.windowContinue, "str_window_continue_title");
             Button("window_continue_button_ads", gi.windowContinue);
             Button("window_continue_button_cancel_click", gi.windowContinue);
 
-            gi.windowInfo = InfoWindow(ui);
+            gi.windowInfo = infoWindow;
 
             gi.windowPostmessage = Make.Window("window_postmessage", ui, typeof(WindowPostmessage));
             Button("window_postmessage_button_yes", gi.windowPostmessage);

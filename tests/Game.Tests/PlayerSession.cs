@@ -49,9 +49,10 @@ public static class PlayerSession
 
     /// <summary>
     /// A small level for every league: a tutorial block, then blocks of types 1 and 2, each type
-    /// with six variants holding a pipe and a crystal. Returns the folder for --level-data.
+    /// with six variants holding a pipe and a crystal; with finish, an end block ("end", six
+    /// variants of the finish body) on top. Returns the folder for --level-data.
     /// </summary>
-    public static string LevelData(string folder)
+    public static string LevelData(string folder, bool finish = false)
     {
         string levels = Path.Combine(folder, "levels");
         Directory.CreateDirectory(levels);
@@ -65,12 +66,16 @@ public static class PlayerSession
                 blocks["block_" + type + "_" + variant] = "[" + body + "," + Item("pipe", 1, -1.5f, 3f) + "," + Item("coin", 2, 1f, 8f) + "]";
             }
         }
+        for (int variant = 1; finish && variant <= 6; variant++)
+        {
+            blocks["block_end_" + variant] = "[" + Item("body_block_end", 0, 0f, 0f) + "]";
+        }
         string bases = "{" + string.Join(",", blocks.Select(b => "\"" + b.Key + "\":" + b.Value)) + "}";
         File.WriteAllText(Path.Combine(levels, "block_bases.bytes"), DataProtection.Encrypt(bases, LevelKey));
         foreach (string league in new[] { "wood", "bronze", "silver", "gold", "platinum" })
         {
             File.WriteAllText(Path.Combine(levels, "league_" + league + ".bytes"),
-                DataProtection.Encrypt("[\"tutorial_start\",\"1\",\"2\",\"1\",\"2\"]", LevelKey));
+                DataProtection.Encrypt("[\"tutorial_start\",\"1\",\"2\",\"1\",\"2\"" + (finish ? ",\"end\"]" : "]"), LevelKey));
         }
         return levels;
     }

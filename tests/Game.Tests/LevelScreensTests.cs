@@ -1,0 +1,187 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// Jobs 10 to 15 through the player's level scene: finish, pause and exit, settings toggles,
+/// daily quests, tutorial, league up and rewards from the server.
+/// </summary>
+public class LevelScreensTests
+{
+    // A fresh profile's first level: the daily quest window, then the two tutorial hints.
+    private const string FirstLevel = "event window_daily WindowDayliEventShowEnd; click window_daily_button_ok; "
+        + "event window_daily WindowDayliEventHideEnd; frames 1; event ball_1 BallShowEventEnd; frames 1; "
+        + "event window_tutorial WindowTutorialEventShowEnd; tap; event window_tutorial WindowTutorialEventHideEnd; "
+        + "event tutorial_ball_shell TutorialBallShellEventStartEnd; frames 1; "
+        + "event window_tutorial WindowTutorialEventShowEnd; tap; event window_tutorial WindowTutorialEventHideEnd; ";
+
+    private const string Guest = "click button_play; frames 30; ";
+
+    // A burst on the water, the continue window cancelled, the losing window shown.
+    private const string Burst = "hit water_collider ball_1; event ball_1 BallExplosionEventEnd; frames 1; "
+        + "event window_continue WindowContinueEventShowEnd; click window_continue_button_cancel_click; "
+        + "event window_continue WindowContinueEventHideEnd; frames 2; event window_losing WindowLosingEventShowEnd; ";
+
+    private static string Run(string data, string commands, string levels)
+    {
+        return PlayerSession.Run(data, commands, "--level-data", levels, "--level-key", PlayerSession.LevelKey);
+    }
+
+    private static string Saves(string data, string profile)
+    {
+        return File.ReadAllText(Path.Combine(data, "persistent", "saves_" + profile + ".json"));
+    }
+
+    [Fact]
+    public void FinishShowsTheWinningWindowAndOkMovesToTheNextLeagueWithItsSkin()
+    {
+        string data = PlayerSession.NewFolder();
+        string levels = PlayerSession.LevelData(data, finish: true);
+        // The end block's variant is random: the culling is told of each possible edge.
+        string culling = string.Concat(Enumerable.Range(1, 6).Select(v => "trigger collider_culling_top line_edge_block_end_" + v + "; "));
+        string output = Run(data, Guest + FirstLevel + "move ball_1 3.5 30; frames 1; " + Burst
+            + "click window_losing_button_restart; event window_losing WindowLosingEventHideEnd; frames 70; show; event ball_1 BallShowEventEnd; "
+            + culling + "frames 1; trigger finish_zone ball_collider; event board_final_ball BallFlyWinEnd; frames 1; "
+            + "event window_winning WindowWinningEventShowEnd; show; click window_winning_button_ok; frames 10; scene; show", levels);
+
+        Assert.Contains("best_hight_value: \"36 m\"", output);
+        string winning = PlayerSession.After(output, "show");
+        Assert.Contains("window_winning_text_body: \"You reached the finish! Next league: Bronze\"", winning);
+        Assert.Contains("board_back_leaf_left: triggers show", winning);
+        Assert.Contains("scene level", PlayerSession.After(output, "scene"));
+        Assert.Contains("best_hight_value: \"0 m\"", PlayerSession.After(output, "scene"));
+        string saves = Saves(data, "guest");
+        Assert.Contains("\"bestHeight\":0,\"retries\":0,\"league\":\"bronze\",\"lastDoneLeague\":\"wood\",\"skins\":[\"1\",\"wood\"]", saves);
+        Assert.DoesNotContain("Exception:", output);
+    }
+
+    [Fact]
+    public void PauseHoldsTheBallUntilTheCountdownAndTheBackKeyOpensTheExitWindow()
+    {
+        string data = PlayerSession.NewFolder();
+        string output = Run(data, Guest + FirstLevel + "frames 1; key escape; show; show ball_1; click window_exit_button_no; show ball_1; "
+            + "click interface_button_pause; frames 1; event window_pause WindowPauseEventShowEnd; show ball_1; "
+            + "click window_pause_icon; show; frames 185; event window_pause WindowPauseEventHideEnd; show ball_1; "
+            + "frames 10; key escape; click window_exit_button_yes; scene", PlayerSession.LevelData(data));
+
+        Assert.Contains("window_exit_text: \"Leave the game?\"", PlayerSession.After(output, "key escape"));
+        Assert.Contains("Rigidbody2D kinematic", PlayerSession.After(output, "show ball_1"));
+        Assert.DoesNotContain("kinematic", PlayerSession.After(output, "click window_exit_button_no").Split("> click interface_button_pause")[0]);
+        string paused = PlayerSession.After(output, "event window_pause WindowPauseEventShowEnd");
+        Assert.Contains("Rigidbody2D kinematic", paused.Split("> click window_pause_icon")[0]);
+        string resumed = PlayerSession.After(output, "click window_pause_icon");
+        Assert.Contains("window_pause_text: \"3\"", output);
+        Assert.True(resumed.IndexOf("tempTimesOut 3") < resumed.IndexOf("tempTimesOut 2") && resumed.IndexOf("tempTimesOut 2") < resumed.IndexOf("tempTimesOut 1"));
+        Assert.Contains("tempTimesOut 1\nHIDE windowPause", resumed);
+        Assert.Contains("[GamePauseOffEnd]", PlayerSession.After(resumed, "event window_pause WindowPauseEventHideEnd"));
+        Assert.DoesNotContain("kinematic", PlayerSession.After(resumed, "event window_pause WindowPauseEventHideEnd").Split("> key escape")[0]);
+        Assert.Contains("[Application] Quit", PlayerSession.After(output, "click window_exit_button_yes"));
+        Assert.DoesNotContain("> scene", output);
+        Assert.DoesNotContain("Exception:", output);
+    }
+
+    [Fact]
+    public void SettingsTogglesFlipMuteAndSwapTheirButtonsAndHoldAcrossRuns()
+    {
+        string data = PlayerSession.NewFolder();
+        string levels = PlayerSession.LevelData(data);
+        // Pause group: music off. The group closes by a tap with its hide clip; the lock is then free.
+        string first = Run(data, Guest + FirstLevel + "click interface_button_pause; frames 1; event window_pause WindowPauseEventShowEnd; "
+            + "click window_pause_button_settings; frames 1; event window_pause_settings_group WindowPauseSettingsGroupEventShowEnd; "
+            + "click window_pause_button_settings_music; show window_pause_settings_group; show audio_controller; "
+            + "click window_pause_button_settings; event window_pause_button_settings ButtonDownAnimEventEnd; "
+            + "event window_pause_settings_group WindowPauseSettingsGroupEventHideEnd; frames 10; click window_pause_icon; "
+            // Losing group: sound off.
+            + "frames 185; event window_pause WindowPauseEventHideEnd; " + Burst
+            + "click window_losing_button_settings; frames 1; event window_losing_settings_group WindowLosingSettingsGroupEventShowEnd; "
+            + "click window_losing_button_settings_sound; show window_losing_settings_group", levels);
+        // Second run: the settings are back; interface group: record off.
+        string second = Run(data, Guest + "event ball_1 BallShowEventEnd; show interface_button_settings_group; show audio_controller; "
+            + "click interface_button_settings; frames 1; event interface_button_settings_group InterfaceButtonSettingsGroupEventShowEnd; "
+            + "show interface_button_settings_group; click interface_button_settings_record; show interface_button_settings_group", levels);
+
+        string pauseGroup = PlayerSession.After(first, "show window_pause_settings_group");
+        Assert.Contains("window_pause_button_settings_music_off", pauseGroup);
+        Assert.DoesNotContain("window_pause_button_settings_music_on", pauseGroup.Split("> show audio_controller")[0]);
+        Assert.Contains("clip audio/mus/audTheme", PlayerSession.After(first, "show audio_controller"));
+        Assert.Contains("muted playing", PlayerSession.After(first, "show audio_controller").Split("\n")[3]);
+        Assert.Contains("[WindowPauseHide]", PlayerSession.After(first, "click window_pause_icon"));
+        string losingGroup = PlayerSession.After(first, "show window_losing_settings_group");
+        Assert.Contains("window_losing_button_settings_music_off", losingGroup);
+        Assert.Contains("window_losing_button_settings_sound_off", losingGroup);
+        Assert.Contains("window_losing_button_settings_record_on", losingGroup);
+
+        string restored = PlayerSession.After(second, "show interface_button_settings_group").Split("> click interface_button_settings_record")[0];
+        Assert.Contains("interface_button_settings_music_off", restored);
+        Assert.Contains("interface_button_settings_sound_off", restored);
+        Assert.Contains("interface_button_settings_record_on", restored);
+        Assert.Contains("audio/mus/audTheme1 muted playing", second);
+        Assert.Contains("interface_button_settings_record_off", PlayerSession.After(second, "click interface_button_settings_record"));
+        Assert.Contains("\"isMusicOn\":0,\"isSoundfxOn\":0,\"isRecordOn\":0", File.ReadAllText(Path.Combine(data, "persistent", "settings.json")));
+        Assert.DoesNotContain("Exception:", first + second);
+    }
+
+    [Fact]
+    public void DailyQuestIsChosenShownFromTheHudAndPaidWhenABurstFindsItDone()
+    {
+        string data = PlayerSession.NewFolder();
+        string output = Run(data, Guest + "show; " + FirstLevel + "frames 10; click interface_button_daily; frames 1; event window_daily WindowDayliEventShowEnd; "
+            + "show window_daily; click window_daily_button_ok; event window_daily WindowDayliEventHideEnd; "
+            + "move ball_1 3.5 120; frames 1; hit water_collider ball_1; event ball_1 BallExplosionEventEnd; frames 1; "
+            + "event window_daily WindowDayliEventShowEnd; show; click window_daily_button_ok; event window_daily WindowDayliEventHideEnd; "
+            + "frames 1; show", PlayerSession.LevelData(data));
+
+        Assert.Contains("window_daily_text_body: \"Fly up 120 m\"", PlayerSession.After(output, "show"));
+        Assert.Contains("Text \"Fly up 120 m\"", PlayerSession.After(output, "show window_daily"));
+        Assert.Contains("[WindowDayliEventHideEnd] value = info", output);
+        Assert.Contains("[notification] #1 in 86400 s: game: A new daily quest is waiting for you!", output);
+        Assert.Contains("window_daily_text_body: \"Daily quest done!\"", output);
+        Assert.Contains("[analytics] CustomEventGetCrystal type_get=dailyquest_completed get_count=20", output);
+        Assert.Contains("\"coins\":20", Saves(data, "guest"));
+        Assert.Contains("\"currentQuest\":\"\",\"lastCompletedQuest\":\"hight_120\"", Saves(data, "guest"));
+        Assert.DoesNotContain("Exception:", output);
+    }
+
+    [Fact]
+    public void TutorialHintsShowAtTheirEventsCloseOnATapAndAreRemembered()
+    {
+        string data = PlayerSession.NewFolder();
+        string output = Run(data, Guest + FirstLevel.Replace("frames 1; event window_tutorial", "frames 1; show; event window_tutorial") + "show interface_buttons",
+            PlayerSession.LevelData(data));
+
+        Assert.Contains("tutorial_text: \"Tap to start the flight\"", output);
+        Assert.Contains("tutorial_text: \"Tap on the left or right of the ball to move it\"", output);
+        Assert.Contains("tutorial_ball_shell: triggers tutorial_start", output);
+        Assert.Contains("interface_button_pause", PlayerSession.After(output, "show interface_buttons"));
+        Assert.Contains("\"tutorialFields\":[1,1,0,0,0,0,0,0]", Saves(data, "guest"));
+        Assert.Equal("{\"isGlobalTutorial\":1}", File.ReadAllText(Path.Combine(data, "persistent", "global.json")));
+        Assert.DoesNotContain("Exception:", output);
+    }
+
+    [Fact]
+    public void LeagueUpAndRewardsFromTheServerShowTheInfoWindowAndPayCrystals()
+    {
+        string data = PlayerSession.NewFolder();
+        string info = "frames 1; event window_info WindowInfoEventShowEnd; frames 1; event window_rewards_crystal WindowRewardsCrystalEventShowEnd; "
+            + "event window_rewards_crystal WindowRewardsCrystalEventGetEnd; frames 10; show; click window_info_button_ok_center; ";
+        string output = Run(data, "click button_vk; frames 1; event window_waiting WindowWaitingEventShowEnd; "
+            + "event window_waiting WindowWaitingEventHideEnd; frames 10; " + FirstLevel
+            + "server leagueup bronze 2; server rewards wood 1; frames 90; hit water_collider ball_1; event ball_1 BallExplosionEventEnd; "
+            + info + "frames 10; " + info + "event window_info WindowInfoEventHideEnd; frames 1; show", PlayerSession.LevelData(data));
+
+        Assert.Contains("[ServerLeagueUp] prevTopPlace = 2 leagueServer = bronze", output);
+        Assert.Contains("[ServerRewards] topPlace = 1 league = wood", output);
+        Assert.Contains("window_info_text_title: \"New league!\"", output);
+        Assert.Contains("window_info_text_body: \"You have moved up to the league: Bronze\"", output);
+        Assert.Contains("[AddCoinsAfterUpdateLeagues] numRewards = 2", output);
+        Assert.Contains("window_info_text_body: \"You finished the Wood league in place 1!\"", output);
+        Assert.Contains("addedCountCoins = 30 currentCountCoins 20", output);
+        // After the rewards window the queue goes on to the next window.
+        string last = PlayerSession.After(output, "event window_info WindowInfoEventHideEnd");
+        Assert.Contains("window_continue_title: \"Continue?\"", last);
+        Assert.Contains("coins_count: \"50\"", last);
+        Assert.Contains("\"coins\":50", Saves(data, "vk_200001"));
+        Assert.Contains("\"league\":\"bronze\"", Saves(data, "vk_200001"));
+        Assert.DoesNotContain("Exception:", output);
+    }
+}
