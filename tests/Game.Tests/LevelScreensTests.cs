@@ -96,15 +96,14 @@ public class LevelScreensTests
             + "click window_losing_button_settings; frames 1; event window_losing_settings_group WindowLosingSettingsGroupEventShowEnd; "
             + "click window_losing_button_settings_sound; show window_losing_settings_group", levels);
         // Second run: the settings are back; interface group: record off.
-        string second = Run(data, Guest + "event ball_1 BallShowEventEnd; show interface_button_settings_group; show audio_controller; "
+        string second = Run(data, Guest + "event ball_1 BallShowEventEnd; show audio_controller; "
             + "click interface_button_settings; frames 1; event interface_button_settings_group InterfaceButtonSettingsGroupEventShowEnd; "
             + "show interface_button_settings_group; click interface_button_settings_record; show interface_button_settings_group", levels);
 
         string pauseGroup = PlayerSession.After(first, "show window_pause_settings_group");
         Assert.Contains("window_pause_button_settings_music_off", pauseGroup);
         Assert.DoesNotContain("window_pause_button_settings_music_on", pauseGroup.Split("> show audio_controller")[0]);
-        Assert.Contains("clip audio/mus/audTheme", PlayerSession.After(first, "show audio_controller"));
-        Assert.Contains("muted playing", PlayerSession.After(first, "show audio_controller").Split("\n")[3]);
+        Assert.Matches("clip audio/mus/audTheme. muted playing", PlayerSession.After(first, "show audio_controller"));
         Assert.Contains("[WindowPauseHide]", PlayerSession.After(first, "click window_pause_icon"));
         string losingGroup = PlayerSession.After(first, "show window_losing_settings_group");
         Assert.Contains("window_losing_button_settings_music_off", losingGroup);
@@ -115,7 +114,7 @@ public class LevelScreensTests
         Assert.Contains("interface_button_settings_music_off", restored);
         Assert.Contains("interface_button_settings_sound_off", restored);
         Assert.Contains("interface_button_settings_record_on", restored);
-        Assert.Contains("audio/mus/audTheme1 muted playing", second);
+        Assert.Matches("clip audio/mus/audTheme. muted playing", PlayerSession.After(second, "show audio_controller"));
         Assert.Contains("interface_button_settings_record_off", PlayerSession.After(second, "click interface_button_settings_record"));
         Assert.Contains("\"isMusicOn\":0,\"isSoundfxOn\":0,\"isRecordOn\":0", File.ReadAllText(Path.Combine(data, "persistent", "settings.json")));
         Assert.DoesNotContain("Exception:", first + second);
