@@ -375,14 +375,15 @@ public class WindowsEvent : MonoBehaviour {
 		GetComponent<Animator> ().SetTrigger ("static");
 		if (SceneManager.GetActiveScene ().name.Contains ("level")) {
 			// An empty head of the queue means no window follows. windowActive is then restored to
-			// "window_losing" when the losing window is still open underneath.
+			// "window_losing" when the losing window is still open underneath. Otherwise the next
+			// queued window opens.
 			if (globalManager.queueWindowName [0] == string.Empty) {
 				globalManager.windowActive = "empty";
 				globalManager.Lock (false, "default");
 				if (gameInterface.windowLosing.activeSelf) {
 					globalManager.windowActive = "window_losing";	
 				}
-			} else if (globalManager.queueWindowName [0] == "window_losing") {
+			} else {
 				gameInterface.CheckQueueWindows ();
 			}
 		} else if (SceneManager.GetActiveScene ().name.Contains ("leagues")) {
@@ -1033,11 +1034,10 @@ public class WindowsEvent : MonoBehaviour {
 				} else {
 					Debug.Log ("WindowLosingSettingsGroupHide");
 
-					// The else branch runs only when isCloseButtonSettings is already true. It
-					// sets the flag to the same value, switches the group's animator off and on,
-					// then deactivates the group at once with no hide animation, so no hide end
-					// event fires for it.
-					if (!gameController.isCloseButtonSettings) {
+					// A tap closes the group with its hide clip, whose end event releases the
+					// lock. A close forced by restart, continue or resume (isCloseButtonSettings
+					// false) resets the flag and drops the group at once.
+					if (gameController.isCloseButtonSettings) {
 						GetComponent<Animator> ().SetTrigger ("static");
 						windowLosingNullCheck.GetComponent<WindowLosing> ().WindowLosingSettingsGroupHide ();
 					} else {
@@ -1109,7 +1109,7 @@ public class WindowsEvent : MonoBehaviour {
 				} else {
 					Debug.Log ("WindowPauseSettingsGroupHide");
 
-					if (!gameController.isCloseButtonSettings) {
+					if (gameController.isCloseButtonSettings) {
 						GetComponent<Animator> ().SetTrigger ("static");
 						windowPauseNullCheck.GetComponent<WindowPause> ().WindowPauseSettingsGroupHide ();
 					} else {

@@ -105,8 +105,11 @@ namespace Player
         private static void BuildGameInterface(GameObject root, GameController controller, Tutorial tutorial)
         {
             GameObject ui = Make.Obj("game_interface", root);
+            // The windows the queue may open from GameInterface.Start hide themselves in their own
+            // Start, so that runs first, as in the scene's script order.
+            GameObject continueWindow = Make.Window("window_continue", ui, typeof(WindowContinue));
+            GameObject infoWindow = InfoWindow(ui);
             GameInterface gi = ui.AddComponent<GameInterface>();
-            ui.AddComponent<GameXmlParser>();
 
             // Top panel: heights, crystals, the rivals' strip.
             GameObject top = Make.Obj("top_panel_group", ui);
@@ -146,12 +149,12 @@ namespace Player
 
             gi.windowLosing = BuildLosingWindow(ui);
 
-            gi.windowContinue = Make.Window("window_continue", ui, typeof(WindowContinue));
+            gi.windowContinue = continueWindow;
             Make.Label("window_continue_title", gi.windowContinue, "str_window_continue_title");
             Button("window_continue_button_ads", gi.windowContinue);
             Button("window_continue_button_cancel_click", gi.windowContinue);
 
-            gi.windowInfo = InfoWindow(ui);
+            gi.windowInfo = infoWindow;
 
             gi.windowPostmessage = Make.Window("window_postmessage", ui, typeof(WindowPostmessage));
             Button("window_postmessage_button_yes", gi.windowPostmessage);

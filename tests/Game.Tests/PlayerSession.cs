@@ -50,9 +50,10 @@ public static class PlayerSession
     /// <summary>
     /// A small level for every league: a tutorial block, then blocks of types 1 and 2 (pairs of
     /// them, at most six), each type with six variants holding a pipe and a crystal, type 1 also a
-    /// frog and type 2 a wind pipe. Returns the folder for --level-data.
+    /// frog and type 2 a wind pipe; with finish, an end block ("end", six variants of the finish
+    /// body) on top. Returns the folder for --level-data.
     /// </summary>
-    public static string LevelData(string folder, int pairs = 2)
+    public static string LevelData(string folder, int pairs = 2, bool finish = false)
     {
         string levels = Path.Combine(folder, "levels");
         Directory.CreateDirectory(levels);
@@ -67,12 +68,16 @@ public static class PlayerSession
                 blocks["block_" + type + "_" + variant] = "[" + body + "," + Item("pipe", 1, -1.5f, 3f) + "," + Item("coin", 2, 1f, 8f) + "," + extra + "]";
             }
         }
+        for (int variant = 1; finish && variant <= 6; variant++)
+        {
+            blocks["block_end_" + variant] = "[" + Item("body_block_end", 0, 0f, 0f) + "]";
+        }
         string bases = "{" + string.Join(",", blocks.Select(b => "\"" + b.Key + "\":" + b.Value)) + "}";
         File.WriteAllText(Path.Combine(levels, "block_bases.bytes"), DataProtection.Encrypt(bases, LevelKey));
         foreach (string league in new[] { "wood", "bronze", "silver", "gold", "platinum" })
         {
             File.WriteAllText(Path.Combine(levels, "league_" + league + ".bytes"),
-                DataProtection.Encrypt("[\"tutorial_start\"" + string.Concat(Enumerable.Repeat(",\"1\",\"2\"", pairs)) + "]", LevelKey));
+                DataProtection.Encrypt("[\"tutorial_start\"" + string.Concat(Enumerable.Repeat(",\"1\",\"2\"", pairs)) + (finish ? ",\"end\"]" : "]"), LevelKey));
         }
         return levels;
     }
