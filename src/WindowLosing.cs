@@ -73,10 +73,13 @@ public class WindowLosing : MonoBehaviour
         {
             if (globalManager.dataSocial[i].userId == globalManager.GetProfileId())
             {
-                // Stays 0 if the profile id is absent, which leaves the slot layout untouched and
-                // makes the later index myPosition - 1 equal -1.
                 myPosition = i + 1;
             }
+        }
+        // Until the server's table holds the player (just signed in), the list is left as it is.
+        if (myPosition == 0)
+        {
+            return;
         }
 
         // In the top three, the fourth slot hides and three slots are centred.

@@ -192,6 +192,10 @@ public class WindowsEvent : MonoBehaviour {
 		}
 		gameController.isGameActive = true;
 		gameController.isBallBoom = false;
+		// Play begins: the run is recorded while the record setting is on (stopped at the burst).
+		if (globalManager.GetComponent<SettingsSerialization> ().GetIsRecordOn () == 1) {
+			globalManager.GetComponent<EveryplayController> ().EveryplayStartRecording ();
+		}
 
 		// The first ball shown after a continue turns isContinue into isAfterContinue, so the
 		// after-continue state lasts past this respawn.
