@@ -23,6 +23,7 @@ namespace Player
 
         public static void Register()
         {
+            ballSkins.Clear();
             Engine.RegisterPrefab("net_client", () =>
             {
                 GameObject go = new GameObject("net_client");
