@@ -625,6 +625,8 @@ public class WindowsEvent : MonoBehaviour {
 				globalManager.GetComponent<RequestsController> ().ServerAuth ();
 				globalManager.Lock (false, "default");
 				if (SceneManager.GetActiveScene ().name.Contains ("login")) {
+					// As Login.Play does for a guest, the first sign-in starts the server-time requests.
+					globalManager.GetComponent<RequestsController> ().GetServerTime ();
 					globalManager.SetLoadLevel ("level");
 					SceneManager.LoadScene ("loading");
 				} else if (SceneManager.GetActiveScene ().name.Contains ("level")) {

@@ -130,7 +130,8 @@ public class LevelJobsTests
         Assert.Contains("window_losing_player_1/height: \"250m\"", shown);
         Assert.Contains("window_losing_player_4/name_player: \"Dmitry Orlov\"", shown);
         Assert.Contains("window_losing_player_4/position: \"5\"", shown);
-        Assert.Contains("window_losing_bonus_waiting_text: \"Checking the time...\"", shown);
+        // A signed-in player's server time is known too, so the chest is due.
+        Assert.Contains("window_losing_title_text: \"Open the chest\"", shown);
         Assert.Contains("scene leagues", PlayerSession.After(output, "scene"));
     }
 
