@@ -11,14 +11,8 @@ using Xunit;
 /// </summary>
 public class LevelJobsTests
 {
-    // Daily quest window, the ball's show clip and the first-run tutorial, as the clips and a
-    // player would go through them.
-    private const string IntoFlight = "frames 180; event window_daily WindowDayliEventShowEnd; click window_daily_button_ok; "
-        + "event window_daily WindowDayliEventHideEnd; frames 5; event ball_1 BallShowEventEnd; frames 1; "
-        + "event window_tutorial WindowTutorialEventShowEnd; tap; event window_tutorial WindowTutorialEventHideEnd; "
-        + "event tutorial_ball_shell TutorialBallShellEventStartEnd; event window_tutorial WindowTutorialEventShowEnd; tap; "
-        + "event window_tutorial WindowTutorialEventHideEnd";
-    private const string Guest = "click button_play; " + IntoFlight;
+    private const string IntoFlight = PlayerSession.IntoFlight;
+    private const string Guest = PlayerSession.Guest;
     private const string Vk = "click button_vk; frames 2; event window_waiting WindowWaitingEventShowEnd; frames 10; "
         + "event window_waiting WindowWaitingEventHideEnd; frames 20; " + IntoFlight;
     private const string Cancel = "event window_continue WindowContinueEventShowEnd; click window_continue_button_cancel_click; "

@@ -13,6 +13,17 @@ public static class PlayerSession
 {
     public const string LevelKey = "tests-own-key";
 
+    /// <summary>
+    /// From the level's start into flight on a first run: the daily quest window, the ball's show
+    /// clip and the tutorial's two hints, as the clips and a player would go through them.
+    /// </summary>
+    public const string IntoFlight = "frames 180; event window_daily WindowDayliEventShowEnd; click window_daily_button_ok; "
+        + "event window_daily WindowDayliEventHideEnd; frames 5; event ball_1 BallShowEventEnd; frames 1; "
+        + "event window_tutorial WindowTutorialEventShowEnd; tap; event window_tutorial WindowTutorialEventHideEnd; "
+        + "event tutorial_ball_shell TutorialBallShellEventStartEnd; event window_tutorial WindowTutorialEventShowEnd; tap; "
+        + "event window_tutorial WindowTutorialEventHideEnd";
+    public const string Guest = "click button_play; " + IntoFlight;
+
     public static string NewFolder()
     {
         string folder = Path.Combine(Path.GetTempPath(), "game-player-" + Guid.NewGuid().ToString("N"));

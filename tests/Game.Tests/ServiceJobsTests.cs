@@ -14,12 +14,8 @@ using Xunit;
 /// </summary>
 public class ServiceJobsTests
 {
-    private const string IntoFlight = "frames 180; event window_daily WindowDayliEventShowEnd; click window_daily_button_ok; "
-        + "event window_daily WindowDayliEventHideEnd; frames 5; event ball_1 BallShowEventEnd; frames 1; "
-        + "event window_tutorial WindowTutorialEventShowEnd; tap; event window_tutorial WindowTutorialEventHideEnd; "
-        + "event tutorial_ball_shell TutorialBallShellEventStartEnd; event window_tutorial WindowTutorialEventShowEnd; tap; "
-        + "event window_tutorial WindowTutorialEventHideEnd";
-    private const string Guest = "click button_play; " + IntoFlight;
+    private const string IntoFlight = PlayerSession.IntoFlight;
+    private const string Guest = PlayerSession.Guest;
     private const string Waiting = "frames 1; event window_waiting WindowWaitingEventShowEnd; frames 1; event window_waiting WindowWaitingEventHideEnd";
     private const string Vk = "click button_vk; " + Waiting + "; " + IntoFlight;
     // A burst at 36 m, the continue window declined, the losing window shown.
