@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.UI;
@@ -307,13 +306,13 @@ namespace Player
             {
                 return;
             }
-            if (!HasMethod(go, "OnMouseDown"))
+            if (!Engine.HasMethod(go, "OnMouseDown"))
             {
                 Engine.Output(name + " has no OnMouseDown (not clickable)");
                 return;
             }
             // A button shown since the last frame is on screen only after one more frame.
-            if (!Started(go))
+            if (!Engine.HasStarted(go))
             {
                 Engine.RunFrames(1);
             }
@@ -335,34 +334,12 @@ namespace Player
             {
                 return;
             }
-            if (!HasMethod(go, method))
+            if (!Engine.HasMethod(go, method))
             {
                 Engine.Output("No script on " + name + " has " + method);
                 return;
             }
             go.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
-        }
-
-        private static readonly FieldInfo StartedField = typeof(MonoBehaviour).GetField("started", BindingFlags.Instance | BindingFlags.NonPublic);
-
-        private static bool Started(GameObject go)
-        {
-            return StartedField == null || go.GetComponents<MonoBehaviour>().All(mb => !mb.enabled || (bool)StartedField.GetValue(mb));
-        }
-
-        private static bool HasMethod(GameObject go, string method)
-        {
-            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-            {
-                for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-                {
-                    if (t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Any(m => m.Name == method))
-                    {
-                        return true;
-                    }
-                }
-            }
-            return false;
         }
 
         private static void Contact(bool collision, string name, string otherName, string phase)
@@ -386,7 +363,7 @@ namespace Player
                 return;
             }
             string method = (collision ? "OnCollision" : "OnTrigger") + suffix;
-            if (!HasMethod(go, method))
+            if (!Engine.HasMethod(go, method))
             {
                 Engine.Output("No script on " + name + " has " + method);
                 return;
@@ -550,11 +527,9 @@ namespace Player
             {
                 Animator a = (Animator)c;
                 s += " triggers [" + string.Join(", ", a.TriggerHistory) + "]";
-                FieldInfo bools = typeof(Animator).GetField("bools", BindingFlags.Instance | BindingFlags.NonPublic);
-                IDictionary<string, bool> values = bools != null ? bools.GetValue(a) as IDictionary<string, bool> : null;
-                if (values != null && values.Count > 0)
+                if (a.Bools.Count > 0)
                 {
-                    s += " bools [" + string.Join(", ", values.Select(kv => kv.Key + "=" + kv.Value)) + "]";
+                    s += " bools [" + string.Join(", ", a.Bools.Select(kv => kv.Key + "=" + kv.Value)) + "]";
                 }
                 if (a.speed != 1f)
                 {

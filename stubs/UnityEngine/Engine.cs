@@ -283,7 +283,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void OnParentChanged(GameObject go, bool was, bool wasRoot)
+        internal static void OnParentChanged(GameObject go, bool was)
         {
             if (go.transform.parent != null)
             {
@@ -541,15 +541,24 @@ namespace UnityEngine
             }
         }
 
-        internal static object CallByName(MonoBehaviour mb, string methodName, object[] args, bool quiet)
+        /// <summary>Whether a behaviour of go has a method of that name that SendMessage can call.</summary>
+        public static bool HasMethod(GameObject go, string methodName)
+        {
+            return go.GetComponents<MonoBehaviour>().Any(mb => FindMethod(mb.GetType(), methodName) != null);
+        }
+
+        /// <summary>Whether every enabled behaviour of go has had its Start.</summary>
+        public static bool HasStarted(GameObject go)
+        {
+            return go.GetComponents<MonoBehaviour>().All(mb => !mb.enabled || mb.started);
+        }
+
+        internal static object CallByName(MonoBehaviour mb, string methodName, object[] args)
         {
             MethodInfo method = FindMethod(mb.GetType(), methodName);
             if (method == null)
             {
-                if (!quiet)
-                {
-                    Debug.LogError("Trying to call method " + mb.GetType().Name + "." + methodName + " but it does not exist");
-                }
+                Debug.LogError("Trying to call method " + mb.GetType().Name + "." + methodName + " but it does not exist");
                 return null;
             }
             return Invoke(mb, method, args);
@@ -642,7 +651,7 @@ namespace UnityEngine
                 }
                 if (!inv.owner.destroyed)
                 {
-                    CallByName(inv.owner, inv.method, null, false);
+                    CallByName(inv.owner, inv.method, null);
                 }
             }
         }

@@ -62,14 +62,11 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) { return buttonsDown.Contains(button); }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 
         public static Touch[] touches
         {
             get { return buttonsDown.Contains(0) ? new[] { new Touch { fingerId = 0, phase = TouchPhase.Began } } : new Touch[0]; }
         }
-
-        public static int touchCount { get { return touches.Length; } }
     }
 
     /// <summary>One line on the player's output for each message.</summary>
@@ -275,10 +272,11 @@ namespace UnityEngine
         /// <summary>Every trigger set so far, oldest first (read by the player's show command).</summary>
         public IList<string> TriggerHistory { get { return triggers; } }
 
+        /// <summary>The bool parameters set so far (read by the player's show command).</summary>
+        public IDictionary<string, bool> Bools { get { return bools; } }
+
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void ResetTrigger(string name) { }
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
         public void Play(string stateName, int layer, float normalizedTime) { playedState = stateName; }
     }
 
@@ -346,8 +344,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float orthographicSize { get; set; } = 5f;
-
         public static Camera main
         {
             get

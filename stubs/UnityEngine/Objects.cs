@@ -307,12 +307,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            return Engine.StartCoroutine(this, (IEnumerator)Engine.CallByName(this, methodName, null, false));
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this);
+            return Engine.StartCoroutine(this, (IEnumerator)Engine.CallByName(this, methodName, null));
         }
 
         public void Invoke(string methodName, float time)
@@ -419,7 +414,6 @@ namespace UnityEngine
             Quaternion worldRotation = rotation;
             Vector3 worldScale = lossyScale;
             bool was = gameObject.activeInHierarchy;
-            bool wasRoot = parentTransform == null;
 
             if (parentTransform != null)
             {
@@ -438,7 +432,7 @@ namespace UnityEngine
                 Vector3 ps = newParent == null ? Vector3.one : newParent.lossyScale;
                 localScale = new Vector3(ps.x == 0f ? 0f : worldScale.x / ps.x, ps.y == 0f ? 0f : worldScale.y / ps.y, ps.z == 0f ? 0f : worldScale.z / ps.z);
             }
-            Engine.OnParentChanged(gameObject, was, wasRoot);
+            Engine.OnParentChanged(gameObject, was);
         }
 
         public IEnumerator GetEnumerator()
