@@ -13,8 +13,8 @@ namespace Player
 
         private static void BuildLevel()
         {
-            GameController controller;
-            GameObject root = BuildRoot(out controller, true);
+            GameController controller = BuildRoot(true);
+            GameObject root = controller.gameRootObject;
             GameObject gc = controller.gameObject;
             Tutorial tutorial = gc.GetComponent<Tutorial>();
             GlobalManager globalManager = Global;

@@ -14,8 +14,8 @@ namespace Player
 
         private static void BuildLeagues()
         {
-            GameController controller;
-            GameObject root = BuildRoot(out controller, true);
+            GameController controller = BuildRoot(true);
+            GameObject root = controller.gameRootObject;
             GameObject w = Make.Obj("window_leagues", root);
             WindowLeagues leagues = w.AddComponent<WindowLeagues>();
             leagues.windowLeaguesScroll = Make.Obj("window_leagues_scroll", w, false);
@@ -56,8 +56,7 @@ namespace Player
 
         private static void BuildShopskin()
         {
-            GameController controller;
-            GameObject root = BuildRoot(out controller, false);
+            GameObject root = BuildRoot(false).gameRootObject;
             Make.Obj("purchaser").AddComponent<Purchaser>();
             GameObject w = Make.Obj("window_shopskin", root);
             WindowShopSkin shop = w.AddComponent<WindowShopSkin>();
@@ -86,8 +85,7 @@ namespace Player
 
         private static void BuildSettings()
         {
-            GameController controller;
-            GameObject root = BuildRoot(out controller, false);
+            GameObject root = BuildRoot(false).gameRootObject;
             GameObject w = Make.Obj("window_settings", root);
             WindowSettings settings = w.AddComponent<WindowSettings>();
             settings.windowSettingsGroup = Make.Window("window_settings_group", w, null);
@@ -122,8 +120,7 @@ namespace Player
 
         private static void BuildChest()
         {
-            GameController controller;
-            GameObject root = BuildRoot(out controller, false);
+            GameObject root = BuildRoot(false).gameRootObject;
             GameObject w = Make.Obj("window_chest", root);
             WindowChest chest = w.AddComponent<WindowChest>();
             chest.coinsCount = Make.Label("coins_count", w, "0").gameObject;
@@ -149,8 +146,7 @@ namespace Player
 
         private static void BuildBoxskin()
         {
-            GameController controller;
-            GameObject root = BuildRoot(out controller, false);
+            GameObject root = BuildRoot(false).gameRootObject;
             GameObject w = Make.Obj("window_boxskin", root);
             WindowBoxskin box = w.AddComponent<WindowBoxskin>();
             box.coinsCount = Make.Label("coins_count", w, "0").gameObject;

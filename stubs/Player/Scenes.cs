@@ -85,7 +85,7 @@ namespace Player
         /// game_root_object with main_camera, game_controller with the scripts every scene uses, and
         /// the scene's social_controller (its handlers keep the scene's game_controller).
         /// </summary>
-        private static GameObject BuildRoot(out GameController controller, bool tutorial)
+        private static GameController BuildRoot(bool tutorial)
         {
             GameObject social = Make.Obj("social_controller");
             social.AddComponent<FBHandler>();
@@ -98,7 +98,7 @@ namespace Player
             cameraObject.AddComponent<Animator>();
 
             GameObject gc = Make.Obj("game_controller");
-            controller = gc.AddComponent<GameController>();
+            GameController controller = gc.AddComponent<GameController>();
             gc.AddComponent<GameXmlParser>();
             gc.AddComponent<GameSerialization>();
             gc.AddComponent<WaitingTimer>();
@@ -110,7 +110,7 @@ namespace Player
             controller.cameraObject = camera;
             controller.fxExplosionGroup = Make.Obj("fx_explosion_group", root);
             controller.fxExplosionGroup.AddComponent<FxExplosionGroup>().fxGroup = new GameObject[0];
-            return root;
+            return controller;
         }
 
         private static GameObject Button(string name, GameObject parent, string label = null, bool active = true)
@@ -208,8 +208,7 @@ namespace Player
         private static void BuildLogin()
         {
             BuildKeptObjects();
-            GameController controller;
-            GameObject root = BuildRoot(out controller, false);
+            GameObject root = BuildRoot(false).gameRootObject;
 
             GameObject ui = Make.Obj("login_interface", root);
             Login login = ui.AddComponent<Login>();
@@ -226,8 +225,7 @@ namespace Player
 
         private static void BuildLoading()
         {
-            GameController controller;
-            GameObject root = BuildRoot(out controller, false);
+            GameObject root = BuildRoot(false).gameRootObject;
             GameObject group = Make.Obj("loading_scene_group", root);
             Loading loading = group.AddComponent<Loading>();
             loading.loadingSceneGroup = group;
