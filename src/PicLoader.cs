@@ -89,8 +89,8 @@ public class PicLoader : MonoBehaviour
     {
         Log.LogOutCustom("LoadPictureCallbackAfterDataSocial countLoadTex " + countLoadTex + " id_profile " + profileId);
 
-        // Add throws ArgumentException if the same profileId arrives twice.
-        loadBufferEntry.Add(profileId, texture);
+        // A pass started while another is still loading brings the same profileId again.
+        loadBufferEntry[profileId] = texture;
 
         // This is why 1 is added. With 3 downloads, the third callback sees countLoadTex 2, and
         // 2+1 == 3. If nothing needs loading, no callback runs and the top list is not refreshed
