@@ -20,9 +20,7 @@ public class LevelJobsTests
 
     private static string Run(string data, string commands)
     {
-        string output = PlayerSession.Run(data, commands, "--level-data", PlayerSession.LevelData(data, 5), "--level-key", PlayerSession.LevelKey);
-        Assert.DoesNotContain("Exception:", output);
-        return output;
+        return PlayerSession.RunLevels(data, PlayerSession.LevelData(data, 5), commands);
     }
 
     private static string Edges(string output, string command)

@@ -24,7 +24,7 @@ public class LevelScreensTests
 
     private static string Run(string data, string commands, string levels)
     {
-        return PlayerSession.Run(data, commands, "--level-data", levels, "--level-key", PlayerSession.LevelKey);
+        return PlayerSession.RunLevels(data, levels, commands);
     }
 
     private static string Saves(string data, string profile)
@@ -52,7 +52,6 @@ public class LevelScreensTests
         Assert.Contains("best_hight_value: \"0 m\"", PlayerSession.After(output, "scene"));
         string saves = Saves(data, "guest");
         Assert.Contains("\"bestHeight\":0,\"retries\":0,\"league\":\"bronze\",\"lastDoneLeague\":\"wood\",\"skins\":[\"1\",\"wood\"]", saves);
-        Assert.DoesNotContain("Exception:", output);
     }
 
     [Fact]
@@ -77,7 +76,6 @@ public class LevelScreensTests
         Assert.DoesNotContain("kinematic", PlayerSession.After(resumed, "event window_pause WindowPauseEventHideEnd").Split("> key escape")[0]);
         Assert.Contains("[Application] Quit", PlayerSession.After(output, "click window_exit_button_yes"));
         Assert.DoesNotContain("> scene", output);
-        Assert.DoesNotContain("Exception:", output);
     }
 
     [Fact]
@@ -117,7 +115,6 @@ public class LevelScreensTests
         Assert.Matches("clip audio/mus/audTheme. muted playing", PlayerSession.After(second, "show audio_controller"));
         Assert.Contains("interface_button_settings_record_off", PlayerSession.After(second, "click interface_button_settings_record"));
         Assert.Contains("\"isMusicOn\":0,\"isSoundfxOn\":0,\"isRecordOn\":0", File.ReadAllText(Path.Combine(data, "persistent", "settings.json")));
-        Assert.DoesNotContain("Exception:", first + second);
     }
 
     [Fact]
@@ -138,7 +135,6 @@ public class LevelScreensTests
         Assert.Contains("[analytics] CustomEventGetCrystal type_get=dailyquest_completed get_count=20", output);
         Assert.Contains("\"coins\":20", Saves(data, "guest"));
         Assert.Contains("\"currentQuest\":\"\",\"lastCompletedQuest\":\"hight_120\"", Saves(data, "guest"));
-        Assert.DoesNotContain("Exception:", output);
     }
 
     [Fact]
@@ -154,7 +150,6 @@ public class LevelScreensTests
         Assert.Contains("interface_button_pause", PlayerSession.After(output, "show interface_buttons"));
         Assert.Contains("\"tutorialFields\":[1,1,0,0,0,0,0,0]", Saves(data, "guest"));
         Assert.Equal("{\"isGlobalTutorial\":1}", File.ReadAllText(Path.Combine(data, "persistent", "global.json")));
-        Assert.DoesNotContain("Exception:", output);
     }
 
     [Fact]
@@ -181,6 +176,5 @@ public class LevelScreensTests
         Assert.Contains("coins_count: \"50\"", last);
         Assert.Contains("\"coins\":50", Saves(data, "vk_200001"));
         Assert.Contains("\"league\":\"bronze\"", Saves(data, "vk_200001"));
-        Assert.DoesNotContain("Exception:", output);
     }
 }

@@ -23,9 +23,7 @@ public class MenuJobsTests
 
     private static string Run(string data, string commands)
     {
-        string output = PlayerSession.Run(data, commands, "--level-data", PlayerSession.LevelData(data), "--level-key", PlayerSession.LevelKey);
-        Assert.DoesNotContain("Exception:", output);
-        return output;
+        return PlayerSession.RunLevels(data, PlayerSession.LevelData(data), commands);
     }
 
     private static string Saves(string data, string name)

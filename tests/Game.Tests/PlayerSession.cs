@@ -58,6 +58,14 @@ public static class PlayerSession
         }
     }
 
+    /// <summary>Runs with the level files in levels, under the tests' key; the player may log no exception.</summary>
+    public static string RunLevels(string dataFolder, string levels, string commands, params string[] options)
+    {
+        string output = Run(dataFolder, commands, new[] { "--level-data", levels, "--level-key", LevelKey }.Concat(options).ToArray());
+        Xunit.Assert.DoesNotContain("Exception:", output);
+        return output;
+    }
+
     /// <summary>
     /// A small level for every league: a tutorial block, then blocks of types 1 and 2 (pairs of
     /// them, at most six), each type with six variants holding a pipe and a crystal, type 1 also a

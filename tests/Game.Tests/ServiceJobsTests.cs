@@ -28,15 +28,7 @@ public class ServiceJobsTests
 
     private static string Run(string data, string commands, params string[] options)
     {
-        string[] all = new string[options.Length + 4];
-        all[0] = "--level-data";
-        all[1] = PlayerSession.LevelData(data);
-        all[2] = "--level-key";
-        all[3] = PlayerSession.LevelKey;
-        options.CopyTo(all, 4);
-        string output = PlayerSession.Run(data, commands, all);
-        Assert.DoesNotContain("Exception:", output);
-        return output;
+        return PlayerSession.RunLevels(data, PlayerSession.LevelData(data), commands, options);
     }
 
     private static string Post(GameServer.Server server, string batch)

@@ -24,9 +24,7 @@ public class StartJobsTests
     public void PlayAsGuestLogsInThroughLoadingIntoTheRunningLevel()
     {
         string data = PlayerSession.NewFolder();
-        string levels = PlayerSession.LevelData(data);
-        string output = PlayerSession.Run(data, "click button_play; frames 1; scene; frames 180; scene; show",
-            "--level-data", levels, "--level-key", PlayerSession.LevelKey);
+        string output = PlayerSession.RunLevels(data, PlayerSession.LevelData(data), "click button_play; frames 1; scene; frames 180; scene; show");
 
         Assert.Contains("#call ServerAuth guid  globalManager.typeAuth auth_guest", output);
         Assert.Contains("scene loading", PlayerSession.After(output, "frames 1"));
@@ -35,7 +33,6 @@ public class StartJobsTests
         Assert.Contains("hight_value: \"0 m\"", output);
         Assert.Contains("level_metr_text: \"20 m\"", output);
         Assert.True(File.Exists(Path.Combine(data, "persistent", "saves_guest.json")));
-        Assert.DoesNotContain("Exception:", output);
         Assert.DoesNotContain("Error:", output);
     }
 }
