@@ -75,7 +75,8 @@ public class ServiceJobsTests
         {
             server.Start();
             SeedFriend(server);
-            string output = Run(PlayerSession.NewFolder(), Vk + "; " + Burst, "--server", server.Url);
+            // A second of play after the burst lets the best height's upload reach the server.
+            string output = Run(PlayerSession.NewFolder(), Vk + "; " + Burst + "; frames 60", "--server", server.Url);
             Assert.Contains("\"setServerTime\",{\"serverTime\":", output);
             Assert.Contains("#call ServerStartGame typeAuth auth_vk", output);
             Assert.Contains("userId 200002 listPlayers[i].userId user_1", output);
