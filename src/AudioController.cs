@@ -40,6 +40,10 @@ public class AudioController : MonoBehaviour
 
     void Update()
     {
+        if (callbacks.Count == 0)
+        {
+            return;
+        }
         foreach (AudioSource source in new List<AudioSource>(callbacks.Keys))
         {
             if (!source.isPlaying)

@@ -21,12 +21,7 @@ public class SettingsSerialization : MonoBehaviour
 
     private Data data;
 
-    void Awake()
-    {
-        Load();
-    }
-
-    // Loaded on first use too, so GlobalManager's Awake can read it whichever Awake runs first.
+    // Loaded on first use, so GlobalManager's Awake can read it whichever Awake runs first.
     private Data Current
     {
         get

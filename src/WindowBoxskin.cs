@@ -74,7 +74,6 @@ public class WindowBoxskin : MonoBehaviour
         coins -= price;
         globalManager.SetCoinsCount(coins);
         globalManager.AddedSkinToArray(skinId);
-        globalManager.SaveResult(-1);
         coinsCount.GetComponent<Text>().text = coins.ToString();
         gameController.AnalyticsDataUseCrystal("boxskin", price);
 
