@@ -64,12 +64,8 @@ namespace FullSerializer
         }
 
         public bool IsNull { get { return Type == fsDataType.Null; } }
-        public bool IsBool { get { return Type == fsDataType.Boolean; } }
         public bool IsInt64 { get { return Type == fsDataType.Int64; } }
-        public bool IsDouble { get { return Type == fsDataType.Double; } }
         public bool IsString { get { return Type == fsDataType.String; } }
-        public bool IsList { get { return Type == fsDataType.Array; } }
-        public bool IsDictionary { get { return Type == fsDataType.Object; } }
 
         public bool AsBool { get { return (bool)Get(fsDataType.Boolean); } }
         public long AsInt64 { get { return (long)Get(fsDataType.Int64); } }

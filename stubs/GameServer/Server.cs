@@ -41,8 +41,6 @@ namespace GameServer
         private static readonly JsonSerializerOptions Plain = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         private readonly object sync = new object();
-        private readonly string host;
-        private readonly int requestedPort;
         private HttpListener listener;
         private Thread thread;
         private string baseUrl;
@@ -53,12 +51,6 @@ namespace GameServer
         private readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
         private readonly Dictionary<string, List<JsonArray>> outbox = new Dictionary<string, List<JsonArray>>();
         private string lastUserId;
-
-        public Server(string prefixHost = "127.0.0.1", int port = 0)
-        {
-            host = prefixHost;
-            requestedPort = port;
-        }
 
         public string Url
         {
@@ -73,16 +65,11 @@ namespace GameServer
 
         public void Start()
         {
-            int port = requestedPort;
-            if (port == 0)
-            {
-                IPAddress address;
-                var probe = new TcpListener(IPAddress.TryParse(host, out address) ? address : IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            baseUrl = "http://" + host + ":" + port;
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            baseUrl = "http://127.0.0.1:" + port;
             listener = new HttpListener();
             listener.Prefixes.Add(baseUrl + "/");
             listener.Start();
@@ -97,21 +84,6 @@ namespace GameServer
             {
                 listener.Close();
                 listener = null;
-            }
-        }
-
-        public string PictureUrl(string id)
-        {
-            return baseUrl + "/pic/" + Uri.EscapeDataString(id) + ".png";
-        }
-
-        /// <summary>The user id whose player has this social id, or null.</summary>
-        public string FindUserBySocialId(string socialId)
-        {
-            lock (sync)
-            {
-                var player = players.Values.FirstOrDefault(p => p.BotName == null && p.SocialId == socialId);
-                return player == null ? null : player.UserId;
             }
         }
 

@@ -131,7 +131,7 @@ namespace Player
             string rpcUrl = options.ServerUrl;
             if (rpcUrl == null)
             {
-                server = new GameServer.Server("127.0.0.1", 0);
+                server = new GameServer.Server();
                 server.Start();
                 rpcUrl = server.Url;
             }

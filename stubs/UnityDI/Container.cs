@@ -18,14 +18,6 @@ namespace UnityDI
 
         private readonly Dictionary<Type, Registration> registrations = new Dictionary<Type, Registration>();
 
-        /// <summary>
-        /// Resolving asType creates type (a new one each time, or one shared instance).
-        /// </summary>
-        public void RegisterType(Type type, Type asType, bool singleton)
-        {
-            registrations[asType] = new Registration { Type = type, Singleton = singleton };
-        }
-
         public void RegisterInstance<T>(T instance)
         {
             RegisterInstance(typeof(T), instance);
