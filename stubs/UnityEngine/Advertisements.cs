@@ -49,17 +49,13 @@ namespace UnityEngine.Advertisements
 
         public static class Banner
         {
-            public static bool isVisible { get; private set; }
-
             public static void Show(string placementId)
             {
-                isVisible = true;
                 Console.WriteLine("[ads] Banner.Show " + placementId);
             }
 
             public static void Hide()
             {
-                isVisible = false;
                 Console.WriteLine("[ads] Banner.Hide");
             }
         }

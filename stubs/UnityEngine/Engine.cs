@@ -39,7 +39,7 @@ namespace UnityEngine
         private static readonly List<Invocation> invokes = new List<Invocation>();
         private static readonly List<Routine> routines = new List<Routine>();
         private static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
-        private static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
         private static readonly Stopwatch clock = Stopwatch.StartNew();
         private static int buildingAssets;
         private static int suspended;
@@ -56,7 +56,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public float time;
-            public float repeat;
         }
 
         private sealed class Routine
@@ -268,7 +267,7 @@ namespace UnityEngine
 
         internal static void OnActiveChanged(GameObject go, bool was)
         {
-            if (suspended > 0 || go.isAsset)
+            if (suspended > 0)
             {
                 return;
             }
@@ -303,12 +302,28 @@ namespace UnityEngine
             {
                 return;
             }
-            if (mb.enabled && !mb.onEnableCalled)
+            if (mb.enabled)
+            {
+                Enable(mb);
+            }
+            else
+            {
+                Disable(mb);
+            }
+        }
+
+        private static void Enable(MonoBehaviour mb)
+        {
+            if (!mb.onEnableCalled)
             {
                 mb.onEnableCalled = true;
                 Call(mb, "OnEnable", null);
             }
-            else if (!mb.enabled && mb.onEnableCalled)
+        }
+
+        private static void Disable(MonoBehaviour mb)
+        {
+            if (mb.onEnableCalled)
             {
                 mb.onEnableCalled = false;
                 Call(mb, "OnDisable", null);
@@ -322,10 +337,9 @@ namespace UnityEngine
                 mb.awoken = true;
                 Call(mb, "Awake", null);
             }
-            if (mb.enabled && !mb.onEnableCalled && !mb.destroyed && mb.gameObject.activeInHierarchy)
+            if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy)
             {
-                mb.onEnableCalled = true;
-                Call(mb, "OnEnable", null);
+                Enable(mb);
             }
         }
 
@@ -353,11 +367,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
             {
                 StopCoroutines(mb);
-                if (mb.onEnableCalled)
-                {
-                    mb.onEnableCalled = false;
-                    Call(mb, "OnDisable", null);
-                }
+                Disable(mb);
             }
             foreach (Transform child in go.transform)
             {
@@ -380,7 +390,7 @@ namespace UnityEngine
         {
             foreach (KeyValuePair<Object, float> entry in destroyQueue.ToArray())
             {
-                if (entry.Value <= Time.time + 1e-6f)
+                if (Due(entry.Value))
                 {
                     destroyQueue.Remove(entry);
                     if (!entry.Key.destroyed)
@@ -432,11 +442,7 @@ namespace UnityEngine
             {
                 StopCoroutines(mb);
                 invokes.RemoveAll(i => i.owner == mb);
-                if (mb.onEnableCalled)
-                {
-                    mb.onEnableCalled = false;
-                    Call(mb, "OnDisable", null);
-                }
+                Disable(mb);
                 if (mb.awoken)
                 {
                     Call(mb, "OnDestroy", null);
@@ -590,7 +596,7 @@ namespace UnityEngine
         /// <summary>The most derived method of that name, public or not, as Unity finds it.</summary>
         private static MethodInfo FindMethod(Type type, string name)
         {
-            string key = type.FullName + ":" + name;
+            var key = (type, name);
             MethodInfo found;
             if (methodCache.TryGetValue(key, out found))
             {
@@ -623,32 +629,26 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- invoke
 
-        internal static void AddInvoke(MonoBehaviour mb, string method, float delay, float repeat)
+        internal static void AddInvoke(MonoBehaviour mb, string method, float delay)
         {
-            invokes.Add(new Invocation { owner = mb, method = method, time = Time.time + delay, repeat = repeat });
+            invokes.Add(new Invocation { owner = mb, method = method, time = Time.time + delay });
         }
 
-        internal static void CancelInvoke(MonoBehaviour mb, string method)
+        /// <summary>Due at or before the current frame's time.</summary>
+        private static bool Due(float at)
         {
-            invokes.RemoveAll(i => i.owner == mb && (method == null || i.method == method));
+            return at <= Time.time + 1e-6f;
         }
 
         private static void RunInvokes()
         {
             foreach (Invocation inv in invokes.OrderBy(i => i.time).ToArray())
             {
-                if (inv.time > Time.time + 1e-6f || !invokes.Contains(inv))
+                if (!Due(inv.time))
                 {
                     continue;
                 }
-                if (inv.repeat > 0f)
-                {
-                    inv.time += inv.repeat;
-                }
-                else
-                {
-                    invokes.Remove(inv);
-                }
+                invokes.Remove(inv);
                 if (!inv.owner.destroyed)
                 {
                     CallByName(inv.owner, inv.method, null);
@@ -753,7 +753,7 @@ namespace UnityEngine
                 }
                 else if (w is WaitForSeconds)
                 {
-                    ready = Time.time + 1e-6f >= r.resumeAt;
+                    ready = Due(r.resumeAt);
                 }
                 else if (w is Coroutine)
                 {

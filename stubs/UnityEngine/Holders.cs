@@ -42,7 +42,6 @@ namespace UnityEngine
     public struct Touch
     {
         public int fingerId;
-        public Vector2 position;
         public TouchPhase phase;
     }
 
@@ -73,11 +72,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Write(string.Empty, message); }
-        public static void Log(object message, Object context) { Write(string.Empty, message); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
-        public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
-        public static void LogError(object message, Object context) { Write("Error: ", message); }
         public static void LogException(Exception exception) { Engine.LogException(exception, "Debug.LogException"); }
 
         private static void Write(string prefix, object message)
@@ -205,9 +201,6 @@ namespace UnityEngine
 
         public string url { get; private set; }
         public bool isDone { get { return request.IsCompleted; } }
-        public string error { get { return request.IsFaulted ? request.Exception.InnerException.Message : null; } }
-        public byte[] bytes { get { return request.Status == TaskStatus.RanToCompletion ? request.Result : new byte[0]; } }
-        public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
 
         public Texture2D texture
         {
@@ -219,7 +212,6 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; private set; }
     }
@@ -240,11 +232,10 @@ namespace UnityEngine
     {
         public Rect rect { get; private set; }
         public float pixelsPerUnit { get; private set; }
-        public Texture2D texture { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : string.Empty };
+            return new Sprite { rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : string.Empty };
         }
     }
 
@@ -259,7 +250,7 @@ namespace UnityEngine
 
     // ------------------------------------------------------------------ component holders
 
-    /// <summary>Keeps parameters and records triggers and played states; plays no clips.</summary>
+    /// <summary>Keeps parameters and records triggers; plays no clips.</summary>
     public class Animator : Behaviour
     {
         private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
@@ -267,7 +258,6 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
         public bool isInitialized { get { return isActiveAndEnabled; } }
-        public string playedState { get; private set; }
 
         /// <summary>Every trigger set so far, oldest first (read by the player's show command).</summary>
         public IList<string> TriggerHistory { get { return triggers; } }
@@ -277,7 +267,7 @@ namespace UnityEngine
 
         public void SetTrigger(string name) { triggers.Add(name); }
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public void Play(string stateName, int layer, float normalizedTime) { playedState = stateName; }
+        public void Play(string stateName, int layer, float normalizedTime) { }
     }
 
     /// <summary>Plays for the clip's length (or until stopped when looping).</summary>
@@ -288,7 +278,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool mute { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
 
         public bool isPlaying
         {
@@ -305,7 +294,6 @@ namespace UnityEngine
         private bool emitting = true;
 
         public bool isPlaying { get { return playing; } }
-        public bool isEmitting { get { return playing && emitting; } }
         public EmissionModule emission { get { return new EmissionModule(this); } }
 
         public void Play() { playing = true; }
@@ -344,14 +332,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public static Camera main
-        {
-            get
-            {
-                GameObject go = Engine.Find("main_camera");
-                return go != null ? go.GetComponent<Camera>() : null;
-            }
-        }
     }
 
     /// <summary>A body the player moves; forces add to its velocity, nothing integrates them.</summary>

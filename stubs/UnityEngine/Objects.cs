@@ -266,11 +266,8 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName, object value = null) { owner.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -312,22 +309,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            Engine.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.CancelInvoke(this, methodName);
+            Engine.AddInvoke(this, methodName, time);
         }
     }
 
@@ -397,9 +379,13 @@ namespace UnityEngine
 
         public Vector3 InverseTransformPoint(Vector3 world)
         {
-            Vector3 v = Quaternion.Inverse(rotation) * (world - position);
-            Vector3 s = lossyScale;
-            return new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
+            return Divide(Quaternion.Inverse(rotation) * (world - position), lossyScale);
+        }
+
+        /// <summary>Each part of a over that of b; a zero in b gives zero.</summary>
+        private static Vector3 Divide(Vector3 a, Vector3 b)
+        {
+            return new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
         }
 
         public void SetParent(Transform newParent)
@@ -429,8 +415,7 @@ namespace UnityEngine
             {
                 position = worldPosition;
                 rotation = worldRotation;
-                Vector3 ps = newParent == null ? Vector3.one : newParent.lossyScale;
-                localScale = new Vector3(ps.x == 0f ? 0f : worldScale.x / ps.x, ps.y == 0f ? 0f : worldScale.y / ps.y, ps.z == 0f ? 0f : worldScale.z / ps.z);
+                localScale = Divide(worldScale, newParent == null ? Vector3.one : newParent.lossyScale);
             }
             Engine.OnParentChanged(gameObject, was);
         }
