@@ -98,54 +98,16 @@ namespace Player
     {
         public static readonly Font Chewy = new Font { name = "chewy" };
 
-        // Every name WindowsControlInput.OnMouseDown branches on.
-        private static readonly HashSet<string> ClickNames = new HashSet<string>
-        {
-            "lock_object", "lock_interface",
-            "interface_button_settings", "interface_button_settings_music", "interface_button_settings_sound",
-            "interface_button_settings_record", "interface_button_settings_everyplay", "interface_button_settings_info",
-            "interface_button_pause", "interface_button_daily",
-            "button_play", "button_fb", "button_vk",
-            "window_pause_icon", "window_pause_button_leagues", "window_pause_button_replay", "window_pause_button_skins",
-            "window_pause_button_settings", "window_pause_button_settings_music", "window_pause_button_settings_sound",
-            "window_pause_button_settings_record", "window_pause_button_settings_everyplay", "window_pause_button_settings_info",
-            "window_network_error_button_ok",
-            "window_losing_button_leagues", "window_losing_button_replay", "window_losing_button_restart",
-            "window_losing_button_skins", "window_losing_button_settings",
-            "window_losing_bonus_ads", "window_losing_bonus_chest", "window_losing_bonus_boxskin", "window_losing_bonus_waiting",
-            "window_losing_button_settings_music", "window_losing_button_settings_sound", "window_losing_button_settings_record",
-            "window_losing_button_settings_everyplay", "window_losing_button_settings_info",
-            "window_losing_fb_click", "window_losing_vk_click", "window_losing_share_click",
-            "window_winning_button_ok",
-            "window_settings_button_backward", "window_settings_button_credits", "window_settings_button_support",
-            "window_settings_button_terms", "window_settings_button_policy", "window_settings_button_fb",
-            "window_settings_button_vk", "window_credits_buttons_close", "window_settings_button_guest",
-            "window_chest_button_open", "window_chest_button_getcrystals", "window_chest_button_exit",
-            "window_boxskin_button_backward", "window_boxskin_button_open", "window_boxskin_button_getball", "window_boxskin_button_get",
-            "window_shopskin_button_backward", "window_shopskin_button_buy", "window_shopskin_button_random",
-            "window_shopskin_button_ads_disable",
-            "window_leagues_button_backward",
-            "window_auth_button_close", "window_auth_fb_login_click", "window_auth_vk_login_click",
-            "window_daily_button_ok", "window_rewards_crystal_click",
-            "window_info_button_ok", "window_info_button_cancel", "window_info_button_ok_center",
-            "window_leagueup_button_ok", "window_postmessage_button_yes", "window_postmessage_button_no",
-            "window_exit_button_yes", "window_exit_button_no",
-            "window_continue_button_ads", "window_continue_button_cancel_click",
-            "window_action_button_linking", "window_action_button_change_profile",
-        };
-
-        private static readonly HashSet<string> CheaterNames = new HashSet<string>
-        {
-            "cheater_skip", "cheater_add_crystal_100", "cheater_next_league", "cheater_btn", "cheater_hide",
-        };
-
         public static T Get<T>(GameObject go) where T : Component
         {
             T found = go.GetComponent<T>();
             return found != null ? found : go.AddComponent<T>();
         }
 
-        /// <summary>A new object under parent (a root when parent is null); clickable names get their parts.</summary>
+        /// <summary>
+        /// A new object under parent (a root when parent is null); the place-reward names, which
+        /// WindowsControlInput finds by a part of the name, get the click parts.
+        /// </summary>
         public static GameObject Obj(string name, GameObject parent = null, bool active = true)
         {
             GameObject go = new GameObject(name);
@@ -153,25 +115,32 @@ namespace Player
             {
                 go.transform.SetParent(parent.transform, false);
             }
-            if (ClickNames.Contains(name) || name.StartsWith("window_leagues_rewards_place", StringComparison.Ordinal))
+            if (name.StartsWith("window_leagues_rewards_place", StringComparison.Ordinal))
             {
-                Get<WindowsControlInput>(go);
-                Get<WindowsEvent>(go);
-                Get<Animator>(go);
-                Get<BoxCollider2D>(go);
-                Get<Image>(go);
-            }
-            else if (CheaterNames.Contains(name))
-            {
-                Get<Cheater>(go);
-                Get<BoxCollider2D>(go);
-                Get<Image>(go);
+                ClickParts(go);
             }
             if (!active)
             {
                 go.SetActive(false);
             }
             return go;
+        }
+
+        /// <summary>What a click needs: the script taking it (Cheater for the debug panel's buttons), a collider, an image.</summary>
+        public static void ClickParts(GameObject go)
+        {
+            if (go.name.StartsWith("cheater_", StringComparison.Ordinal))
+            {
+                Get<Cheater>(go);
+            }
+            else
+            {
+                Get<WindowsControlInput>(go);
+                Get<WindowsEvent>(go);
+                Get<Animator>(go);
+            }
+            Get<BoxCollider2D>(go);
+            Get<Image>(go);
         }
 
         public static GameObject Obj(string name, GameObject parent, Vector3 localPosition)
@@ -201,7 +170,7 @@ namespace Player
         /// <summary>A window object: its script, an Animator and WindowsEvent for its animation events.</summary>
         public static GameObject Window(string name, GameObject parent, Type script, bool active = true)
         {
-            GameObject go = Obj(name, parent);
+            GameObject go = Obj(name, parent, active);
             if (script != null)
             {
                 go.AddComponent(script);
@@ -209,10 +178,6 @@ namespace Player
             Get<Animator>(go);
             Get<WindowsEvent>(go);
             Get<Image>(go);
-            if (!active)
-            {
-                go.SetActive(false);
-            }
             return go;
         }
 

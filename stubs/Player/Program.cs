@@ -152,7 +152,7 @@ namespace Player
         }
 
         /// <summary>The shipped network config with the RPC url pointed at the server in use.</summary>
-        private static void RegisterNetworkConfig(string rpcUrl)
+        public static void RegisterNetworkConfig(string rpcUrl)
         {
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", "network_config.json");
             if (!File.Exists(file))
@@ -320,7 +320,7 @@ namespace Player
             int before = animator != null ? animator.TriggerHistory.Count : 0;
             go.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
             // The button's "down" clip raises these two events when it plays.
-            if (animator != null && animator.TriggerHistory.Skip(before).Contains("down") && go != null)
+            if (animator != null && animator.TriggerHistory.Skip(before).Contains("down"))
             {
                 go.SendMessage("ButtonDownAnimEventStart", null, SendMessageOptions.DontRequireReceiver);
                 go.SendMessage("ButtonDownAnimEventEnd", null, SendMessageOptions.DontRequireReceiver);
@@ -368,14 +368,7 @@ namespace Player
                 Engine.Output("No script on " + name + " has " + method);
                 return;
             }
-            if (collision)
-            {
-                go.SendMessage("OnCollision" + suffix, new Collision2D(collider), SendMessageOptions.DontRequireReceiver);
-            }
-            else
-            {
-                go.SendMessage("OnTrigger" + suffix, collider, SendMessageOptions.DontRequireReceiver);
-            }
+            go.SendMessage(method, collision ? new Collision2D(collider) : (object)collider, SendMessageOptions.DontRequireReceiver);
         }
 
         private static void Move(string name, float x, float y)

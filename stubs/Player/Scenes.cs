@@ -116,6 +116,7 @@ namespace Player
         private static GameObject Button(string name, GameObject parent, string label = null, bool active = true)
         {
             GameObject go = Make.Obj(name, parent, active);
+            Make.ClickParts(go);
             if (label != null)
             {
                 Make.Label(name + "_text", go, label);
