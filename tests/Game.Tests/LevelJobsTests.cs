@@ -90,7 +90,7 @@ public class LevelJobsTests
         // Once the server time is known the chest is due: its field opens the chest scene.
         Assert.Contains("window_losing_bonus_chest (", PlayerSession.After(output, "show window_losing_rewards"));
         Assert.Contains("scene chest", PlayerSession.After(output, "scene"));
-        string saves = File.ReadAllText(Path.Combine(data, "persistent", "saves_guest.json"));
+        string saves = PlayerSession.Persistent(data, "saves_guest.json");
         Assert.Contains("\"bestHeight\":126,\"retries\":1", saves);
         Assert.Contains("\"tutorialCountDeath\":1", saves);
     }

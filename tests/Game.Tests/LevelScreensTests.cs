@@ -27,11 +27,6 @@ public class LevelScreensTests
         return PlayerSession.RunLevels(data, levels, commands);
     }
 
-    private static string Saves(string data, string profile)
-    {
-        return File.ReadAllText(Path.Combine(data, "persistent", "saves_" + profile + ".json"));
-    }
-
     [Fact]
     public void FinishShowsTheWinningWindowAndOkMovesToTheNextLeagueWithItsSkin()
     {
@@ -50,7 +45,7 @@ public class LevelScreensTests
         Assert.Contains("board_back_leaf_left: triggers show", winning);
         Assert.Contains("scene level", PlayerSession.After(output, "scene"));
         Assert.Contains("best_hight_value: \"0 m\"", PlayerSession.After(output, "scene"));
-        string saves = Saves(data, "guest");
+        string saves = PlayerSession.Persistent(data, "saves_guest.json");
         Assert.Contains("\"bestHeight\":0,\"retries\":0,\"league\":\"bronze\",\"lastDoneLeague\":\"wood\",\"skins\":[\"1\",\"wood\"]", saves);
     }
 
@@ -114,7 +109,7 @@ public class LevelScreensTests
         Assert.Contains("interface_button_settings_record_on", restored);
         Assert.Matches("clip audio/mus/audTheme. muted playing", PlayerSession.After(second, "show audio_controller"));
         Assert.Contains("interface_button_settings_record_off", PlayerSession.After(second, "click interface_button_settings_record"));
-        Assert.Contains("\"isMusicOn\":0,\"isSoundfxOn\":0,\"isRecordOn\":0", File.ReadAllText(Path.Combine(data, "persistent", "settings.json")));
+        Assert.Contains("\"isMusicOn\":0,\"isSoundfxOn\":0,\"isRecordOn\":0", PlayerSession.Persistent(data, "settings.json"));
     }
 
     [Fact]
@@ -133,8 +128,8 @@ public class LevelScreensTests
         Assert.Contains("[notification] #1 in 86400 s: game: A new daily quest is waiting for you!", output);
         Assert.Contains("window_daily_text_body: \"Daily quest done!\"", output);
         Assert.Contains("[analytics] CustomEventGetCrystal type_get=dailyquest_completed get_count=20", output);
-        Assert.Contains("\"coins\":20", Saves(data, "guest"));
-        Assert.Contains("\"currentQuest\":\"\",\"lastCompletedQuest\":\"hight_120\"", Saves(data, "guest"));
+        Assert.Contains("\"coins\":20", PlayerSession.Persistent(data, "saves_guest.json"));
+        Assert.Contains("\"currentQuest\":\"\",\"lastCompletedQuest\":\"hight_120\"", PlayerSession.Persistent(data, "saves_guest.json"));
     }
 
     [Fact]
@@ -148,8 +143,8 @@ public class LevelScreensTests
         Assert.Contains("tutorial_text: \"Tap on the left or right of the ball to move it\"", output);
         Assert.Contains("tutorial_ball_shell: triggers tutorial_start", output);
         Assert.Contains("interface_button_pause", PlayerSession.After(output, "show interface_buttons"));
-        Assert.Contains("\"tutorialFields\":[1,1,0,0,0,0,0,0]", Saves(data, "guest"));
-        Assert.Equal("{\"isGlobalTutorial\":1}", File.ReadAllText(Path.Combine(data, "persistent", "global.json")));
+        Assert.Contains("\"tutorialFields\":[1,1,0,0,0,0,0,0]", PlayerSession.Persistent(data, "saves_guest.json"));
+        Assert.Equal("{\"isGlobalTutorial\":1}", PlayerSession.Persistent(data, "global.json"));
     }
 
     [Fact]
@@ -174,7 +169,7 @@ public class LevelScreensTests
         string last = PlayerSession.After(output, "event window_info WindowInfoEventHideEnd");
         Assert.Contains("window_continue_title: \"Continue?\"", last);
         Assert.Contains("coins_count: \"50\"", last);
-        Assert.Contains("\"coins\":50", Saves(data, "vk_200001"));
-        Assert.Contains("\"league\":\"bronze\"", Saves(data, "vk_200001"));
+        Assert.Contains("\"coins\":50", PlayerSession.Persistent(data, "saves_vk_200001.json"));
+        Assert.Contains("\"league\":\"bronze\"", PlayerSession.Persistent(data, "saves_vk_200001.json"));
     }
 }

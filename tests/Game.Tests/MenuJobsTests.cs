@@ -26,11 +26,6 @@ public class MenuJobsTests
         return PlayerSession.RunLevels(data, PlayerSession.LevelData(data), commands);
     }
 
-    private static string Saves(string data, string name)
-    {
-        return File.ReadAllText(Path.Combine(data, "persistent", name));
-    }
-
     [Fact]
     public void SkinShopShowsOwnedSkinsTogglesRandomBuysNothingUnpaidAndPlaysAnOwnedBall()
     {
@@ -55,8 +50,8 @@ public class MenuJobsTests
         Assert.Equal(2, Regex.Matches(output, "window_network_error_text_body: \"The purchase did not go through.\"").Count);
         Assert.Contains("scene level", PlayerSession.After(output, "event window_shopskin_scrollcontainer PreviousScreen"));
         Assert.Contains("ball_1 (", PlayerSession.After(output, "show ball_1"));
-        Assert.Contains("\"skins\":[\"1\"],\"currentSkin\":\"1\",\"isRandomSkin\":0", Saves(data, "saves_guest.json"));
-        Assert.Contains("\"isAdsDisable\":0", Saves(data, "settings.json"));
+        Assert.Contains("\"skins\":[\"1\"],\"currentSkin\":\"1\",\"isRandomSkin\":0", PlayerSession.Persistent(data, "saves_guest.json"));
+        Assert.Contains("\"isAdsDisable\":0", PlayerSession.Persistent(data, "settings.json"));
     }
 
     [Fact]
@@ -95,7 +90,7 @@ public class MenuJobsTests
         Assert.Contains("window_chest_message_time: \"0 h 10 min\"", chest);
         Assert.Contains("window_chest_count_crystal: \"100\"", chest);
         Assert.Contains("scene level", PlayerSession.After(output, "scene"));
-        Assert.Contains("\"coins\":100", Saves(data, "saves_guest.json"));
+        Assert.Contains("\"coins\":100", PlayerSession.Persistent(data, "saves_guest.json"));
     }
 
     [Fact]
@@ -113,7 +108,7 @@ public class MenuJobsTests
         Assert.Contains("[analytics] CustomEventUseCrystal type_use=boxskin use_count=100", output);
         Assert.Contains("window_boxskin/coins_count: \"0\"", output);
         Assert.Contains("scene level", PlayerSession.After(output, "scene"));
-        string skin = Regex.Match(Saves(data, "saves_guest.json"), "\"skins\":\\[\"1\",\"(\\w+)\"\\]").Groups[1].Value;
+        string skin = Regex.Match(PlayerSession.Persistent(data, "saves_guest.json"), "\"skins\":\\[\"1\",\"(\\w+)\"\\]").Groups[1].Value;
         Assert.NotEqual(string.Empty, skin);
         Assert.Matches("button_buy_name: \"Play\"\\n.*name_skin_text: \"Ball " + skin + "\"\\n.*skins_count_value: \"2\"", output);
     }
@@ -144,6 +139,6 @@ public class MenuJobsTests
         Assert.True(File.Exists(Path.Combine(data, "persistent", "saves_vk_200001.json")));
         Assert.Contains("[vk] logout 200001", output);
         Assert.Contains("scene level", PlayerSession.After(output, "scene"));
-        Assert.Contains("\"typeSession\":\"guest\"", Saves(data, "settings.json"));
+        Assert.Contains("\"typeSession\":\"guest\"", PlayerSession.Persistent(data, "settings.json"));
     }
 }

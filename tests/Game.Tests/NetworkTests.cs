@@ -42,9 +42,7 @@ public class NetworkTests : IDisposable
 
     private static Parts StartCore(string url)
     {
-        string config = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "network_config.json"))
-            .Replace("http://127.0.0.1:8080/rpc", url);
-        Engine.RegisterAsset("network_config", new TextAsset(config));
+        Player.Session.RegisterNetworkConfig(url);
         Parts parts = new Parts();
         Core.BuildUp(parts);
         return parts;

@@ -58,6 +58,12 @@ public static class PlayerSession
         }
     }
 
+    /// <summary>A file the game wrote in the player's persistent data folder.</summary>
+    public static string Persistent(string dataFolder, string file)
+    {
+        return File.ReadAllText(Path.Combine(dataFolder, "persistent", file));
+    }
+
     /// <summary>Runs with the level files in levels, under the tests' key; the player may log no exception.</summary>
     public static string RunLevels(string dataFolder, string levels, string commands, params string[] options)
     {

@@ -65,7 +65,7 @@ public class ServiceJobsTests
         Assert.Contains("#call ServerAuth guid 200001 globalManager.typeAuth auth_vk", output);
         Assert.Contains("its me 200001", output);
         Assert.Contains("window_losing_player_4/name_player: \"Dmitry Orlov\"", PlayerSession.After(output, "show"));
-        Assert.Contains("\"retries\":1", File.ReadAllText(Path.Combine(data, "persistent", "saves_vk_200001.json")));
+        Assert.Contains("\"retries\":1", PlayerSession.Persistent(data, "saves_vk_200001.json"));
     }
 
     [Fact]
@@ -193,7 +193,7 @@ public class ServiceJobsTests
         Assert.Contains("Text \"100\"", PlayerSession.After(output, "show coins_count"));
         Assert.Contains("Animator triggers [show, hide]", PlayerSession.After(output, "show window_losing"));
         Assert.Contains("scene level", PlayerSession.After(output, "scene"));
-        string saves = File.ReadAllText(Path.Combine(data, "persistent", "saves_guest.json"));
+        string saves = PlayerSession.Persistent(data, "saves_guest.json");
         Assert.Contains("\"coins\":100", saves);
         Assert.Contains("\"league\":\"bronze\"", saves);
     }

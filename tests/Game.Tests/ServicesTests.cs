@@ -50,8 +50,8 @@ public class ServicesTests : IDisposable
         StartEngine();
         Store.AppStore.AnswerPaidForTest(false);
         WindowShopSkin shop = null;
+        Player.Prefabs.Register();
         Engine.RegisterPrefab("net_client", () => new GameObject("net_client"));
-        Engine.RegisterPrefab("main_prefabs/shop/shop_skin", BuildShopSkinPrefab);
         Engine.RegisterScene("shopskin", () => shop = BuildShopskinScene());
         Engine.LoadFirstScene("shopskin");
         Engine.RunFrames(2);
@@ -115,21 +115,6 @@ public class ServicesTests : IDisposable
         shop.windowNetworkError.AddComponent<Animator>();
         shop.windowNetworkError.AddComponent<WindowNetworkError>().windowNetworkErrorTextBody = Label("window_network_error_text_body", shop.windowNetworkError);
         return shop;
-    }
-
-    private static GameObject BuildShopSkinPrefab()
-    {
-        GameObject prefab = new GameObject("shop_skin");
-        ShopSkin skin = prefab.AddComponent<ShopSkin>();
-        skin.ballSkinGroup = Child("ball_skin_group", prefab);
-        skin.ballSkinGroup.AddComponent<Animator>();
-        skin.ballSkinBack = Child("ball_skin_back", skin.ballSkinGroup);
-        skin.ballSkinBack.AddComponent<Image>();
-        skin.ballSkinBackglow = Child("ball_skin_backglow", skin.ballSkinGroup);
-        skin.ballSkinBackglow.AddComponent<Image>();
-        skin.ballSkinOverglow = Child("ball_skin_overglow", skin.ballSkinGroup);
-        skin.ballSkinOverglow.AddComponent<Image>();
-        return prefab;
     }
 
     private static GameObject Child(string name, GameObject parent)
