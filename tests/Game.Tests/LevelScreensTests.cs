@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using Xunit;
 
 /// <summary>
@@ -22,9 +24,9 @@ public class LevelScreensTests
         + "event window_continue WindowContinueEventShowEnd; click window_continue_button_cancel_click; "
         + "event window_continue WindowContinueEventHideEnd; frames 2; event window_losing WindowLosingEventShowEnd; ";
 
-    private static string Run(string data, string commands, string levels)
+    private static string Run(string data, string commands, string levels, params string[] options)
     {
-        return PlayerSession.RunLevels(data, levels, commands);
+        return PlayerSession.RunLevels(data, levels, commands, options);
     }
 
     [Fact]
@@ -53,10 +55,15 @@ public class LevelScreensTests
     public void PauseHoldsTheBallUntilTheCountdownAndTheBackKeyOpensTheExitWindow()
     {
         string data = PlayerSession.NewFolder();
+        // A server that takes the first request and never answers: the client sends nothing more,
+        // so no network line falls between the countdown's lines however slow the machine is.
+        using TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+        silent.Start();
+        string url = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/rpc";
         string output = Run(data, Guest + FirstLevel + "frames 1; key escape; show; show ball_1; click window_exit_button_no; show ball_1; "
             + "click interface_button_pause; frames 1; event window_pause WindowPauseEventShowEnd; show ball_1; "
             + "click window_pause_icon; show; frames 185; event window_pause WindowPauseEventHideEnd; show ball_1; "
-            + "frames 10; key escape; click window_exit_button_yes; scene", PlayerSession.LevelData(data));
+            + "frames 10; key escape; click window_exit_button_yes; scene", PlayerSession.LevelData(data), "--server", url);
 
         Assert.Contains("window_exit_text: \"Leave the game?\"", PlayerSession.After(output, "key escape"));
         Assert.Contains("Rigidbody2D kinematic", PlayerSession.After(output, "show ball_1"));
