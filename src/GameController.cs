@@ -1815,9 +1815,10 @@ public class GameController : MonoBehaviour
         }
     }
 
-    public int GetRewardsLeague(int numRewards)
+    public int GetRewardsLeague(int numRewards, string league = null)
     {
-        string league = globalManager.GetLeague();
+        // The current league unless another is given (a server reward is paid by its own league).
+        league = league ?? globalManager.GetLeague();
         int leagueNumber = globalManager.GetLeagueNumber(league);
         // Reward is (league number + 1) × 10 × (4 − numRewards). For example, league number 0 with
         // numRewards 1 gives 1 × 10 × 3 = 30, and league number 2 with numRewards 3 gives 3 × 10 ×
@@ -2059,6 +2060,7 @@ public class GameController : MonoBehaviour
             isContinue = true;
             gameInterface.isClickRestartButton = false;
             isBallStatic = true;
+            ball.transform.SetParent(GameObject.Find("game_root_object").transform);
             float y = ball.transform.localPosition.y;
             // The ball is never revived below local y −4.
             if (ball.transform.localPosition.y < -4f)

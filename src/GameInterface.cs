@@ -1080,7 +1080,7 @@ public class GameInterface : MonoBehaviour
 				bodyText = bodyText.Replace("<param1>", lng).Replace("<param2>", globalManager.GetBufferServerTopPlace().ToString());
 
 				string num_string = globalManager.GetBufferServerTopPlace().ToString();
-				int rewards_num = gameController.GetRewardsLeague(System.Convert.ToInt16(num_string));
+				int rewards_num = gameController.GetRewardsLeague(System.Convert.ToInt16(num_string), globalManager.GetBufferServerLeague());
 				UnityEngine.Debug.LogWarning("Test numRewards " + num_string + " value " + rewards_num);
 				windowInfo.GetComponent<WindowInfo>().SetOptions(titleText, bodyText, "", "", "server_rewards", "server_rewards", rewards_num);
 				windowInfo.SetActive(true);		

@@ -87,8 +87,8 @@ public class Tutorial : MonoBehaviour {
                 break;
 
             case "touch_normal_pipe":
-                // The ball is frozen while the pipe hint is on screen; nothing in this class
-                // unfreezes it, so releasing it is left to whatever handles the frozen state.
+                // The ball is frozen while the pipe hint is on screen; the hint's close
+                // (WindowsEvent.WindowTutorialEventHideEnd) releases it.
                 gameController.isBallStatic = true;
                 gameController.ball.GetComponent<Rigidbody2D>().isKinematic = true;
                 gameController.ball.GetComponent<Ball>().ballBottomRigidbody.isKinematic = true;

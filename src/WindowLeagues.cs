@@ -73,7 +73,6 @@ public class WindowLeagues : MonoBehaviour
         vkHandler = socialController.GetComponent<VKHandler>();
         
 		globalManager.SetLastWindowScene ("leagues");
-		myId = globalManager.GetProfileId ();
 
 		windowDark.SetActive (false);
 
@@ -156,6 +155,7 @@ public class WindowLeagues : MonoBehaviour
 	/// </summary>
 	public void ProcessTopList () 
 	{
+		myId = globalManager.GetProfileId ();
         //clear
 		List<GameObject> rowsForRemove = new List<GameObject>();
 		// The empty top row stays in place; every other row is moved out.
@@ -402,9 +402,8 @@ public class WindowLeagues : MonoBehaviour
         strB = strB.Replace("<param1>", strLeague).Replace("<param2>", globalManager.GetBufferServerTopPlace().ToString());
 
         string place = globalManager.GetBufferServerTopPlace().ToString();
-        // The buffered place is used as a 1-based index into the three rewards, so only places 1
-        // to 3 are valid here.
-        int reward = rewardsValue[Convert.ToInt16(place) - 1];
+        // The rewarded league's figure for the buffered place, the one that is paid.
+        int reward = gameController.GetRewardsLeague(Convert.ToInt16(place), globalManager.GetBufferServerLeague());
         
         windowInfo.GetComponent<WindowInfo>().SetOptions(strT, strB, string.Empty, string.Empty, "server_rewards", "server_rewards", reward);
         windowInfo.SetActive(true);

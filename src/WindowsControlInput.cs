@@ -48,8 +48,8 @@ public class WindowsControlInput : MonoBehaviour {
 		// lock input
 		globalManager.Lock(true, "default");
 		
-		// The lock is already taken at this point, so it stays set even for lock objects, waiting
-		// slots and names that match no branch. This class never releases it.
+		// The lock is already taken at this point, so it stays set for lock objects and names that
+		// match no branch; the waiting slot releases it.
 		Debug.Log("gameObject.name " + gameObject.name);
 		// Taps on these only log, yet they still take the lock above.
 		if(gameObject.name == "lock_object" || gameObject.name == "lock_interface") {
@@ -230,8 +230,9 @@ public class WindowsControlInput : MonoBehaviour {
 			GetComponent<Animator>().SetTrigger("down");
 		}
 		else if(gameObject.name == "window_losing_bonus_waiting") {
-			// Only logs, but the lock above is still taken.
+			// Only logs, and releases the lock taken above.
 			Debug.Log("[window_losing_bonus_waiting_click] click");
+			globalManager.Lock(false);
 		}
 
 		else if(name == "window_losing_button_settings_music") {

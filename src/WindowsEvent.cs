@@ -145,7 +145,12 @@ public class WindowsEvent : MonoBehaviour {
 	public void WindowTutorialEventHideEnd(){
 		GetComponent<Animator> ().SetTrigger ("static");
 		gameController.GetComponent<Tutorial>().windowTutorial.SetActive(false);
-
+		// A pipe hint froze the ball (Tutorial.TutorialShowFixed): its close releases it.
+		if (gameController.eventsTutorial.current_event.StartsWith ("touch_")) {
+			gameController.isBallStatic = false;
+			gameController.ball.GetComponent<Rigidbody2D> ().isKinematic = false;
+			gameController.ball.GetComponent<Ball> ().ballBottomRigidbody.isKinematic = false;
+		}
 
 		if (gameController.eventsTutorial.current_event == "leagues_open") {
 			gameController.eventsTutorial.is_anim_active = false;
@@ -192,9 +197,14 @@ public class WindowsEvent : MonoBehaviour {
 		}
 		gameController.isGameActive = true;
 		gameController.isBallBoom = false;
-		// Play begins: the run is recorded while the record setting is on (stopped at the burst).
+		// Play begins: the run is recorded while the record setting is on (stopped at the burst);
+		// a recording left paused when the level was left from the pause window is stopped first.
+		EveryplayController everyplay = globalManager.GetComponent<EveryplayController> ();
 		if (globalManager.GetComponent<SettingsSerialization> ().GetIsRecordOn () == 1) {
-			globalManager.GetComponent<EveryplayController> ().EveryplayStartRecording ();
+			if (everyplay.IsEveryplayRecording ()) {
+				everyplay.EveryplayStopRecording ();
+			}
+			everyplay.EveryplayStartRecording ();
 		}
 
 		// The first ball shown after a continue turns isContinue into isAfterContinue, so the

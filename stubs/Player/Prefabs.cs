@@ -253,6 +253,7 @@ namespace Player
         {
             GameObject go = new GameObject("check_tutorial");
             go.AddComponent<BoxCollider2D>().isTrigger = true;
+            go.AddComponent<CheckTutorial>();
             return go;
         }
 

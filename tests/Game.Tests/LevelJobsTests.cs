@@ -80,14 +80,17 @@ public class LevelJobsTests
         string data = PlayerSession.NewFolder();
         string output = Run(data, Guest + "; move water_group 0 120; move ball_1 0 120; frames 2; hit water_collider ball_1; "
             + "event fx_explosion_ball_1 BallExplosionEventEnd; frames 1; show; event window_daily WindowDayliEventShowEnd; click window_daily_button_ok; "
-            + "event window_daily WindowDayliEventHideEnd; frames 2; show window_continue; " + Cancel + "; show window_losing; frames 300; "
+            + "event window_daily WindowDayliEventHideEnd; frames 2; show window_continue; " + Cancel + "; show window_losing; "
+            + "click window_losing_bonus_waiting; frames 300; "
             + "show window_losing_rewards; click window_losing_bonus_chest; frames 30; scene");
 
         Assert.Contains("CustomEventBalloonBurst cause_fail=water league_name=wood height=126", output);
         Assert.Contains("window_daily_text_body: \"Daily quest done!\"", PlayerSession.After(output, "show"));
         Assert.StartsWith("> show window_continue\nwindow_continue (", PlayerSession.After(output, "show window_continue"));
         Assert.StartsWith("> show window_losing\nwindow_losing (", PlayerSession.After(output, "show window_losing"));
-        // Once the server time is known the chest is due: its field opens the chest scene.
+        // A tap on the waiting label (the time is not known yet) leaves the window's buttons live;
+        // once the server time is known the chest is due: its field opens the chest scene.
+        Assert.Contains("[window_losing_bonus_waiting_click] click", output);
         Assert.Contains("window_losing_bonus_chest (", PlayerSession.After(output, "show window_losing_rewards"));
         Assert.Contains("scene chest", PlayerSession.After(output, "scene"));
         string saves = PlayerSession.Persistent(data, "saves_guest.json");
@@ -98,7 +101,7 @@ public class LevelJobsTests
     [Fact]
     public void ContinueByRewardedVideoRevivesTheBallAndLowersTheWater()
     {
-        string output = Run(PlayerSession.NewFolder(), Guest + "; move water_group 0 15; move ball_1 0 10; frames 2; hit water_collider ball_1; "
+        string output = Run(PlayerSession.NewFolder(), Guest + "; move water_group 0 9; move ball_1 0.5 12; frames 2; hit water_collider ball_1; "
             + "event fx_explosion_ball_1 BallExplosionEventEnd; frames 1; event window_continue WindowContinueEventShowEnd; click window_continue_button_ads; "
             + "frames 1; event window_waiting WindowWaitingEventShowEnd; frames 1; event window_waiting WindowWaitingEventHideEnd; frames 70; "
             + "event window_continue WindowContinueEventHideEnd; frames 60; show ball_1; show water_group");
@@ -108,14 +111,17 @@ public class LevelJobsTests
         string ball = PlayerSession.After(output, "show ball_1");
         Assert.Contains("Animator triggers [show, static, show]", ball);
         Assert.Contains("fx_continue (", ball);
-        Assert.Contains("water_group (0, 13, 0)", PlayerSession.After(output, "show water_group"));
+        // On the first life too the ball comes back where it burst, and the water 2 below.
+        Assert.StartsWith("ball_1 (0.5, 12, -3.6)", ball.Substring(ball.IndexOf('\n') + 1));
+        Assert.Contains("water_group (0, 7, 0)", PlayerSession.After(output, "show water_group"));
     }
 
     [Fact]
     public void LosingWindowShowsTheTableAndTheRewardFieldAndOpensTheLeagues()
     {
         string output = Run(PlayerSession.NewFolder(), Vk + "; move water_group 0 10; move ball_1 0 10; frames 2; hit water_collider ball_1; "
-            + "event fx_explosion_ball_1 BallExplosionEventEnd; frames 1; " + Cancel + "; show; click window_losing_button_leagues; frames 30; scene");
+            + "event fx_explosion_ball_1 BallExplosionEventEnd; frames 1; " + Cancel + "; show; server rewards gold 2; frames 60; "
+            + "click window_losing_button_leagues; frames 30; scene; show window_info");
 
         string shown = PlayerSession.After(output, "show");
         Assert.Contains("window_losing_player_1/name_player: \"Alex\"", shown);
@@ -125,6 +131,8 @@ public class LevelJobsTests
         // A signed-in player's server time is known too, so the chest is due.
         Assert.Contains("window_losing_title_text: \"Open the chest\"", shown);
         Assert.Contains("scene leagues", PlayerSession.After(output, "scene"));
+        // A server reward that came meanwhile shows there with the rewarded (gold) league's figure.
+        Assert.Matches("window_info_server_reward_text[^\\n]*\\n *Text \"80\"", PlayerSession.After(output, "show window_info"));
     }
 
     /// <summary>

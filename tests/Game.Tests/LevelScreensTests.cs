@@ -143,14 +143,21 @@ public class LevelScreensTests
     public void TutorialHintsShowAtTheirEventsCloseOnATapAndAreRemembered()
     {
         string data = PlayerSession.NewFolder();
-        string output = Run(data, Guest + FirstLevel.Replace("frames 1; event window_tutorial", "frames 1; show; event window_tutorial") + "show interface_buttons",
-            PlayerSession.LevelData(data));
+        string output = Run(data, Guest + FirstLevel.Replace("frames 1; event window_tutorial", "frames 1; show; event window_tutorial") + "show interface_buttons; "
+            + "trigger collider_culling_top line_edge_block_tutorial_start; frames 1; trigger check_tutorial_0 ball_1; frames 1; show ball_1; "
+            + "event window_tutorial WindowTutorialEventShowEnd; show window_tutorial; tap; event window_tutorial WindowTutorialEventHideEnd; "
+            + "show ball_bottom; trigger check_tutorial_0 ball_1; frames 1; show window_tutorial", PlayerSession.LevelData(data));
 
         Assert.Contains("tutorial_text: \"Tap to start the flight\"", output);
         Assert.Contains("tutorial_text: \"Tap on the left or right of the ball to move it\"", output);
         Assert.Contains("tutorial_ball_shell: triggers tutorial_start", output);
         Assert.Contains("interface_button_pause", PlayerSession.After(output, "show interface_buttons"));
-        Assert.Contains("\"tutorialFields\":[1,1,0,0,0,0,0,0]", PlayerSession.Persistent(data, "saves_guest.json"));
+        // The red pipe hint at check_tutorial_0 holds the ball until it closes, and comes once.
+        Assert.Contains("Rigidbody2D kinematic", PlayerSession.After(output, "show ball_1"));
+        Assert.Contains("Text \"Red pipes burst the ball: keep away from them\"", PlayerSession.After(output, "show window_tutorial"));
+        Assert.Matches("^> show ball_bottom\nball_bottom \\([^)]*\\)\n  Rigidbody2D velocity", PlayerSession.After(output, "show ball_bottom"));
+        Assert.Contains("No active object named window_tutorial", PlayerSession.After(output, "show ball_bottom"));
+        Assert.Contains("\"tutorialFields\":[1,1,0,1,0,0,0,0]", PlayerSession.Persistent(data, "saves_guest.json"));
         Assert.Equal("{\"isGlobalTutorial\":1}", PlayerSession.Persistent(data, "global.json"));
     }
 
@@ -172,6 +179,8 @@ public class LevelScreensTests
         Assert.Contains("[AddCoinsAfterUpdateLeagues] numRewards = 2", output);
         Assert.Contains("window_info_text_body: \"You finished the Wood league in place 1!\"", output);
         Assert.Contains("addedCountCoins = 30 currentCountCoins 20", output);
+        // The window shows what is paid: the rewarded (wood) league's figure, not the current one's.
+        Assert.Contains("window_info_server_reward_text: \"30\"", output);
         // After the rewards window the queue goes on to the next window.
         string last = PlayerSession.After(output, "event window_info WindowInfoEventHideEnd");
         Assert.Contains("window_continue_title: \"Continue?\"", last);

@@ -66,9 +66,11 @@ public class MenuJobsTests
 
         Assert.Contains("scene leagues", output);
         Assert.Contains("window_auth_text: \"Sign in to see your league\"", PlayerSession.After(output, "show"));
+        // The player's own row is marked though the sign-in came after the scene started.
+        string panel = PlayerSession.After(output, "show window_leagues_content_panel");
+        Assert.Matches("\"Dmitry Orlov\"[^>]*icon_frame_me \\(0, 0, 0\\)\\n *Image\\n", panel);
         Assert.Matches("(?s)\"Alex\".*\"250 m\".*\"1\".*\"Maria\".*\"Ivan\".*\"Kate\".*bot_picture_3.*"
-            + "\"Dmitry Orlov\".*\"0 m\".*\"5\".*sprite http://127.0.0.1:\\d+/pic/200001.png",
-            PlayerSession.After(output, "show window_leagues_content_panel"));
+            + "\"Dmitry Orlov\".*\"0 m\".*\"5\".*sprite http://127.0.0.1:\\d+/pic/200001.png", panel);
         string strip = PlayerSession.After(output, "show window_leagues_strip");
         Assert.DoesNotContain("window_leagues_icon_wood", strip.Substring(0, strip.IndexOf("> show window_leagues_current")));
         Assert.Contains("window_leagues_icon_bronze (-38, 0, 0)", strip);

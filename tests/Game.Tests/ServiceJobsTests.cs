@@ -178,10 +178,14 @@ public class ServiceJobsTests
     {
         string output = Run(PlayerSession.NewFolder(), Guest + "; click interface_button_pause; frames 1; "
             + "event window_pause WindowPauseEventShowEnd; click window_pause_icon; frames 200; event window_pause WindowPauseEventHideEnd; "
+            + "click interface_button_pause; frames 1; event window_pause WindowPauseEventShowEnd; click window_pause_button_leagues; frames 40; "
+            + "event window_auth WindowAuthEventShowEnd; click window_leagues_button_backward; frames 60; event ball_1 BallShowEventEnd; frames 1; "
             + Burst + "; click window_losing_button_replay");
         string order = string.Join(",", System.Text.RegularExpressions.Regex.Matches(output, @"\[everyplay\] (StartRecording|PauseRecording|ResumeRecording|StopRecording[^\n]*|PlayLastRecording[^\n]*)")
             .Select(m => m.Groups[1].Value));
-        Assert.Equal("StartRecording,PauseRecording,ResumeRecording,StopRecording -> recording #1 height=36,PlayLastRecording #1", order);
+        // The flight after leaving from the pause window is a recording of its own.
+        Assert.Equal("StartRecording,PauseRecording,ResumeRecording,PauseRecording,StopRecording -> recording #1,"
+            + "StartRecording,StopRecording -> recording #2 height=36,PlayLastRecording #2", order);
     }
 
     [Fact]
