@@ -1,20 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Base of the behaviours that exist once per scene (EveryplayController, FBHandler). Instance is
-/// the one of the current scene.
+/// Base of the behaviours that exist once per scene (EveryplayController, FBHandler).
 /// </summary>
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 {
-    private static T instance;
-
-    public static T Instance
-    {
-        get { return instance; }
-    }
-
-    protected void Awake()
-    {
-        instance = this as T;
-    }
 }

@@ -12,12 +12,12 @@ namespace Discord
     }
 
     /// <summary>
-    /// Name is the key of the field in a DataTable; null means the field's own name.
+    /// Name is the key of the field in a DataTable.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field)]
     public class DataSerializableFieldAttribute : Attribute
     {
-        public DataSerializableFieldAttribute(string name = null)
+        public DataSerializableFieldAttribute(string name)
         {
             Name = name;
         }

@@ -55,8 +55,6 @@ namespace Discord
             return removed;
         }
 
-        public override int Count { get { return m_Items.Count; } }
-
         public override bool Contains(string name)
         {
             return m_Items.Exists(item => item.Key == name);
@@ -101,25 +99,10 @@ namespace Discord
             m_Type = DataType.Array;
         }
 
-        public override Data this[int aIndex]
-        {
-            get { return aIndex >= 0 && aIndex < m_List.Count ? m_List[aIndex] : null; }
-            set { m_List[aIndex] = value; }
-        }
-
         public override void Add(string aKey, Data aItem)
         {
             m_List.Add(aItem);
         }
-
-        public override Data Remove(int aIndex)
-        {
-            Data removed = m_List[aIndex];
-            m_List.RemoveAt(aIndex);
-            return removed;
-        }
-
-        public override int Count { get { return m_List.Count; } }
 
         public override Data Clone()
         {

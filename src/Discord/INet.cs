@@ -9,12 +9,8 @@ namespace Discord
     /// </summary>
     public interface INet
     {
-        object MakeHttpGetRequest(string url, Action<HttpStatusCode, string> resultHandler);
-
         object MakeHttpPostRequest(string url, string postData, Action<HttpStatusCode, string> resultHandler);
 
         bool StopHttpRequest(object handler);
-
-        void SetCookies(string host, string cookies);
     }
 }
