@@ -955,7 +955,6 @@ public class GameInterface : MonoBehaviour
 				string value = globalManager.queueWindowName[0];
 				globalManager.queueWindowName[0] = "window_daily";
 
-				// Each slot is read before it is overwritten, so every queued window moves back one.
 				for (int i = 1; i < 9; i++)
 				{
 					string next = globalManager.queueWindowName[i];
@@ -980,7 +979,6 @@ public class GameInterface : MonoBehaviour
 				string value = globalManager.queueWindowName[0];
 				globalManager.queueWindowName[0] = "window_info_server_rewards";
 
-				// Each slot is read before it is overwritten, so every queued window moves back one.
 				for (int i = 1; i < 9; i++)
 				{
 					string next = globalManager.queueWindowName[i];

@@ -10,7 +10,7 @@ namespace Discord
 
         #region IObjectProvider implementation
 
-        public IRpcClient GetObject(UnityDI.Container container)
+        public IRpcClient GetObject(Container container)
         {
             // Creation runs only once. If MainHttpRpcClient is null, the null result is cached too
             // and returned on every later call.
