@@ -48,7 +48,6 @@ public class WindowBoxskin : MonoBehaviour
 
     /// <summary>
     /// Pays the price and grants a random skin among those not owned (value 0 in the skins list).
-    /// Without enough crystals or a skin left, nothing happens.
     /// </summary>
     public void OpenBox()
     {
@@ -62,11 +61,6 @@ public class WindowBoxskin : MonoBehaviour
             {
                 nextSkins.Add(skin.Key);
             }
-        }
-        if (coins < price || nextSkins.Count == 0)
-        {
-            globalManager.Lock(false);
-            return;
         }
         globalManager.Lock(true);
 
@@ -87,10 +81,7 @@ public class WindowBoxskin : MonoBehaviour
     // Plays the level with the skin from the box.
     public void GetBall()
     {
-        if (skinId != string.Empty)
-        {
-            globalManager.SetCurrentSkin(skinId);
-        }
+        globalManager.SetCurrentSkin(skinId);
         globalManager.SetLoadLevel("level");
         SceneManager.LoadScene("loading");
     }
