@@ -10,12 +10,7 @@ using Xunit;
 /// </summary>
 public class LevelScreensTests
 {
-    // A fresh profile's first level: the daily quest window, then the two tutorial hints.
-    private const string FirstLevel = "event window_daily WindowDayliEventShowEnd; click window_daily_button_ok; "
-        + "event window_daily WindowDayliEventHideEnd; frames 1; event ball_1 BallShowEventEnd; frames 1; "
-        + "event window_tutorial WindowTutorialEventShowEnd; tap; event window_tutorial WindowTutorialEventHideEnd; "
-        + "event tutorial_ball_shell TutorialBallShellEventStartEnd; frames 1; "
-        + "event window_tutorial WindowTutorialEventShowEnd; tap; event window_tutorial WindowTutorialEventHideEnd; ";
+    private const string IntoFlight = PlayerSession.IntoFlight + "; ";
 
     private const string Guest = "click button_play; frames 30; ";
 
@@ -36,7 +31,7 @@ public class LevelScreensTests
         string levels = PlayerSession.LevelData(data, finish: true);
         // The end block's variant is random: the culling is told of each possible edge.
         string culling = string.Concat(Enumerable.Range(1, 6).Select(v => "trigger collider_culling_top line_edge_block_end_" + v + "; "));
-        string output = Run(data, Guest + FirstLevel + "move ball_1 3.5 30; frames 1; " + Burst
+        string output = Run(data, Guest + IntoFlight + "move ball_1 3.5 30; frames 1; " + Burst
             + "click window_losing_button_restart; event window_losing WindowLosingEventHideEnd; frames 70; show; event ball_1 BallShowEventEnd; "
             + culling + "frames 1; trigger finish_zone ball_collider; event board_final_ball BallFlyWinEnd; frames 1; "
             + "event window_winning WindowWinningEventShowEnd; show; click window_winning_button_ok; frames 10; scene; show", levels);
@@ -60,7 +55,7 @@ public class LevelScreensTests
         using TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
         silent.Start();
         string url = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/rpc";
-        string output = Run(data, Guest + FirstLevel + "frames 1; key escape; show; show ball_1; click window_exit_button_no; show ball_1; "
+        string output = Run(data, Guest + IntoFlight + "frames 1; key escape; show; show ball_1; click window_exit_button_no; show ball_1; "
             + "click interface_button_pause; frames 1; event window_pause WindowPauseEventShowEnd; show ball_1; "
             + "click window_pause_icon; show; frames 185; event window_pause WindowPauseEventHideEnd; show ball_1; "
             + "frames 10; key escape; click window_exit_button_yes; scene", PlayerSession.LevelData(data), "--server", url);
@@ -86,7 +81,7 @@ public class LevelScreensTests
         string data = PlayerSession.NewFolder();
         string levels = PlayerSession.LevelData(data);
         // Pause group: music off. The group closes by a tap with its hide clip; the lock is then free.
-        string first = Run(data, Guest + FirstLevel + "click interface_button_pause; frames 1; event window_pause WindowPauseEventShowEnd; "
+        string first = Run(data, Guest + IntoFlight + "click interface_button_pause; frames 1; event window_pause WindowPauseEventShowEnd; "
             + "click window_pause_button_settings; frames 1; event window_pause_settings_group WindowPauseSettingsGroupEventShowEnd; "
             + "click window_pause_button_settings_music; show window_pause_settings_group; show audio_controller; "
             + "click window_pause_button_settings; event window_pause_button_settings ButtonDownAnimEventEnd; "
@@ -123,7 +118,7 @@ public class LevelScreensTests
     public void DailyQuestIsChosenShownFromTheHudAndPaidWhenABurstFindsItDone()
     {
         string data = PlayerSession.NewFolder();
-        string output = Run(data, Guest + "show; " + FirstLevel + "frames 10; click interface_button_daily; frames 1; event window_daily WindowDayliEventShowEnd; "
+        string output = Run(data, Guest + "show; " + IntoFlight + "frames 10; click interface_button_daily; frames 1; event window_daily WindowDayliEventShowEnd; "
             + "show window_daily; click window_daily_button_ok; event window_daily WindowDayliEventHideEnd; "
             + "move ball_1 3.5 120; frames 1; hit water_collider ball_1; event ball_1 BallExplosionEventEnd; frames 1; "
             + "event window_daily WindowDayliEventShowEnd; show; click window_daily_button_ok; event window_daily WindowDayliEventHideEnd; "
@@ -143,7 +138,7 @@ public class LevelScreensTests
     public void TutorialHintsShowAtTheirEventsCloseOnATapAndAreRemembered()
     {
         string data = PlayerSession.NewFolder();
-        string output = Run(data, Guest + FirstLevel.Replace("frames 1; event window_tutorial", "frames 1; show; event window_tutorial") + "show interface_buttons",
+        string output = Run(data, Guest + IntoFlight.Replace("event window_tutorial WindowTutorialEventShowEnd", "show; event window_tutorial WindowTutorialEventShowEnd") + "show interface_buttons",
             PlayerSession.LevelData(data));
 
         Assert.Contains("tutorial_text: \"Tap to start the flight\"", output);
@@ -161,7 +156,7 @@ public class LevelScreensTests
         string info = "frames 1; event window_info WindowInfoEventShowEnd; frames 1; event window_rewards_crystal WindowRewardsCrystalEventShowEnd; "
             + "event window_rewards_crystal WindowRewardsCrystalEventGetEnd; frames 10; show; click window_info_button_ok_center; ";
         string output = Run(data, "click button_vk; frames 1; event window_waiting WindowWaitingEventShowEnd; "
-            + "event window_waiting WindowWaitingEventHideEnd; frames 10; " + FirstLevel
+            + "event window_waiting WindowWaitingEventHideEnd; frames 10; " + IntoFlight
             + "server leagueup bronze 2; server rewards wood 1; frames 90; hit water_collider ball_1; event ball_1 BallExplosionEventEnd; "
             + info + "frames 10; " + info + "event window_info WindowInfoEventHideEnd; frames 1; show", PlayerSession.LevelData(data));
 

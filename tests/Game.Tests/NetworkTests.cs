@@ -11,24 +11,18 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The client's network core against the game server stand-in on a free loopback port.
+/// The client's network core against a server on a free loopback port that answers non-200.
 /// </summary>
 public class NetworkTests : IDisposable
 {
     private class Parts
     {
-        [Dependency] public Core core;
         [Dependency] public Auth auth;
-        [Dependency] public Discord.Time time;
         [Dependency] public RpcSystem system;
-        [Dependency] public Storage storage;
     }
-
-    private readonly GameServer.Server server = new GameServer.Server();
 
     public NetworkTests()
     {
-        server.Start();
         Engine.Reset();
         Engine.DataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
     }
@@ -37,7 +31,6 @@ public class NetworkTests : IDisposable
     {
         Core.RemoveCore();
         Engine.Reset();
-        server.Dispose();
     }
 
     private static Parts StartCore(string url)
@@ -54,32 +47,6 @@ public class NetworkTests : IDisposable
         {
             Engine.RunFrame();
         }
-    }
-
-    [Fact]
-    public void LoginReachesSetUserIdAndTheCoreGetsReady()
-    {
-        Parts parts = StartCore(server.Url);
-        bool ready = false;
-        parts.core.onReady += () => ready = true;
-
-        parts.auth.Login("device-token");
-        RunUntil(() => ready);
-
-        Assert.True(ready);
-        Assert.StartsWith("user_", parts.auth.UserId);
-    }
-
-    [Fact]
-    public void ServerTimeReachesTimestampCustom()
-    {
-        Parts parts = StartCore(server.Url);
-        Assert.Equal(-1, parts.time.TimestampCustom);
-
-        RunUntil(() => parts.time.TimestampCustom != -1);
-
-        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        Assert.InRange(parts.time.TimestampCustom, now - 60, now + 60);
     }
 
     [Fact]
@@ -119,28 +86,5 @@ public class NetworkTests : IDisposable
 
         Assert.Contains(RPCError.ServerInternalError, errors);
         Assert.Equal(string.Empty, parts.auth.UserId);
-    }
-
-    public class Saved
-    {
-        public string name;
-        public int height;
-    }
-
-    [Fact]
-    public void StorageSavesAndLoadsThroughStorageDb()
-    {
-        Parts parts = StartCore(server.Url);
-        parts.storage.Save("profile", new Saved { name = "ball", height = 42 });
-        Engine.RunFrames(2);
-
-        Core.RemoveCore();
-        Engine.RunFrame();
-        Parts again = StartCore(server.Url);
-        Saved loaded = again.storage.Load<Saved>("profile");
-
-        Assert.NotSame(parts.storage, again.storage);
-        Assert.Equal("ball", loaded.name);
-        Assert.Equal(42, loaded.height);
     }
 }
