@@ -17,9 +17,6 @@ namespace UnityEngine
         /// <summary>Game time of one frame, in seconds.</summary>
         public static float FrameTime = 1f / 60f;
 
-        /// <summary>When set, each frame also takes FrameTime of wall time, as on a device.</summary>
-        public static bool Pacing = true;
-
         /// <summary>Folder under which persistentDataPath and temporaryCachePath lie.</summary>
         public static string DataFolder = Path.Combine(Directory.GetCurrentDirectory(), "player-data");
 
@@ -109,15 +106,13 @@ namespace UnityEngine
 
         public static void RunFrame()
         {
-            if (Pacing)
+            // Each frame also takes FrameTime of wall time, as on a device.
+            double now = clock.Elapsed.TotalSeconds;
+            if (nextFrameAt > now)
             {
-                double now = clock.Elapsed.TotalSeconds;
-                if (nextFrameAt > now)
-                {
-                    System.Threading.Thread.Sleep(TimeSpan.FromSeconds(nextFrameAt - now));
-                }
-                nextFrameAt = Math.Max(nextFrameAt, now) + FrameTime;
+                System.Threading.Thread.Sleep(TimeSpan.FromSeconds(nextFrameAt - now));
             }
+            nextFrameAt = Math.Max(nextFrameAt, now) + FrameTime;
 
             Time.frameCount++;
             Time.deltaTime = FrameTime * Time.timeScale;
