@@ -1,5 +1,5 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements): an ad is ready and finishes unless a test
-// says otherwise; the banner keeps a visible flag; one console line per call.
+// says otherwise; one console line per call.
 using System;
 
 namespace UnityEngine.Advertisements
