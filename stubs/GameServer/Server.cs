@@ -315,7 +315,14 @@ namespace GameServer
                 return;
             }
             int height = Int(args["bestHeight"]);
-            int pushes = SetBest(GetPlayer(userId), height);
+            var player = GetPlayer(userId);
+            int old = player.BestHeight;
+            int pushes = SetBest(player, height);
+            // The uploader gets its own changed row back too.
+            if (player.BestHeight > old && player.PlayerCallback != null)
+            {
+                Queue(userId, player.PlayerCallback, Row(player));
+            }
             Console.WriteLine("[server] user.saveData " + userId + " bestHeight " + height + ", " + pushes + " overtaken");
         }
 
@@ -335,17 +342,23 @@ namespace GameServer
             foreach (var other in players.Values.Where(p => p != player && p.BotName == null && p.League == player.League
                 && p.League != null && p.BestHeight >= old && p.BestHeight < height && p.PlayerCallback != null).ToList())
             {
-                Queue(other.UserId, other.PlayerCallback, new JsonObject
-                {
-                    ["userId"] = player.UserId,
-                    ["socialId"] = player.SocialId,
-                    ["bestHeight"] = height,
-                    ["botId"] = "",
-                    ["isFirstRun"] = 0
-                });
+                Queue(other.UserId, other.PlayerCallback, Row(player));
                 count++;
             }
             return count;
+        }
+
+        /// <summary>The player's row as GetPlayer carries it.</summary>
+        private static JsonObject Row(Player player)
+        {
+            return new JsonObject
+            {
+                ["userId"] = player.UserId,
+                ["socialId"] = player.SocialId,
+                ["bestHeight"] = player.BestHeight,
+                ["botId"] = "",
+                ["isFirstRun"] = 0
+            };
         }
 
         private Player GetPlayer(string userId)

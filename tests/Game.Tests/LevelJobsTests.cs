@@ -115,13 +115,15 @@ public class LevelJobsTests
     public void LosingWindowShowsTheTableAndTheRewardFieldAndOpensTheLeagues()
     {
         string output = Run(PlayerSession.NewFolder(), Vk + "; move water_group 0 10; move ball_1 0 10; frames 2; hit water_collider ball_1; "
-            + "event fx_explosion_ball_1 BallExplosionEventEnd; frames 1; " + Cancel + "; show; click window_losing_button_leagues; frames 30; scene");
+            + "event fx_explosion_ball_1 BallExplosionEventEnd; frames 1; " + Cancel + "; frames 60; show; click window_losing_button_leagues; frames 30; scene");
 
         string shown = PlayerSession.After(output, "show");
         Assert.Contains("window_losing_player_1/name_player: \"Alex\"", shown);
         Assert.Contains("window_losing_player_1/height: \"250m\"", shown);
         Assert.Contains("window_losing_player_4/name_player: \"Dmitry Orlov\"", shown);
         Assert.Contains("window_losing_player_4/position: \"5\"", shown);
+        // The uploaded best height comes back from the server as the player's own row.
+        Assert.Contains("window_losing_player_4/height: \"16m\"", shown);
         // A signed-in player's server time is known too, so the chest is due.
         Assert.Contains("window_losing_title_text: \"Open the chest\"", shown);
         Assert.Contains("scene leagues", PlayerSession.After(output, "scene"));
