@@ -187,7 +187,10 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A real HTTP GET; the texture is a placeholder of the photo's usual size.</summary>
+    /// <summary>
+    /// A real HTTP GET; the texture has the size in the PNG header of the bytes that came, or after
+    /// a failed GET it is Unity's 8x8 error texture and error says why.
+    /// </summary>
     public sealed class WWW
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
@@ -196,15 +199,38 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
-            request = client.GetByteArrayAsync(url);
+            request = Get(url);
         }
 
         public string url { get; private set; }
         public bool isDone { get { return request.IsCompleted; } }
+        public string error { get; private set; }
 
         public Texture2D texture
         {
-            get { return new Texture2D(50, 50) { name = url }; }
+            get
+            {
+                byte[] png = request.Result;
+                return png == null ? new Texture2D(8, 8) { name = "error " + url } : new Texture2D(BigEndian(png, 16), BigEndian(png, 20)) { name = url };
+            }
+        }
+
+        private async Task<byte[]> Get(string url)
+        {
+            try
+            {
+                return await client.GetByteArrayAsync(url);
+            }
+            catch (Exception e)
+            {
+                error = e.Message;
+                return null;
+            }
+        }
+
+        private static int BigEndian(byte[] data, int at)
+        {
+            return data[at] << 24 | data[at + 1] << 16 | data[at + 2] << 8 | data[at + 3];
         }
     }
 

@@ -109,12 +109,19 @@ public class ServiceJobsTests
         {
             server.Start();
             SeedFriend(server);
-            string output = Run(PlayerSession.NewFolder(), "click button_vk; " + Waiting + "; frames 150", "--server", server.Url);
+            string commands = "click button_vk; " + Waiting + "; frames 150; show top_panel_range_icons";
+            string output = Run(PlayerSession.NewFolder(), commands, "--server", server.Url);
             string pictures = server.Url.Replace("/rpc", "/pic/");
             Assert.Contains("\"photo_50\":\"" + pictures + "200002.png\"", output);
             Assert.Contains("\"photo_50\":\"" + pictures + "200001.png\"", output);
             Assert.Contains("#LoadPictureCallbackAfterDataSocial countLoadTex 1", output);
             Assert.Contains("[CheckStatusLoadTexture] удачная загрузка текстур", output);
+            Assert.Contains("Image sprite " + pictures + "200002.png", output);
+
+            // The server answers RPC on any path but pictures only under /pic/: here they fail
+            // with 404 and the row gets the error texture.
+            string failed = Run(PlayerSession.NewFolder(), commands, "--server", server.Url.Replace("/rpc", "/x/rpc"));
+            Assert.Contains("Image sprite error " + server.Url.Replace("/rpc", "/x/pic/") + "200002.png", failed);
         }
     }
 
