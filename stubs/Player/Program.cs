@@ -311,6 +311,13 @@ namespace Player
                 Engine.Output(name + " has no OnMouseDown (not clickable)");
                 return;
             }
+            // Unity sends OnMouseDown only to an object with an enabled collider.
+            Collider2D collider = go.GetComponent<Collider2D>();
+            if (collider == null || !collider.enabled)
+            {
+                Engine.Output(name + (collider == null ? " has no Collider2D" : "'s Collider2D is disabled") + " (not clickable)");
+                return;
+            }
             // A button shown since the last frame is on screen only after one more frame.
             if (!Engine.HasStarted(go))
             {

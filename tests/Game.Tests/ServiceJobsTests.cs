@@ -183,12 +183,18 @@ public class ServiceJobsTests
     [Fact]
     public void RecordingRunsDuringPlayPausesWithThePauseWindowStopsAtTheBurstAndReplays()
     {
-        string output = Run(PlayerSession.NewFolder(), Guest + "; click interface_button_pause; frames 1; "
-            + "event window_pause WindowPauseEventShowEnd; click window_pause_icon; frames 200; event window_pause WindowPauseEventHideEnd; "
-            + Burst + "; click window_losing_button_replay");
+        string paused = Guest + "; click interface_button_pause; frames 1; event window_pause WindowPauseEventShowEnd; ";
+        string replay = "click window_pause_icon; frames 200; event window_pause WindowPauseEventHideEnd; " + Burst + "; click window_losing_button_replay";
+        string output = Run(PlayerSession.NewFolder(), paused + replay);
         string order = string.Join(",", System.Text.RegularExpressions.Regex.Matches(output, @"\[everyplay\] (StartRecording|PauseRecording|ResumeRecording|StopRecording[^\n]*|PlayLastRecording[^\n]*)")
             .Select(m => m.Groups[1].Value));
         Assert.Equal("StartRecording,PauseRecording,ResumeRecording,StopRecording -> recording #1 height=36,PlayLastRecording #1", order);
+
+        // Recording switched off in the pause window leaves the replay button's collider off: the tap reaches nothing.
+        string off = Run(PlayerSession.NewFolder(), paused + "click window_pause_button_settings; frames 1; "
+            + "event window_pause_settings_group WindowPauseSettingsGroupEventShowEnd; click window_pause_button_settings_record; " + replay);
+        Assert.Contains("window_losing_button_replay's Collider2D is disabled (not clickable)", off);
+        Assert.DoesNotContain("PlayLastRecording", off);
     }
 
     [Fact]
