@@ -120,7 +120,7 @@ public class LevelJobsTests
     public void LosingWindowShowsTheTableAndTheRewardFieldAndOpensTheLeagues()
     {
         string output = Run(PlayerSession.NewFolder(), Vk + "; move water_group 0 10; move ball_1 0 10; frames 2; hit water_collider ball_1; "
-            + "event fx_explosion_ball_1 BallExplosionEventEnd; frames 1; " + Cancel + "; show; server rewards gold 2; frames 60; "
+            + "event fx_explosion_ball_1 BallExplosionEventEnd; frames 1; " + Cancel + "; frames 60; show; server rewards gold 2; frames 60; "
             + "click window_losing_button_leagues; frames 30; scene; show window_info");
 
         string shown = PlayerSession.After(output, "show");
@@ -128,6 +128,8 @@ public class LevelJobsTests
         Assert.Contains("window_losing_player_1/height: \"250m\"", shown);
         Assert.Contains("window_losing_player_4/name_player: \"Dmitry Orlov\"", shown);
         Assert.Contains("window_losing_player_4/position: \"5\"", shown);
+        // The uploaded best height comes back from the server as the player's own row.
+        Assert.Contains("window_losing_player_4/height: \"16m\"", shown);
         // A signed-in player's server time is known too, so the chest is due.
         Assert.Contains("window_losing_title_text: \"Open the chest\"", shown);
         Assert.Contains("scene leagues", PlayerSession.After(output, "scene"));

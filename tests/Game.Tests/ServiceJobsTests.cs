@@ -109,12 +109,19 @@ public class ServiceJobsTests
         {
             server.Start();
             SeedFriend(server);
-            string output = Run(PlayerSession.NewFolder(), "click button_vk; " + Waiting + "; frames 150", "--server", server.Url);
+            string commands = "click button_vk; " + Waiting + "; frames 150; show top_panel_range_icons";
+            string output = Run(PlayerSession.NewFolder(), commands, "--server", server.Url);
             string pictures = server.Url.Replace("/rpc", "/pic/");
             Assert.Contains("\"photo_50\":\"" + pictures + "200002.png\"", output);
             Assert.Contains("\"photo_50\":\"" + pictures + "200001.png\"", output);
             Assert.Contains("#LoadPictureCallbackAfterDataSocial countLoadTex 1", output);
             Assert.Contains("[CheckStatusLoadTexture] удачная загрузка текстур", output);
+            Assert.Contains("Image sprite " + pictures + "200002.png", output);
+
+            // The server answers RPC on any path but pictures only under /pic/: here they fail
+            // with 404 and the row gets the error texture.
+            string failed = Run(PlayerSession.NewFolder(), commands, "--server", server.Url.Replace("/rpc", "/x/rpc"));
+            Assert.Contains("Image sprite error " + server.Url.Replace("/rpc", "/x/pic/") + "200002.png", failed);
         }
     }
 
@@ -176,8 +183,9 @@ public class ServiceJobsTests
     [Fact]
     public void RecordingRunsDuringPlayPausesWithThePauseWindowStopsAtTheBurstAndReplays()
     {
-        string output = Run(PlayerSession.NewFolder(), Guest + "; click interface_button_pause; frames 1; "
-            + "event window_pause WindowPauseEventShowEnd; click window_pause_icon; frames 200; event window_pause WindowPauseEventHideEnd; "
+        string paused = Guest + "; click interface_button_pause; frames 1; event window_pause WindowPauseEventShowEnd; ";
+        string resume = "click window_pause_icon; frames 200; event window_pause WindowPauseEventHideEnd; ";
+        string output = Run(PlayerSession.NewFolder(), paused + resume
             + "click interface_button_pause; frames 1; event window_pause WindowPauseEventShowEnd; click window_pause_button_leagues; frames 40; "
             + "event window_auth WindowAuthEventShowEnd; click window_leagues_button_backward; frames 60; event ball_1 BallShowEventEnd; frames 1; "
             + Burst + "; click window_losing_button_replay");
@@ -186,6 +194,13 @@ public class ServiceJobsTests
         // The flight after leaving from the pause window is a recording of its own.
         Assert.Equal("StartRecording,PauseRecording,ResumeRecording,PauseRecording,StopRecording -> recording #1,"
             + "StartRecording,StopRecording -> recording #2 height=36,PlayLastRecording #2", order);
+
+        // Recording switched off in the pause window leaves the replay button's collider off: the tap reaches nothing.
+        string off = Run(PlayerSession.NewFolder(), paused + "click window_pause_button_settings; frames 1; "
+            + "event window_pause_settings_group WindowPauseSettingsGroupEventShowEnd; click window_pause_button_settings_record; "
+            + resume + Burst + "; click window_losing_button_replay");
+        Assert.Contains("window_losing_button_replay's Collider2D is disabled (not clickable)", off);
+        Assert.DoesNotContain("PlayLastRecording", off);
     }
 
     [Fact]
