@@ -14,6 +14,7 @@ public class DropGenerate : MonoBehaviour
         {
             gameController = gameControllerObj.GetComponent<GameController>();
         }
+        Invoke("GenerateDrop", Random.Range(2.0f, 4.0f));
     }
 
     void GenerateDrop()

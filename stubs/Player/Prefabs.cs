@@ -261,11 +261,14 @@ namespace Player
         {
             GameObject go = new GameObject("secretroom");
             go.AddComponent<SpriteRenderer>();
-            Make.Obj("board_input_room", go).AddComponent<BoxCollider2D>().isTrigger = true;
+            GameObject input = Make.Obj("board_input_room", go);
+            input.AddComponent<BoxCollider2D>().isTrigger = true;
+            input.AddComponent<SecretRoomBoard>();
             GameObject output = Make.Obj("board_output_room", go);
             BoxCollider2D outputCollider = output.AddComponent<BoxCollider2D>();
             outputCollider.isTrigger = true;
             outputCollider.enabled = false;
+            output.AddComponent<SecretRoomBoard>();
             GameObject move = Make.Obj("board_ball_move_left", go);
             move.AddComponent<Animator>();
             move.AddComponent<WindowsEvent>();

@@ -369,6 +369,13 @@ namespace Player
                 Engine.Output(otherName + " has no Collider2D");
                 return;
             }
+            // Unity reports contacts only between enabled colliders.
+            Collider2D own = go.GetComponent<Collider2D>();
+            if (!collider.enabled || (own != null && !own.enabled))
+            {
+                Engine.Output("A Collider2D of " + name + " or " + otherName + " is disabled (no contact)");
+                return;
+            }
             string method = (collision ? "OnCollision" : "OnTrigger") + suffix;
             if (!Engine.HasMethod(go, method))
             {

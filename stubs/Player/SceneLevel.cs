@@ -32,6 +32,18 @@ namespace Player
             GameObject fishCollider = Make.Obj("fish_collider", fish);
             fishCollider.AddComponent<BoxCollider2D>();
             fishCollider.AddComponent<FishCollider>();
+            // The jumping fish: WaterFish on its collider starts the jump clip, whose end
+            // (FishEventJumpEnd) puts it back.
+            GameObject jumpingFish = Make.Obj("fish", water, new Vector3(2f, 1f, 0f));
+            jumpingFish.AddComponent<Animator>();
+            Fish fishParts = jumpingFish.AddComponent<Fish>();
+            fishParts.fishStatic = Make.Sprite("fish_static", jumpingFish).gameObject;
+            fishParts.fishJump = Make.Obj("fish_jump", jumpingFish, false);
+            fishParts.fishJump.AddComponent<Animator>();
+            fishParts.fishJump.AddComponent<WindowsEvent>();
+            fishParts.fishCollider = Make.Obj("fish_water_collider", jumpingFish);
+            fishParts.fishCollider.AddComponent<BoxCollider2D>().isTrigger = true;
+            fishParts.fishCollider.AddComponent<WaterFish>().fish = jumpingFish;
             Make.Obj("level_metr_group", root);
             GameObject pipeRoot = Make.Obj("board_pipe_group_root", root);
 
@@ -41,9 +53,12 @@ namespace Player
             block.levelMetrPrefabe = (GameObject)Resources.Load(Prefabs.LevelMetr);
             block.boardCrackSprite = (GameObject)Resources.Load(Prefabs.BoardCrack);
             block.boardPipeGroupRoot = pipeRoot;
+            Make.Obj("pipe_drop_generate", root, new Vector3(-3f, 6f, 0f)).AddComponent<DropGenerate>();
 
             GameObject camera = controller.cameraObject.gameObject;
-            Make.Get<Animator>(Make.Obj("camera_target_small", camera));
+            GameObject cameraTarget = Make.Obj("camera_target_small", camera);
+            Make.Get<Animator>(cameraTarget);
+            cameraTarget.AddComponent<WindowsEvent>(); // the secret room camera clips' events
             GameObject cullTop = Make.Obj("collider_culling_top", camera, new Vector3(0f, 12f, 0f));
             Make.Get<BoxCollider2D>(cullTop).isTrigger = true;
             cullTop.AddComponent<OcclusionCulling>();

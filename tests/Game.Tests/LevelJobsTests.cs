@@ -18,6 +18,14 @@ public class LevelJobsTests
     private const string Cancel = "event window_continue WindowContinueEventShowEnd; click window_continue_button_cancel_click; "
         + "event window_continue WindowContinueEventHideEnd; frames 2; event window_losing WindowLosingEventShowEnd";
 
+    // The clips' events of a secret room's way in and out, a fish jump and back, drops for 5 s.
+    private const string SecretRoomFishAndDrops = "trigger board_input_room ball_1; event board_ball_move_left BallBoardEventInputEnd left; "
+        + "event camera_target_small CameraSecretRoomEventShowEnd left; event board_ball_move_left BallBoardEventOutputEnd left; "
+        + "show board_ball_move_left; trigger board_output_room ball_1; event board_ball_move_left BallBoardEventInputGameEnd left; "
+        + "event camera_target_small CameraSecretRoomEventHideEnd left; event board_ball_move_left BallBoardEventOutputGameEnd left; "
+        + "show secretroom_1; trigger fish_water_collider ball_1; event fish_jump FishEventJumpEnd; trigger fish_water_collider ball_1; "
+        + "frames 300; show pipe_drop_generate; move pipe_drop(Clone) -4.8 2; frames 1; hit pipe_drop(Clone) water_collider; show fx_spray(Clone)";
+
     private static string Run(string data, string commands)
     {
         return PlayerSession.RunLevels(data, PlayerSession.LevelData(data, 5), commands);
@@ -60,7 +68,7 @@ public class LevelJobsTests
         string output = Run(PlayerSession.NewFolder(), Vk + "; show top_panel_range_icons; trigger collider_culling_top line_edge_block_tutorial_start; "
             + "trigger collider_culling_top line_edge_block_1_1; trigger collider_culling_top line_edge_block_2_1; frames 1; "
             + "move ball_1 0 4; trigger coin_1 ball_1; frames 40; show coins_count; move ball_1 0 50; trigger board_pipe_wind ball_1 stay; frames 3; "
-            + "show ball_1; move ball_1 0 94.5; frames 3; show main_camera; show");
+            + "show ball_1; move ball_1 0 94.5; frames 3; show main_camera; show; " + SecretRoomFishAndDrops);
 
         Assert.Contains("top_panel_enemy_icon_3 (0, 40, 0)", output);
         Assert.Contains("Text \"1\"", PlayerSession.After(output, "show coins_count"));
@@ -72,6 +80,15 @@ public class LevelJobsTests
         Assert.Contains("window_bonus_game_height: \"Height bonus: 100 m\"", shown);
         Assert.Contains("window_bonus_game_count: \"+ 5\"", shown);
         Assert.Contains("coins_count: \"8\"", shown);
+        // The secret room takes the ball in and lets it out again; the fish jumps each time the
+        // ball enters its water; the dripping pipe drips and the drops splash.
+        Assert.Contains("ball_1 (", PlayerSession.After(output, "show board_ball_move_left"));
+        string room = PlayerSession.After(output, "show secretroom_1");
+        Assert.Contains("Animator triggers [left_input, left_output, left_input_game, left_output_game, left_static]", room);
+        Assert.DoesNotContain("ball_1 (", room.Substring(0, room.IndexOf("\n> ", 2)));
+        Assert.Equal(2, Regex.Matches(output, "fish jump start").Count);
+        Assert.Contains("pipe_drop(Clone) (", PlayerSession.After(output, "show pipe_drop_generate"));
+        Assert.Contains("fx_spray(Clone) (", PlayerSession.After(output, "show fx_spray(Clone)"));
     }
 
     [Fact]

@@ -73,8 +73,8 @@ public static class PlayerSession
     }
 
     /// <summary>
-    /// A small level for every league: a tutorial block (a crystal and the red pipe hint's check
-    /// point), then blocks of types 1 and 2 (pairs of
+    /// A small level for every league: a tutorial block (a crystal, the red pipe hint's check point
+    /// and a secret room), then blocks of types 1 and 2 (pairs of
     /// them, at most six), each type with six variants holding a pipe and a crystal, type 1 also a
     /// frog and type 2 a wind pipe; with finish, an end block ("end", six variants of the finish
     /// body) on top. Returns the folder for --level-data.
@@ -85,7 +85,7 @@ public static class PlayerSession
         Directory.CreateDirectory(levels);
         string body = Item("body_block", 0, 0f, 0f);
         Dictionary<string, string> blocks = new Dictionary<string, string>();
-        blocks["block_tutorial_start"] = "[" + body + "," + Item("coin", 1, 0f, 4f) + "," + Item("check_tutorial", 0, 0f, 12f) + "]";
+        blocks["block_tutorial_start"] = "[" + body + "," + Item("coin", 1, 0f, 4f) + "," + Item("check_tutorial", 0, 0f, 12f) + "," + Item("secretroom", 1, 0f, 16f) + "]";
         foreach (string type in new[] { "1", "2" })
         {
             for (int variant = 1; variant <= 6; variant++)
