@@ -15,7 +15,7 @@ public class CheckTutorial : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        if (name == "check_tutorial_0" && other.name.Contains("ball_") && gameController.isGameActive)
+        if (name == "check_tutorial_0" && other.name == "ball_" + gameController.currentSkinLoad)
         {
             gameController.GetComponent<Tutorial>().CheckTutorialShow("pipe_red");
         }

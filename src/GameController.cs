@@ -1855,8 +1855,8 @@ public class GameController : MonoBehaviour
         UnityEngine.Debug.LogWarning("[AddCoinsAfterGetServerRewards] topPlace = " + topPlace);
         int leagueNumber = globalManager.GetLeagueNumber(league);
         UnityEngine.Debug.LogWarning("[AddCoinsAfterGetServerRewards] currentIndexLeague = " + leagueNumber);
-        // Same formula as GetRewardsLeague, but the league comes from the argument, not the
-        // current league. For example, league number 1 with topPlace 2 gives 2 × 10 × 2 = 40.
+        // Same formula as GetRewardsLeague with the rewarded league. For example, league number 1
+        // with topPlace 2 gives 2 × 10 × 2 = 40.
         int num = (leagueNumber + 1) * 10 * (4 - Convert.ToInt16(topPlace));
         int num2 = globalManager.GetCoinsCount();
         UnityEngine.Debug.LogWarning("[AddCoinsAfterGetServerRewards] addedCountCoins = " + num + " currentCountCoins " + num2);
@@ -2055,12 +2055,12 @@ public class GameController : MonoBehaviour
         // the losing-window crystal bonus.
         if (gameInterface.windowContinue.activeSelf)
         {
+            ball.transform.SetParent(GameObject.Find("game_root_object").transform);
             // Scale 0.4 is set because LoadSkin and the reset zeroed it.
             ball.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
             isContinue = true;
             gameInterface.isClickRestartButton = false;
             isBallStatic = true;
-            ball.transform.SetParent(GameObject.Find("game_root_object").transform);
             float y = ball.transform.localPosition.y;
             // The ball is never revived below local y −4.
             if (ball.transform.localPosition.y < -4f)

@@ -16,7 +16,7 @@ public class SecretRoomBoard : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        if (!other.name.Contains("ball_"))
+        if (other.name != "ball_" + gameController.currentSkinLoad)
         {
             return;
         }

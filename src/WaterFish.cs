@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Starts the fish jump once, the first time a ball enters the trigger.
+/// Starts the fish jump when a ball enters the trigger; the jump's end (FishEventJumpEnd) readies it again.
 /// </summary>
 public class WaterFish : MonoBehaviour {
 
@@ -19,7 +19,7 @@ public class WaterFish : MonoBehaviour {
     }
 
     private void OnTriggerEnter2D(Collider2D collider) {
-        // isStartJump is never reset here, so each fish jumps only once.
+        // isStartJump is reset by WindowsEvent.FishEventJumpEnd, so a fish jumps once at a time.
         if(gameController.isGameActive && collider.name.Contains("ball_") && !isStartJump) {
             Debug.Log("fish jump start");
             isStartJump = true;

@@ -145,6 +145,7 @@ public class WindowsEvent : MonoBehaviour {
 	public void WindowTutorialEventHideEnd(){
 		GetComponent<Animator> ().SetTrigger ("static");
 		gameController.GetComponent<Tutorial>().windowTutorial.SetActive(false);
+
 		// A pipe hint froze the ball (Tutorial.TutorialShowFixed): its close releases it.
 		if (gameController.eventsTutorial.current_event.StartsWith ("touch_")) {
 			gameController.isBallStatic = false;
@@ -199,8 +200,8 @@ public class WindowsEvent : MonoBehaviour {
 		gameController.isBallBoom = false;
 		// Play begins: the run is recorded while the record setting is on (stopped at the burst);
 		// a recording left paused when the level was left from the pause window is stopped first.
-		EveryplayController everyplay = globalManager.GetComponent<EveryplayController> ();
 		if (globalManager.GetComponent<SettingsSerialization> ().GetIsRecordOn () == 1) {
+			EveryplayController everyplay = globalManager.GetComponent<EveryplayController> ();
 			if (everyplay.IsEveryplayRecording ()) {
 				everyplay.EveryplayStopRecording ();
 			}

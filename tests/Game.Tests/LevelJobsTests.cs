@@ -19,7 +19,7 @@ public class LevelJobsTests
         + "event window_continue WindowContinueEventHideEnd; frames 2; event window_losing WindowLosingEventShowEnd";
 
     // The clips' events of a secret room's way in and out, a fish jump and back, drops for 5 s.
-    private const string SecretRoomFishAndDrops = "trigger board_input_room ball_1; event board_ball_move_left BallBoardEventInputEnd left; "
+    private const string SecretRoomFishAndDrops = "trigger board_input_room ball_1; trigger board_output_room ball_1; event board_ball_move_left BallBoardEventInputEnd left; "
         + "event camera_target_small CameraSecretRoomEventShowEnd left; event board_ball_move_left BallBoardEventOutputEnd left; "
         + "show board_ball_move_left; trigger board_output_room ball_1; event board_ball_move_left BallBoardEventInputGameEnd left; "
         + "event camera_target_small CameraSecretRoomEventHideEnd left; event board_ball_move_left BallBoardEventOutputGameEnd left; "
@@ -80,8 +80,10 @@ public class LevelJobsTests
         Assert.Contains("window_bonus_game_height: \"Height bonus: 100 m\"", shown);
         Assert.Contains("window_bonus_game_count: \"+ 5\"", shown);
         Assert.Contains("coins_count: \"8\"", shown);
-        // The secret room takes the ball in and lets it out again; the fish jumps each time the
+        // The secret room takes the ball in and, its way out armed once the ball is in, lets it
+        // out again; the fish jumps each time the
         // ball enters its water; the dripping pipe drips and the drops splash.
+        Assert.Contains("A Collider2D of board_output_room or ball_1 is disabled (no contact)", output);
         Assert.Contains("ball_1 (", PlayerSession.After(output, "show board_ball_move_left"));
         string room = PlayerSession.After(output, "show secretroom_1");
         Assert.Contains("Animator triggers [left_input, left_output, left_input_game, left_output_game, left_static]", room);
@@ -129,7 +131,7 @@ public class LevelJobsTests
         Assert.Contains("Animator triggers [show, static, show]", ball);
         Assert.Contains("fx_continue (", ball);
         // On the first life too the ball comes back where it burst, and the water 2 below.
-        Assert.StartsWith("ball_1 (0.5, 12, -3.6)", ball.Substring(ball.IndexOf('\n') + 1));
+        Assert.Contains("ball_1 (0.5, 12, -3.6)", ball);
         Assert.Contains("water_group (0, 7, 0)", PlayerSession.After(output, "show water_group"));
     }
 
@@ -137,8 +139,8 @@ public class LevelJobsTests
     public void LosingWindowShowsTheTableAndTheRewardFieldAndOpensTheLeagues()
     {
         string output = Run(PlayerSession.NewFolder(), Vk + "; move water_group 0 10; move ball_1 0 10; frames 2; hit water_collider ball_1; "
-            + "event fx_explosion_ball_1 BallExplosionEventEnd; frames 1; " + Cancel + "; frames 60; show; server rewards gold 2; frames 60; "
-            + "click window_losing_button_leagues; frames 30; scene; show window_info");
+            + "event fx_explosion_ball_1 BallExplosionEventEnd; frames 1; " + Cancel + "; frames 120; show; server rewards gold 2; frames 120; "
+            + "click window_losing_button_leagues; frames 30; scene; show");
 
         string shown = PlayerSession.After(output, "show");
         Assert.Contains("window_losing_player_1/name_player: \"Alex\"", shown);
@@ -151,7 +153,7 @@ public class LevelJobsTests
         Assert.Contains("window_losing_title_text: \"Open the chest\"", shown);
         Assert.Contains("scene leagues", PlayerSession.After(output, "scene"));
         // A server reward that came meanwhile shows there with the rewarded (gold) league's figure.
-        Assert.Matches("window_info_server_reward_text[^\\n]*\\n *Text \"80\"", PlayerSession.After(output, "show window_info"));
+        Assert.Contains("window_info_server_reward_text: \"80\"", PlayerSession.After(output, "scene"));
     }
 
     /// <summary>

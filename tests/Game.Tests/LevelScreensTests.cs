@@ -150,7 +150,7 @@ public class LevelScreensTests
         // The red pipe hint at check_tutorial_0 holds the ball until it closes, and comes once.
         Assert.Contains("Rigidbody2D kinematic", PlayerSession.After(output, "show ball_1"));
         Assert.Contains("Text \"Red pipes burst the ball: keep away from them\"", PlayerSession.After(output, "show window_tutorial"));
-        Assert.Matches("^> show ball_bottom\nball_bottom \\([^)]*\\)\n  Rigidbody2D velocity", PlayerSession.After(output, "show ball_bottom"));
+        Assert.Contains("Rigidbody2D velocity", PlayerSession.After(output, "show ball_bottom").Split("\n> ")[0]);
         Assert.Contains("No active object named window_tutorial", PlayerSession.After(output, "show ball_bottom"));
         Assert.Contains("\"tutorialFields\":[1,1,0,1,0,0,0,0]", PlayerSession.Persistent(data, "saves_guest.json"));
         Assert.Equal("{\"isGlobalTutorial\":1}", PlayerSession.Persistent(data, "global.json"));

@@ -68,7 +68,8 @@ public class MenuJobsTests
         Assert.Contains("window_auth_text: \"Sign in to see your league\"", PlayerSession.After(output, "show"));
         // The player's own row is marked though the sign-in came after the scene started.
         string panel = PlayerSession.After(output, "show window_leagues_content_panel");
-        Assert.Matches("\"Dmitry Orlov\"[^>]*icon_frame_me \\(0, 0, 0\\)\\n *Image\\n", panel);
+        // (Network lines, unindented, may fall between a row's indented lines.)
+        Assert.Matches("(?s)\"Dmitry Orlov\".*icon_frame_me \\(0, 0, 0\\)\n(?:\\S[^\n]*\n)* +Image(?:\n\\S[^\n]*)*$", panel.Split("\n> ")[0]);
         Assert.Matches("(?s)\"Alex\".*\"250 m\".*\"1\".*\"Maria\".*\"Ivan\".*\"Kate\".*bot_picture_3.*"
             + "\"Dmitry Orlov\".*\"0 m\".*\"5\".*sprite http://127.0.0.1:\\d+/pic/200001.png", panel);
         string strip = PlayerSession.After(output, "show window_leagues_strip");
