@@ -81,8 +81,8 @@ public class LevelJobsTests
         Assert.Contains("window_bonus_game_count: \"+ 5\"", shown);
         Assert.Contains("coins_count: \"8\"", shown);
         // The secret room takes the ball in and, its way out armed once the ball is in, lets it
-        // out again; the fish jumps each time the
-        // ball enters its water; the dripping pipe drips and the drops splash.
+        // out again; the fish jumps each time the ball enters its water; the dripping pipe drips
+        // and the drops splash.
         Assert.Contains("A Collider2D of board_output_room or ball_1 is disabled (no contact)", output);
         Assert.Contains("ball_1 (", PlayerSession.After(output, "show board_ball_move_left"));
         string room = PlayerSession.After(output, "show secretroom_1");

@@ -183,10 +183,10 @@ public class ServiceJobsTests
     [Fact]
     public void RecordingRunsDuringPlayPausesWithThePauseWindowStopsAtTheBurstAndReplays()
     {
-        string paused = Guest + "; click interface_button_pause; frames 1; event window_pause WindowPauseEventShowEnd; ";
+        string pause = "click interface_button_pause; frames 1; event window_pause WindowPauseEventShowEnd; ";
+        string paused = Guest + "; " + pause;
         string resume = "click window_pause_icon; frames 200; event window_pause WindowPauseEventHideEnd; ";
-        string output = Run(PlayerSession.NewFolder(), paused + resume
-            + "click interface_button_pause; frames 1; event window_pause WindowPauseEventShowEnd; click window_pause_button_leagues; frames 40; "
+        string output = Run(PlayerSession.NewFolder(), paused + resume + pause + "click window_pause_button_leagues; frames 40; "
             + "event window_auth WindowAuthEventShowEnd; click window_leagues_button_backward; frames 60; event ball_1 BallShowEventEnd; frames 1; "
             + Burst + "; click window_losing_button_replay");
         string order = string.Join(",", System.Text.RegularExpressions.Regex.Matches(output, @"\[everyplay\] (StartRecording|PauseRecording|ResumeRecording|StopRecording[^\n]*|PlayLastRecording[^\n]*)")
