@@ -104,7 +104,8 @@ namespace Player
             GameObject go = new GameObject("ball_" + skin);
             go.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
             Ball ball = go.AddComponent<Ball>();
-            go.AddComponent<Rigidbody2D>();
+            // Both bodies wait kinematic for the flight's first tap (Ball).
+            go.AddComponent<Rigidbody2D>().isKinematic = true;
             go.AddComponent<PolygonCollider2D>();
             go.AddComponent<Animator>();
             go.AddComponent<WindowsEvent>();
@@ -112,6 +113,7 @@ namespace Player
             Make.Sprite("ball_sprite", go);
             GameObject bottom = Make.Obj("ball_bottom", go, new Vector3(0f, -1.2f, 0f));
             ball.ballBottomRigidbody = bottom.AddComponent<Rigidbody2D>();
+            ball.ballBottomRigidbody.isKinematic = true;
             bottom.AddComponent<PolygonCollider2D>();
             GameObject collider = Make.Obj("ball_collider", go);
             collider.AddComponent<CircleCollider2D>().isTrigger = true;

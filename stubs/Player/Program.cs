@@ -238,7 +238,14 @@ namespace Player
                         Engine.RunFrames(1);
                         break;
                     case "tap":
-                        Engine.PressMouseButton(0);
+                        if (w.Length > 2)
+                        {
+                            Engine.PressMouseButton(0, new Vector3(Float(w[1]), Float(w[2]), 0f));
+                        }
+                        else
+                        {
+                            Engine.PressMouseButton(0);
+                        }
                         Engine.RunFrames(1);
                         break;
                     case "show":

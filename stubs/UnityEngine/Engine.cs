@@ -87,6 +87,12 @@ namespace UnityEngine
 
         public static void PressMouseButton(int button) { pendingButtons.Add(button); }
 
+        public static void PressMouseButton(int button, Vector3 at)
+        {
+            PressMouseButton(button);
+            Input.mousePosition = at;
+        }
+
         public static void PressKey(KeyCode key) { pendingKeys.Add(key); }
 
         // ---------------------------------------------------------------- frames

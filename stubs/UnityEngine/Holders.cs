@@ -62,6 +62,9 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return buttonsDown.Contains(button); }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 
+        /// <summary>Where the last tap was, on the screen (see Camera.ScreenToWorldPoint).</summary>
+        public static Vector3 mousePosition { get; internal set; }
+
         public static Touch[] touches
         {
             get { return buttonsDown.Contains(0) ? new[] { new Touch { fingerId = 0, phase = TouchPhase.Began } } : new Touch[0]; }
@@ -358,6 +361,8 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
+        /// <summary>The stand-in's screen has its origin at the camera, one unit a world unit.</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 position) { return transform.position + position; }
     }
 
     /// <summary>A body the player moves; forces add to its velocity, nothing integrates them.</summary>
@@ -368,6 +373,11 @@ namespace UnityEngine
 
         public void AddForce(Vector2 force)
         {
+            // As in Unity, a kinematic body takes no force.
+            if (isKinematic)
+            {
+                return;
+            }
             velocity = velocity + force * Time.deltaTime;
         }
     }

@@ -72,7 +72,9 @@ public class LevelJobsTests
 
         Assert.Contains("top_panel_enemy_icon_3 (0, 40, 0)", output);
         Assert.Contains("Text \"1\"", PlayerSession.After(output, "show coins_count"));
-        Assert.Matches(@"ball_1 \(0, 50, -3\.6\)\n.*\n  Rigidbody2D velocity \(0\.01, 0\)", PlayerSession.After(output, "show ball_1"));
+        // The tutorial's tap pushed the ball away from the screen's centre, to (2.11, -4.53); the
+        // wind's push makes x 2.13.
+        Assert.Matches(@"ball_1 \(0, 50, -3\.6\)\n.*\n  Rigidbody2D velocity \(2\.13, -4\.53\)", PlayerSession.After(output, "show ball_1"));
         Assert.Contains("type_get=overtaking get_count=1", output);
         Assert.Contains("main_camera (0, 94.5, 0)", output);
         string shown = PlayerSession.After(output, "show");
@@ -91,6 +93,27 @@ public class LevelJobsTests
         Assert.Equal(2, Regex.Matches(output, "fish jump start").Count);
         Assert.Contains("pipe_drop(Clone) (", PlayerSession.After(output, "show pipe_drop_generate"));
         Assert.Contains("fx_spray(Clone) (", PlayerSession.After(output, "show fx_spray(Clone)"));
+    }
+
+    [Fact]
+    public void TheFirstTapStartsTheFlightAndEachTapPushesTheBallAwayFromIt()
+    {
+        string data = PlayerSession.NewFolder();
+        Run(data, Guest);
+        // A second run: the ball waits at (3.5, -5.5), the camera at (0, 2); a tap's point is taken
+        // from the camera. The wind pipe turns taps off for 0.4 s.
+        string output = Run(data, "click button_play; frames 150; event ball_1 BallShowEventEnd; trigger collider_culling_top line_edge_block_tutorial_start; "
+            + "trigger collider_culling_top line_edge_block_1_1; trigger collider_culling_top line_edge_block_2_1; frames 1; tap -3 -7.5; "
+            + "show interface_buttons; show ball_1; trigger board_pipe_wind ball_1; tap 9 -7.5; show ball_1; frames 30; tap 9 -7.5; tap 9 -7.5; "
+            + "show ball_1; key escape; click window_exit_button_no");
+
+        string buttons = PlayerSession.After(output, "show interface_buttons").Split("\n> ")[0];
+        Assert.Contains("interface_button_pause (", buttons);
+        Assert.DoesNotContain("interface_button_settings", buttons);
+        Assert.Contains("Rigidbody2D velocity (5, 0)", PlayerSession.After(output, "show ball_1").Split("\n> ")[0]);
+        Assert.Contains("Rigidbody2D velocity (5, 0)", PlayerSession.After(output, "tap 9 -7.5").Split("> frames 30")[0]);
+        Assert.Contains("Rigidbody2D velocity (-5, 0)", PlayerSession.After(output, "frames 30"));
+        Assert.Contains("[GamePauseOffEnd]", PlayerSession.After(output, "click window_exit_button_no"));
     }
 
     [Fact]
