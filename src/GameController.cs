@@ -599,6 +599,8 @@ public class GameController : MonoBehaviour
         // example, at y 150 and 0.016 s per frame the step is 2.4 units.
         timeReset = Time.deltaTime * a;
         isBallStatic = true;
+        // The new flight waits for its first tap (a win restarts with no burst to clear this).
+        isStartClick = false;
         // The ball is put back at its spawn point with zero scale before the camera starts moving
         // down.
         LoadSkin();

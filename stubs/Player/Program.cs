@@ -238,14 +238,7 @@ namespace Player
                         Engine.RunFrames(1);
                         break;
                     case "tap":
-                        if (w.Length > 2)
-                        {
-                            Engine.PressMouseButton(0, new Vector3(Float(w[1]), Float(w[2]), 0f));
-                        }
-                        else
-                        {
-                            Engine.PressMouseButton(0);
-                        }
+                        Engine.PressMouseButton(0, w.Length > 2 ? new Vector3(Float(w[1]), Float(w[2]), 0f) : Input.mousePosition);
                         Engine.RunFrames(1);
                         break;
                     case "show":

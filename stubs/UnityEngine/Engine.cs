@@ -85,13 +85,7 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> Roots { get { return roots.ToArray(); } }
 
-        public static void PressMouseButton(int button) { pendingButtons.Add(button); }
-
-        public static void PressMouseButton(int button, Vector3 at)
-        {
-            PressMouseButton(button);
-            Input.mousePosition = at;
-        }
+        public static void PressMouseButton(int button, Vector3 at) { pendingButtons.Add(button); Input.mousePosition = at; }
 
         public static void PressKey(KeyCode key) { pendingKeys.Add(key); }
 

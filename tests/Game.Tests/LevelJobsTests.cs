@@ -74,7 +74,9 @@ public class LevelJobsTests
         Assert.Contains("Text \"1\"", PlayerSession.After(output, "show coins_count"));
         // The tutorial's tap pushed the ball away from the screen's centre, to (2.11, -4.53); the
         // wind's push makes x 2.13.
-        Assert.Matches(@"ball_1 \(0, 50, -3\.6\)\n.*\n  Rigidbody2D velocity \(2\.13, -4\.53\)", PlayerSession.After(output, "show ball_1"));
+        string ball = PlayerSession.After(output, "show ball_1").Split("\n> ")[0];
+        Assert.Contains("ball_1 (0, 50, -3.6)", ball);
+        Assert.Contains("Rigidbody2D velocity (2.13, -4.53)", ball);
         Assert.Contains("type_get=overtaking get_count=1", output);
         Assert.Contains("main_camera (0, 94.5, 0)", output);
         string shown = PlayerSession.After(output, "show");

@@ -19,6 +19,9 @@ public class LevelScreensTests
         + "event window_continue WindowContinueEventShowEnd; click window_continue_button_cancel_click; "
         + "event window_continue WindowContinueEventHideEnd; frames 2; event window_losing WindowLosingEventShowEnd; ";
 
+    // The end block's variant is random: the culling is told of each possible edge.
+    private static readonly string EndCulling = string.Concat(Enumerable.Range(1, 6).Select(v => "trigger collider_culling_top line_edge_block_end_" + v + "; "));
+
     private static string Run(string data, string commands, string levels, params string[] options)
     {
         return PlayerSession.RunLevels(data, levels, commands, options);
@@ -29,11 +32,9 @@ public class LevelScreensTests
     {
         string data = PlayerSession.NewFolder();
         string levels = PlayerSession.LevelData(data, finish: true);
-        // The end block's variant is random: the culling is told of each possible edge.
-        string culling = string.Concat(Enumerable.Range(1, 6).Select(v => "trigger collider_culling_top line_edge_block_end_" + v + "; "));
         string output = Run(data, Guest + IntoFlight + "move ball_1 3.5 30; frames 1; " + Burst
             + "click window_losing_button_restart; event window_losing WindowLosingEventHideEnd; frames 70; show; event ball_1 BallShowEventEnd; "
-            + culling + "frames 1; trigger finish_zone ball_collider; event board_final_ball BallFlyWinEnd; frames 1; "
+            + EndCulling + "frames 1; trigger finish_zone ball_collider; event board_final_ball BallFlyWinEnd; frames 1; "
             + "event window_winning WindowWinningEventShowEnd; show; click window_winning_button_ok; frames 10; scene; show", levels);
 
         Assert.Contains("best_hight_value: \"36 m\"", output);
@@ -44,6 +45,22 @@ public class LevelScreensTests
         Assert.Contains("best_hight_value: \"0 m\"", PlayerSession.After(output, "scene"));
         string saves = PlayerSession.Persistent(data, "saves_guest.json");
         Assert.Contains("\"bestHeight\":0,\"retries\":0,\"league\":\"bronze\",\"lastDoneLeague\":\"wood\",\"skins\":[\"1\",\"wood\"]", saves);
+    }
+
+    [Fact]
+    public void AWinInTheLastLeagueRestartsTheLevelForAFlightThatTheFirstTapStarts()
+    {
+        string data = PlayerSession.NewFolder();
+        string levels = PlayerSession.LevelData(data, finish: true);
+        Run(data, Guest + IntoFlight, levels);
+        string saves = Path.Combine(data, "persistent", "saves_guest.json");
+        File.WriteAllText(saves, File.ReadAllText(saves).Replace("\"league\":\"wood\",\"lastDoneLeague\":\"\"", "\"league\":\"platinum\",\"lastDoneLeague\":\"platinum\""));
+        string output = Run(data, "click button_play; frames 150; event ball_1 BallShowEventEnd; tap; " + EndCulling + "frames 1; trigger finish_zone ball_collider; "
+            + "event board_final_ball BallFlyWinEnd; frames 1; event window_winning WindowWinningEventShowEnd; click window_winning_button_ok; "
+            + "event window_winning WindowWinningEventHideEnd; frames 80; event ball_1 BallShowEventEnd; tap; show interface_buttons", levels);
+
+        Assert.Contains("RestartButtonClick window_winning", output);
+        Assert.Contains("interface_button_pause (", PlayerSession.After(output, "show interface_buttons"));
     }
 
     [Fact]
