@@ -53,8 +53,7 @@ public class LevelScreensTests
         string data = PlayerSession.NewFolder();
         string levels = PlayerSession.LevelData(data, finish: true);
         Run(data, Guest + IntoFlight, levels);
-        string saves = Path.Combine(data, "persistent", "saves_guest.json");
-        File.WriteAllText(saves, File.ReadAllText(saves).Replace("\"league\":\"wood\",\"lastDoneLeague\":\"\"", "\"league\":\"platinum\",\"lastDoneLeague\":\"platinum\""));
+        File.WriteAllText(Path.Combine(data, "persistent", "saves_guest.json"), PlayerSession.Persistent(data, "saves_guest.json").Replace("\"league\":\"wood\",\"lastDoneLeague\":\"\"", "\"league\":\"platinum\",\"lastDoneLeague\":\"platinum\""));
         string output = Run(data, "click button_play; frames 150; event ball_1 BallShowEventEnd; tap; " + EndCulling + "frames 1; trigger finish_zone ball_collider; "
             + "event board_final_ball BallFlyWinEnd; frames 1; event window_winning WindowWinningEventShowEnd; click window_winning_button_ok; "
             + "event window_winning WindowWinningEventHideEnd; frames 80; event ball_1 BallShowEventEnd; tap; show interface_buttons", levels);
