@@ -209,8 +209,8 @@ public class Block : MonoBehaviour
             {
                 int id = Convert.ToInt16(listBlocks[index]);
                 // Ids run from 1 upward and must not exceed lengthTypeBlocks. A type used more
-                // than lengthRandom times runs past the end of its shuffled row.
-                blockVariant[index] = temp[id - 1, shown[id - 1]];
+                // than lengthRandom times starts its shuffled row again.
+                blockVariant[index] = temp[id - 1, shown[id - 1] % globalManager.lengthRandom];
                 shown[id - 1]++;
 
                 allBlockGroup.Add(blockMatrix[index, blockVariant[index] - 1]);
@@ -512,7 +512,7 @@ public class Block : MonoBehaviour
         }
 
         float maxHeightGround = (count - 1) * heightBlock;
-        Quaternion rotate = new Quaternion(0, 0, 0, 0);
+        Quaternion rotate = Quaternion.identity;
 
         Transform levelGroup = GameObject.Find("level_metr_group").transform;
 
@@ -532,7 +532,7 @@ public class Block : MonoBehaviour
 
     private void CreateGlowCrack(GameObject blockObj)
     {
-        Quaternion rotate = new Quaternion(0, 0, 0, 0);
+        Quaternion rotate = Quaternion.identity;
         Vector3 pos = Vector3.zero;
         GameObject temp = Instantiate(boardCrackSprite, pos, rotate) as GameObject;
         temp.name = blockObj.name + "_crack";

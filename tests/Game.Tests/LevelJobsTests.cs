@@ -7,7 +7,8 @@ using Xunit;
 
 /// <summary>
 /// Jobs 5 to 9: level build, flight, burst, continue and the losing window, through the player's
-/// level scene on the tests' own level (eleven blocks, seed 7), plus the window-queue insert.
+/// level scene on the tests' own level (eleven blocks, the build's fifteen; seed 7), plus the
+/// window-queue insert.
 /// </summary>
 public class LevelJobsTests
 {
@@ -26,9 +27,9 @@ public class LevelJobsTests
         + "show secretroom_1; trigger fish_water_collider ball_1; event fish_jump FishEventJumpEnd; trigger fish_water_collider ball_1; "
         + "frames 300; show pipe_drop_generate; move pipe_drop(Clone) -4.8 2; frames 1; hit pipe_drop(Clone) water_collider; show fx_spray(Clone)";
 
-    private static string Run(string data, string commands)
+    private static string Run(string data, string commands, int pairs = 5)
     {
-        return PlayerSession.RunLevels(data, PlayerSession.LevelData(data, 5), commands);
+        return PlayerSession.RunLevels(data, PlayerSession.LevelData(data, pairs), commands);
     }
 
     private static string Edges(string output, string command)
@@ -41,12 +42,13 @@ public class LevelJobsTests
     [Fact]
     public void LevelIsBuiltFromTheLevelDataCulledAroundTheCameraAndReshuffledOnRestart()
     {
+        // Seven blocks of each type, one more than its variants.
         string output = Run(PlayerSession.NewFolder(), Guest + "; show; trigger collider_culling_top line_edge_block_tutorial_start; "
             + "trigger collider_culling_top line_edge_block_1_1; trigger collider_culling_camera line_edge_block_1_1; frames 1; show board_pipe_group_root; "
             + "move ball_1 -1.5 23; hit pipe_1 ball_1; event fx_explosion_ball_1 BallExplosionEventEnd; frames 1; " + Cancel + "; "
-            + "click window_losing_button_restart; event window_losing WindowLosingEventHideEnd; frames 70; show board_pipe_group_root");
+            + "click window_losing_button_restart; event window_losing WindowLosingEventHideEnd; frames 70; show board_pipe_group_root", 7);
 
-        Assert.Contains("level_metr_text: \"180 m\"", output);
+        Assert.Contains("level_metr_text: \"260 m\"", output);
         string shown = PlayerSession.After(output, "show board_pipe_group_root");
         Assert.Contains("\n  block_tutorial_start (0, 0, 0)", shown);
         Assert.Contains("\n  block_1_1 (0, 20.48, 0)", shown);
@@ -57,7 +59,7 @@ public class LevelJobsTests
         Assert.Contains("block_name=block_1_1", output);
         string first = Edges(output, "show board_pipe_group_root");
         string restarted = Edges(output.Substring(output.IndexOf("> frames 70")), "show board_pipe_group_root");
-        Assert.Equal(11, first.Split(',').Length);
+        Assert.Equal(15, first.Split(',').Length);
         Assert.StartsWith("line_edge_block_tutorial_start,line_edge_block_1_", restarted);
         Assert.NotEqual(first, restarted);
     }

@@ -74,10 +74,10 @@ public static class PlayerSession
 
     /// <summary>
     /// A small level for every league: a tutorial block (a crystal, the red pipe hint's check point
-    /// and a secret room), then blocks of types 1 and 2 (pairs of
-    /// them, at most six), each type with six variants holding a pipe and a crystal, type 1 also a
-    /// frog and type 2 a wind pipe; with finish, an end block ("end", six variants of the finish
-    /// body) on top. Returns the folder for --level-data.
+    /// and a secret room), then blocks of types 1 and 2 (pairs of them), each type with six
+    /// variants holding a pipe and a crystal, type 1 also a frog and type 2 a wind pipe; with
+    /// finish, an end block ("end", six variants of the finish body) on top. Returns the folder
+    /// for --level-data.
     /// </summary>
     public static string LevelData(string folder, int pairs = 2, bool finish = false)
     {
