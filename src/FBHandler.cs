@@ -102,6 +102,14 @@ public class FBHandler : Singleton<FBHandler>
     {
         string status = string.Empty;
 
+        // The controller may have been created after Start, so it is looked up again before
+        // use.
+        if (gameControllerObj == null)
+        {
+            gameControllerObj = GameObject.Find("game_controller");
+            gameController = gameControllerObj.GetComponent<GameController>();
+        }
+
         // The network is checked before login state, so being offline always reports "fail", even
         // if the SDK still holds a session.
         if (globalManager.GetComponent<RequestsController>().IsNetworkAvailable())
@@ -130,14 +138,6 @@ public class FBHandler : Singleton<FBHandler>
             Log.LogOutCustom("[FB] not inet connection");
 
             status = "fail";
-
-            // The controller may have been created after Start, so it is looked up again before
-            // use.
-            if (gameControllerObj == null)
-            {
-                gameControllerObj = GameObject.Find("game_controller");
-                gameController = gameControllerObj.GetComponent<GameController>();
-            }
 
             gameController.IAuthCallback("fb", status);
         }
@@ -291,6 +291,12 @@ public class FBHandler : Singleton<FBHandler>
     /// </summary>
     private void HandleResult(IResult result)
     {
+        if (gameControllerObj == null)
+        {
+            gameControllerObj = GameObject.Find("game_controller");
+            gameController = gameControllerObj.GetComponent<GameController>();
+        }
+
         if (result == null)
         {
             Debug.Log("[FB HandleResult] SHARE FAIL");

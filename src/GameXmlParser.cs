@@ -65,8 +65,8 @@ public class GameXmlParser : MonoBehaviour {
 
 			for (int h = 0; h < texts_mesh.Length; h++) {
 				if (id.InnerText == texts_mesh [h].text) {
-			  		// Text meshes turn a written "\n" sequence into a real line break; UpdateText
-			  		// below does not do this.
+			  		// Text meshes turn a written "\n" sequence into a real line break, here and in
+			  		// UpdateText below.
 			  		texts_mesh [h].text = text.InnerText.Replace("\\n", "\n");
 
 					if (isLocaleRu) {
@@ -109,7 +109,7 @@ public class GameXmlParser : MonoBehaviour {
 
 			for (int j = 0; j < texts_mesh.Length; j++) {
 				if (id.InnerText == texts_mesh [j].text) {
-					texts_mesh [j].text = text.InnerText;
+					texts_mesh [j].text = text.InnerText.Replace("\\n", "\n");
 
 					if (isLocaleRu) {
 						if (texts_mesh [j].font.name == "chewy") {
