@@ -26,7 +26,7 @@ public class Drop : MonoBehaviour
     {
         if (isCollisionEnable)
         {
-            Quaternion qua = new Quaternion(0, 0, 0, 0);
+            Quaternion qua = Quaternion.identity;
             Vector3 position = Vector3.zero;
             fxSpray = Instantiate(Resources.Load("main_prefabs/other/fx_spray"), position, qua) as GameObject;
             fxSpray.transform.position = new Vector3(this.gameObject.transform.position.x, this.gameObject.transform.position.y - 0.25f, this.gameObject.transform.position.z);

@@ -15,10 +15,9 @@ public class EveryplayController : Singleton<EveryplayController>
     }
 
     /// <summary>
-    /// Unity never calls a method named Destroy itself, so these handlers are only removed when it
-    /// is called directly.
+    /// The SDK's events are static, so the handlers are removed when the controller is destroyed.
     /// </summary>
-    void Destroy()
+    void OnDestroy()
     {
         Everyplay.FaceCamRecordingPermission -= FaceCamRecordingPermission;
         Everyplay.RecordingStarted -= RecordingStarted;

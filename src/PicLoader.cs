@@ -77,6 +77,7 @@ public class PicLoader : MonoBehaviour
         // The callback runs before the counter is incremented, so inside it countLoadTex is the
         // number of downloads that finished earlier.
         callback(profileId, www.texture);
+        www.Dispose();
         ++countLoadTex;
     }
 

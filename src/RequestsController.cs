@@ -114,7 +114,7 @@ public class RequestsController : MonoBehaviour
         // AuthReload runs on the old client before it is destroyed and replaced.
         netClient.AuthReload();
         
-        Destroy(netClient);
+        Destroy(netClientObj);
 
         InitNetClient();
     }

@@ -194,7 +194,7 @@ namespace UnityEngine
     /// A real HTTP GET; the texture has the size in the PNG header of the bytes that came, or after
     /// a failed GET it is Unity's 8x8 error texture and error says why.
     /// </summary>
-    public sealed class WWW
+    public sealed class WWW : IDisposable
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         private readonly Task<byte[]> request;
@@ -216,6 +216,11 @@ namespace UnityEngine
                 byte[] png = request.Result;
                 return png == null ? new Texture2D(8, 8) { name = "error " + url } : new Texture2D(BigEndian(png, 16), BigEndian(png, 20)) { name = url };
             }
+        }
+
+        /// <summary>Nothing is held but the finished request's bytes.</summary>
+        public void Dispose()
+        {
         }
 
         private async Task<byte[]> Get(string url)

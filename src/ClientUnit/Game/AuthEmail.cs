@@ -122,7 +122,8 @@ namespace ClientUnit.Game
                     sendRewardsCallback = new Callback("user", "GetRewards")
 
                 }));
-            // Subscribes again on every call, so after n calls each error is logged n times.
+            // Subscribes once: a subscription left by an earlier call is taken off first.
+            system.onRrcError -= new RpcSystem.RPCSystemDelegate(_onRpcError);
             system.onRrcError += new RpcSystem.RPCSystemDelegate(_onRpcError);
         }
 
@@ -134,6 +135,7 @@ namespace ClientUnit.Game
                     bestHeight = bestHeight
 
                 }));
+            system.onRrcError -= new RpcSystem.RPCSystemDelegate(_onRpcError);
             system.onRrcError += new RpcSystem.RPCSystemDelegate(_onRpcError);
         }
 
