@@ -564,6 +564,8 @@ public class GameInterface : MonoBehaviour
 	/// </summary>
 	public void SaveResult() 
 	{
+		// The best so far is read again: a league change may have reset it since Start.
+		maxScore = globalManager.GetBestHeight();
 		valueScore = Mathf.RoundToInt(gameController.GetBallHeight());
 		
 		if (valueScore < 0) 

@@ -144,6 +144,7 @@ public class WindowLeagues : MonoBehaviour
 	public void HideWindowAuth()
 	{
         globalManager.Lock(true, "default");
+		windowAuth.GetComponent<Animator>().SetTrigger("hide");
 		windowWaiting.GetComponent<Animator>().SetTrigger("hide");
 		windowDark.GetComponent<Animator>().SetTrigger("hide");
         windowWaitingAnim.SetActive(true);

@@ -1053,7 +1053,7 @@ public class WindowsEvent : MonoBehaviour {
 
 					// A tap closes the group with its hide clip, whose end event releases the
 					// lock. A close forced by restart, continue or resume (isCloseButtonSettings
-					// false) resets the flag and drops the group at once.
+					// false) resets the flag and drops the group at once, releasing the lock here.
 					if (gameController.isCloseButtonSettings) {
 						GetComponent<Animator> ().SetTrigger ("static");
 						windowLosingNullCheck.GetComponent<WindowLosing> ().WindowLosingSettingsGroupHide ();
@@ -1064,6 +1064,7 @@ public class WindowsEvent : MonoBehaviour {
                 		windowLosingNullCheck.GetComponent<WindowLosing> ().windowLosingSettingsGroup.GetComponent<Animator> ().enabled = true;
 
                 		windowLosingNullCheck.GetComponent<WindowLosing> ().windowLosingSettingsGroup.SetActive(false);
+						globalManager.Lock (false, "default");
 					}
 				}
 			}
@@ -1136,6 +1137,7 @@ public class WindowsEvent : MonoBehaviour {
                 		windowPauseNullCheck.GetComponent<WindowPause> ().windowPauseSettingsGroup.GetComponent<Animator> ().enabled = true;
 
                 		windowPauseNullCheck.GetComponent<WindowPause> ().windowPauseSettingsGroup.SetActive(false);
+						globalManager.Lock (false, "default");
 					}
 				}
 			}

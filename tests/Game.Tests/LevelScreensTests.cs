@@ -48,18 +48,21 @@ public class LevelScreensTests
     }
 
     [Fact]
-    public void AWinInTheLastLeagueRestartsTheLevelForAFlightThatTheFirstTapStarts()
+    public void AWinInTheLastLeagueRestartsTheLevelWithTheBestHeightResetForAFlightThatTheFirstTapStarts()
     {
         string data = PlayerSession.NewFolder();
         string levels = PlayerSession.LevelData(data, finish: true);
         Run(data, Guest + IntoFlight, levels);
-        File.WriteAllText(Path.Combine(data, "persistent", "saves_guest.json"), PlayerSession.Persistent(data, "saves_guest.json").Replace("\"league\":\"wood\",\"lastDoneLeague\":\"\"", "\"league\":\"platinum\",\"lastDoneLeague\":\"platinum\""));
+        File.WriteAllText(Path.Combine(data, "persistent", "saves_guest.json"), PlayerSession.Persistent(data, "saves_guest.json").Replace("\"bestHeight\":0,\"retries\":0,\"league\":\"wood\",\"lastDoneLeague\":\"\"", "\"bestHeight\":90,\"retries\":0,\"league\":\"platinum\",\"lastDoneLeague\":\"platinum\""));
         string output = Run(data, "click button_play; frames 150; event ball_1 BallShowEventEnd; tap; " + EndCulling + "frames 1; trigger finish_zone ball_collider; "
             + "event board_final_ball BallFlyWinEnd; frames 1; event window_winning WindowWinningEventShowEnd; click window_winning_button_ok; "
-            + "event window_winning WindowWinningEventHideEnd; frames 80; event ball_1 BallShowEventEnd; tap; show interface_buttons", levels);
+            + "event window_winning WindowWinningEventHideEnd; frames 80; event ball_1 BallShowEventEnd; tap; show interface_buttons; "
+            + "move ball_1 0 10; hit water_collider ball_1; frames 1", levels);
 
         Assert.Contains("RestartButtonClick window_winning", output);
         Assert.Contains("interface_button_pause (", PlayerSession.After(output, "show interface_buttons"));
+        // A burst below the last league's former best keeps the win's reset (90 m is not written back).
+        Assert.Contains("\"bestHeight\":16,\"retries\":1", PlayerSession.Persistent(data, "saves_guest.json"));
     }
 
     [Fact]
@@ -101,11 +104,14 @@ public class LevelScreensTests
             + "click window_pause_button_settings; frames 1; event window_pause_settings_group WindowPauseSettingsGroupEventShowEnd; "
             + "click window_pause_button_settings_music; show window_pause_settings_group; show audio_controller; "
             + "click window_pause_button_settings; event window_pause_button_settings ButtonDownAnimEventEnd; "
-            + "event window_pause_settings_group WindowPauseSettingsGroupEventHideEnd; frames 10; click window_pause_icon; "
+            + "event window_pause_settings_group WindowPauseSettingsGroupEventHideEnd; frames 10; "
+            // Reopened, the group is closed by the resume; the losing group's next tap close then drops it at once.
+            + "click window_pause_button_settings; frames 1; event window_pause_settings_group WindowPauseSettingsGroupEventShowEnd; click window_pause_icon; "
             // Losing group: sound off.
             + "frames 185; event window_pause WindowPauseEventHideEnd; " + Burst
             + "click window_losing_button_settings; frames 1; event window_losing_settings_group WindowLosingSettingsGroupEventShowEnd; "
-            + "click window_losing_button_settings_sound; show window_losing_settings_group", levels);
+            + "click window_losing_button_settings_sound; show window_losing_settings_group; "
+            + "click window_losing_button_settings; event window_losing_button_settings ButtonDownAnimEventEnd; click window_losing_button_settings", levels);
         // Second run: the settings are back; interface group: record off.
         string second = Run(data, Guest + "event ball_1 BallShowEventEnd; show audio_controller; "
             + "click interface_button_settings; frames 1; event interface_button_settings_group InterfaceButtonSettingsGroupEventShowEnd; "
@@ -120,6 +126,8 @@ public class LevelScreensTests
         Assert.Contains("window_losing_button_settings_music_off", losingGroup);
         Assert.Contains("window_losing_button_settings_sound_off", losingGroup);
         Assert.Contains("window_losing_button_settings_record_on", losingGroup);
+        // The input is free again: the button opens the group once more.
+        Assert.Contains("WindowLosingSettingsGroupShow", PlayerSession.After(first, "event window_losing_button_settings ButtonDownAnimEventEnd"));
 
         string restored = PlayerSession.After(second, "show interface_button_settings_group").Split("> click interface_button_settings_record")[0];
         Assert.Contains("interface_button_settings_music_off", restored);

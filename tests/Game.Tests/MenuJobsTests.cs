@@ -60,12 +60,15 @@ public class MenuJobsTests
         string data = PlayerSession.NewFolder();
         string output = Run(data, ToLosing + "click window_losing_button_leagues; frames 40; scene; show; "
             + "event window_auth WindowAuthEventShowEnd; click window_auth_vk_login_click; frames 1; "
-            + "event window_waiting WindowWaitingEventShowEnd; frames 5; event window_waiting WindowWaitingEventHideEnd; frames 100; "
+            + "event window_waiting WindowWaitingEventShowEnd; frames 5; event window_waiting WindowWaitingEventHideEnd; show window_auth; "
+            + "event window_auth WindowAuthEventHideEnd; frames 100; "
             + "show window_leagues_content_panel; show window_leagues_strip; show window_leagues_current_league_icon; "
             + "show; click window_leagues_rewards_place2; frames 1; show window_info");
 
         Assert.Contains("scene leagues", output);
         Assert.Contains("window_auth_text: \"Sign in to see your league\"", PlayerSession.After(output, "show"));
+        // Once signed in, the auth window hides too.
+        Assert.Contains("Animator triggers [show, static, hide]", PlayerSession.After(output, "show window_auth"));
         // The player's own row is marked though the sign-in came after the scene started.
         string panel = PlayerSession.After(output, "show window_leagues_content_panel");
         // (Network lines, unindented, may fall between a row's indented lines.)
