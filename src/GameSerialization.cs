@@ -214,6 +214,10 @@ public class GameSerialization : MonoBehaviour {
 				//и userId делается равно socialId и запись сохраняется в bufferDataSocial в определенное место списка
 				if (socialId == globalManager.GetProfileId ()) {
 					Debug.Log ("its me " + socialId);
+					// The own entry is rebuilt too (the slot may have held another player), with
+					// the server's best height unless the leagues match (below).
+					globalManager.bufferDataSocial [i] = new PlayerEntry ();
+					globalManager.bufferDataSocial [i].bestHeight = listPlayers [i].bestHeight;
 					//ЕСЛИ ЛИГИ СОВПАДАЮТ
 					if (indexLeagueServer == indexLeagueClient) {
 						// On a league match the higher of the local and server best heights wins;

@@ -65,7 +65,7 @@ public class WindowInfo : MonoBehaviour {
                 windowInfoServerRewardText.GetComponent<Text>().text = value.ToString();
             }
 
-        } else if (typeWindow == "leagues_rewards") {            
+        } else if (typeWindow == "leagues_rewards" && windowInfoCrystalReward != null && windowInfoCrystalRewardText != null) {
             windowInfoCrystalReward.SetActive(true);
             windowInfoCrystalRewardText.SetActive(true);
 

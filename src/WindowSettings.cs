@@ -91,12 +91,11 @@ public class WindowSettings : MonoBehaviour
 		GameObject[] sCredits = new GameObject [countRow];
 		for(int i = 0; i < countRow; i ++)
 		{
-			Quaternion quaternion = new Quaternion(0f, 0f, 0f, 0f);
+			Quaternion quaternion = Quaternion.identity;
 			// Rows are placed 19 units apart downward, so row 10 sits at y -190.
 			Vector3 vector = new Vector3(0f, -19f * i, 0f);
 			string pathPrefab = "main_prefabs/interface/window_credits_name";
-			// A rotation of all zeros is passed here; the object is reparented straight after with
-			// its local values kept.
+			// The object is reparented straight after with its local values kept.
 			sCredits[i] = Instantiate(Resources.Load(pathPrefab), vector, quaternion) as GameObject;
 			sCredits[i].name = "window_credits_name_" + i.ToString(); 
 			sCredits[i].transform.SetParent(windowCreditsNameGroup.transform, false);

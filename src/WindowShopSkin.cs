@@ -353,9 +353,7 @@ public class WindowShopSkin : MonoBehaviour
 				bool state = false;	
 				foreach (string skinId in saveSkinArray) 
 				{
-					// Matches by substring, so a saved id that forms part of this skin id also
-					// counts as owned.
-					if(globalManager.skins[i].skinsId.Contains(skinId) == true)
+					if(globalManager.skins[i].skinsId == skinId)
 					{
 						state = true;
 						break;
