@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>
 /// Jobs 5 to 9: level build, flight, burst, continue and the losing window, through the player's
-/// level scene on the tests' own level (eleven blocks, the build's fifteen; seed 7), plus the
+/// level scene on the tests' own level (eleven blocks, fifteen in the build test; seed 7), plus the
 /// window-queue insert.
 /// </summary>
 public class LevelJobsTests
