@@ -105,7 +105,18 @@ namespace Discord
         protected void Receive(string rpcMessage)
         {
             Log.Info("{0}", rpcMessage);
-            List<Invocation> invocationList = this.rpcProtocol.FromMessage(rpcMessage, this.components);
+            List<Invocation> invocationList;
+            try
+            {
+                invocationList = this.rpcProtocol.FromMessage(rpcMessage, this.components);
+            }
+            catch (Exception exception)
+            {
+                // A message that cannot be read is reported, as a failed invocation is, instead
+                // of throwing out of the reply's handler.
+                system.Error(exception);
+                return;
+            }
             Log.Info("{0}", invocationList.Count);
             foreach (Invocation invocation in invocationList)
             {

@@ -55,8 +55,11 @@ namespace Discord
             if (argumentsType != null) {
                 object invocationArguments = null;
                 // Element 2 is read only on this path, so a two-element array is accepted for
-                // parameterless handlers.
-                serializer.TryDeserialize(originData[2], argumentsType, ref invocationArguments);
+                // parameterless handlers. Arguments that cannot be read fail the invocation.
+                fsResult result = serializer.TryDeserialize(originData[2], argumentsType, ref invocationArguments);
+                if (result.Failed) {
+                    return result;
+                }
                 instance = new Invocation(componentName, methodName, invocationArguments);
             }
             else {
@@ -75,9 +78,9 @@ namespace Discord
             list.Add(new fsData(invocation.methodName));
 
             fsData data = null;
-            // methodParams must be non-null, because its runtime type drives serialization. Any
-            // warning throws.
-            serializer.TrySerialize(invocation.methodParams.GetType(), invocation.methodParams, out data).AssertSuccessWithoutWarnings();
+            // The runtime type of methodParams drives serialization; null arguments, as a
+            // parameterless handler's invocation carries, are written as null. Any warning throws.
+            serializer.TrySerialize(invocation.methodParams == null ? typeof(object) : invocation.methodParams.GetType(), invocation.methodParams, out data).AssertSuccessWithoutWarnings();
 
             list.Add(data);
             serialized = new fsData(list);

@@ -52,9 +52,9 @@ namespace Discord
             {
                 webRequest.CookieContainer = new CookieContainer();
                 // Reads name=value pairs from a Set-Cookie string and skips each cookie's
-                // attributes up to the next comma. For "a=1; path=/,b=2; path=/" it yields a=1 and
-                // b=2.
-                const string pattern = "(?<name>[^=]+)=(?<val>[^;]+)[^,]+,?";
+                // attributes, an expires date's comma included, up to the next comma. For
+                // "a=1; expires=Wed, 1 Jan 2031 00:00:00 GMT,b=2" it yields a=1 and b=2.
+                const string pattern = "(?<name>[^=;,\\s]+)=(?<val>[^;,]*)(;\\s*([Ee]xpires=[^;,]*,)?[^;,]*)*,?";
                 var mactches = Regex.Matches(this.cookies, pattern);
                 foreach (Match match in mactches)
                 {

@@ -93,7 +93,7 @@ namespace Discord
 
 		public DateTime ClientNow {
 			get {
-				return DateTime.Now;
+				return DateTime.UtcNow;
 			}
 		}
 
@@ -156,10 +156,10 @@ namespace Discord
 		
 		public void onRpcError(ErrorArguments error)
 		{
-			// Any error except SessionOutdated makes the clock valid from the device time, so
-			// ServerNow keeps advancing.
+			// Any error except SessionOutdated makes the clock valid from the device's UTC time,
+			// as the server's is, so ServerNow keeps advancing.
 			if(error.errorName != RPCError.SessionOutdated) {
-				now = DateTime.Now;
+				now = DateTime.UtcNow;
 			}
 			
 			// A failed time call is retried immediately.

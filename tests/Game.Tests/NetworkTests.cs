@@ -19,6 +19,7 @@ public class NetworkTests : IDisposable
     {
         [Dependency] public Auth auth;
         [Dependency] public RpcSystem system;
+        [Dependency] public Discord.Time time;
     }
 
     public NetworkTests()
@@ -49,24 +50,37 @@ public class NetworkTests : IDisposable
         }
     }
 
-    [Fact]
-    public void AServerAnsweringNon200IsReportedAsServerInternalError()
+    /// <summary>
+    /// A server on a free loopback port answering every request with the status, body and
+    /// Set-Cookie given; it keeps each request's Cookie header.
+    /// </summary>
+    private static HttpListener Serve(int status, string body, string setCookie, List<string> cookies, out string url)
     {
         System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
         probe.Start();
-        string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/fail/";
+        url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/rpc/";
         probe.Stop();
-        HttpListener failing = new HttpListener();
-        failing.Prefixes.Add(url);
-        failing.Start();
+        HttpListener server = new HttpListener();
+        server.Prefixes.Add(url);
+        server.Start();
         new Thread(() =>
         {
-            while (failing.IsListening)
+            while (server.IsListening)
             {
                 try
                 {
-                    HttpListenerContext context = failing.GetContext();
-                    context.Response.StatusCode = 500;
+                    HttpListenerContext context = server.GetContext();
+                    lock (cookies)
+                    {
+                        cookies.Add(context.Request.Headers["Cookie"]);
+                    }
+                    context.Response.StatusCode = status;
+                    if (setCookie != null)
+                    {
+                        context.Response.Headers.Add("Set-Cookie", setCookie);
+                    }
+                    byte[] bytes = System.Text.Encoding.UTF8.GetBytes(body);
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();
                 }
                 catch (Exception)
@@ -75,6 +89,14 @@ public class NetworkTests : IDisposable
                 }
             }
         }) { IsBackground = true }.Start();
+        return server;
+    }
+
+    [Fact]
+    public void AServerAnsweringNon200IsReportedAsServerInternalError()
+    {
+        string url;
+        HttpListener failing = Serve(500, string.Empty, null, new List<string>(), out url);
 
         Parts parts = StartCore(url);
         List<string> errors = new List<string>();
@@ -86,5 +108,42 @@ public class NetworkTests : IDisposable
 
         Assert.Contains(RPCError.ServerInternalError, errors);
         Assert.Equal(string.Empty, parts.auth.UserId);
+    }
+
+    /// <summary>
+    /// On a device east of UTC, a reply whose server time cannot be read is reported and leaves
+    /// the clock on the device's UTC time; the session cookie it sets, with no attributes, goes
+    /// back whole.
+    /// </summary>
+    [Fact]
+    public void AReplyWithUnreadableArgumentsIsReportedAndItsCookieSentBack()
+    {
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            string url;
+            List<string> cookies = new List<string>();
+            HttpListener server = Serve(200, "[[\"time\",\"setServerTime\",{\"serverTime\":\"soon\"}]]", "session=s42", cookies, out url);
+            Parts parts = StartCore(url);
+            List<string> errors = new List<string>();
+            parts.system.onRrcError += error => errors.Add(error.errorName);
+
+            parts.auth.Login("device-token");
+            RunUntil(() => errors.Count > 0);
+            parts.auth.Login("device-token");
+            RunUntil(() => cookies.Count > 1);
+            server.Stop();
+
+            Assert.NotEmpty(errors);
+            Assert.InRange((parts.time.ServerNow - DateTime.UtcNow).TotalMinutes, -5, 5);
+            Assert.Equal("session=s42", cookies[1]);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
     }
 }
