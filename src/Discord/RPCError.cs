@@ -26,7 +26,8 @@ namespace Discord
 
 		public static bool IsErrorInvocation(ErrorArguments error, string componentName, string methodName = null)
 		{
-			return false;
+			return error.invocation != null && error.invocation.componentName == componentName &&
+				(methodName == null || error.invocation.methodName == methodName);
 		}
 	}
 }

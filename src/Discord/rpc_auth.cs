@@ -77,8 +77,8 @@ namespace Discord
     public class Auth : UnityDI.IDependent
     {
         /// <summary>
-        /// Raised from the "continueGame" handler; handlers added through ReplaceAccessToken stay
-        /// subscribed, so each call adds one more listener.
+        /// Raised from the "continueGame" handler, which then drops the handlers added through
+        /// ReplaceAccessToken, so each runs for one reply.
         /// </summary>
         public delegate void ContinueDelegate();
         public event ContinueDelegate onContinueGame;
@@ -151,6 +151,8 @@ namespace Discord
                 restartGame = new Callback("auth", "restartGame"),
                 continueGame = new Callback("auth", "continueGame")
             });
+            // Kept for a later re-login and replacement, as Login keeps its token.
+            _accessToken = newAccessToken;
         }
 
         /// <summary>
@@ -203,7 +205,8 @@ namespace Discord
         /// <summary>
         /// An outdated session clears the user id and logs in again at once. Unavailable or
         /// internal server errors, or a failed login call, mark auth as ready with an empty user id
-        /// and queue a new login, so readiness never waits on the server coming back.
+        /// and queue a new login, so readiness never waits on the server coming back. Another
+        /// call's error queues one only while the user has an id, so one retry is pending at a time.
         /// </summary>
         private void onRrcError(ErrorArguments error)
         {
@@ -219,8 +222,12 @@ namespace Discord
             {
                 // Setting an empty id also sets _isReady, so the core can proceed while the retry
                 // is queued.
+                bool retry = !string.IsNullOrEmpty(_userId) || RPCError.IsErrorInvocation(error, "auth", "login");
                 this.setUserId(string.Empty);
-                this.Login();
+                if (retry)
+                {
+                    this.Login();
+                }
             }
         }
 
@@ -249,9 +256,11 @@ namespace Discord
         [RPCHandler("continueGame")]
         private void continueGame(object arguments)
         {
-            if (this.onContinueGame != null)
+            ContinueDelegate continueGame = this.onContinueGame;
+            this.onContinueGame = null;
+            if (continueGame != null)
             {
-                this.onContinueGame();
+                continueGame();
             }
         }
     }

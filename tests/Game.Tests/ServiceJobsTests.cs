@@ -89,6 +89,10 @@ public class ServiceJobsTests
 
         string down = Run(PlayerSession.NewFolder(), Guest + "; " + Burst, "--server", NoServer);
         Assert.Contains("Error: Error in RPC", down);
+        // The login is retried each round, one login in a batch.
+        string[] logins = down.Split('\n').Where(line => line.Contains("[\"auth\",\"login\"")).ToArray();
+        Assert.True(logins.Length > 1);
+        Assert.All(logins, line => Assert.Equal(line.IndexOf("[\"auth\",\"login\""), line.LastIndexOf("[\"auth\",\"login\"")));
         Assert.Contains("[analytics] CustomEventBalloonBurst cause_fail=water league_name=wood height=36", down);
         Assert.Contains("[ShowWindowLosing]", down);
     }
