@@ -94,18 +94,18 @@ namespace Discord
 					{
 						TokenName = TokenName.Trim();
 						Data data = null;
-						// Scalar typing: quoted text becomes a string, text with '.' a float,
-						// anything else an int. Failed parses give 0, so true, false and null all
-						// become DataInt 0. Example: 3.5 gives DataFloat 3.5, 7 gives DataInt 7,
-						// true gives DataInt 0.
+						// Scalar typing: quoted text becomes a string, true and false a bool, text
+						// with '.' a float (read with '.' as the separator on any locale), anything
+						// else an int. Failed parses give 0, so null becomes DataInt 0. Example: 3.5
+						// gives DataFloat 3.5, 7 gives DataInt 7, true gives DataBool true.
 						if (Token[0] == '\"' && Token[Token.Length - 1] == '\"')
 							data = new DataString(Token.Substring(1, Token.Length - 2));
+						else if (Token == "true" || Token == "false")
+							data = new DataBool(Token);
 						else if (Token.Contains("."))
 						{
 							float f = 0;
-							// float.TryParse uses the current culture, so on a locale with a comma
-							// decimal separator "3.5" can fail and yield 0.
-							float.TryParse(Token, out f);
+							float.TryParse(Token, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f);
 							data = new DataFloat(f);
 						}
 						else
@@ -155,10 +155,12 @@ namespace Discord
 						Data data = null;
 						if (Token[0] == '\"' && Token[Token.Length - 1] == '\"')
 							data = new DataString(Token.Substring(1, Token.Length - 2));
+						else if (Token == "true" || Token == "false")
+							data = new DataBool(Token);
 						else if (Token.Contains("."))
 						{
 							float f = 0;
-							float.TryParse(Token, out f);
+							float.TryParse(Token, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f);
 							data = new DataFloat(f);
 						}
 						else
@@ -343,12 +345,12 @@ namespace Discord
 			else
 			{
 				// Only classes marked DataSerializableClass are converted; any other type yields
-				// null. Inherited fields are excluded by DeclaredOnly.
+				// null. The fields are those MakeObjectFromData reads, inherited ones included.
 				var attributes = type.GetCustomAttributes(typeof(DataSerializableClassAttribute), true);
 				if (attributes.Length > 0)
 				{
 					result = new DataTable();
-					var flags = System.Reflection.BindingFlags.DeclaredOnly | System.Reflection.BindingFlags.NonPublic |
+					var flags = System.Reflection.BindingFlags.NonPublic |
 						System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance;
 					var fields = type.GetFields(flags);
 					foreach (var field in fields)
@@ -357,9 +359,9 @@ namespace Discord
 						if (fieldAttr.Length > 0)
 						{
 							var val = field.GetValue(obj);
-							// Uses the attribute Name as is, even when it is null, unlike
-							// MakeObjectFromData, which falls back to the field name.
-							result.Add((fieldAttr[0] as DataSerializableFieldAttribute).Name, MakeDataFromObject(val));
+							// The field name is used when the attribute gives no name, as
+							// MakeObjectFromData reads it.
+							result.Add((fieldAttr[0] as DataSerializableFieldAttribute).Name ?? field.Name, MakeDataFromObject(val));
 						}
 					}
 				}
@@ -391,12 +393,12 @@ namespace Discord
 			}
 			else if (dataType == DataType.Int)
 			{
-				// For float targets the boxed int is returned as it is, so the caller gets an int
-				// rather than a float.
+				// For float targets the int is converted, so the caller gets a float; an enum
+				// target takes the int as its value.
 				if (t == typeof(int) || t == typeof(float))
-					obj = data.Value;
+					obj = Convert.ChangeType(data.Value, t);
 				else if (t.IsEnum)
-					obj = Enum.Parse(t, data.Value as string);
+					obj = Enum.ToObject(t, data.Value);
 			}
 			else if (dataType == DataType.Array)
 			{
@@ -769,7 +771,7 @@ namespace Discord
 		}
 		public override string ToJsonString()
 		{
-			return m_Val.ToString();
+			return m_Val.ToString(System.Globalization.CultureInfo.InvariantCulture);
 		}
 		public override object Value
 		{
@@ -846,12 +848,12 @@ namespace Discord
 			m_Val = aData;
 		}
 		/// <summary>
-		/// Formatted in the current culture, so the decimal separator may not be '.', and whole
-		/// values have no '.' and would be read back as int.
+		/// Formatted with '.' as the separator on any locale; whole values have no '.' and are read
+		/// back as int.
 		/// </summary>
 		public override string ToJsonString()
 		{
-			return m_Val.ToString();
+			return m_Val.ToString(System.Globalization.CultureInfo.InvariantCulture);
 		}
 		public override object Value
 		{
@@ -925,12 +927,11 @@ namespace Discord
 			AsInt = aData;
 		}
 		/// <summary>
-		/// Throws when m_Val is null. Only backslash and quote are escaped.
+		/// Throws when m_Val is null. Escaped as Escape does, control characters included.
 		/// </summary>
 		public override string ToJsonString()
 		{
-			string result = m_Val.Replace("\\", "\\\\");
-			result = result.Replace("\"", "\\\"");
+			string result = Escape(m_Val);
 			return "\"" + result + "\"";
 		}
 		public override object Value
