@@ -24,7 +24,7 @@ namespace Discord {
 		public void EmbedObjects() {
 			foreach(var obj in objects) {
 				if (obj.embededObj == null || obj.targetObj == null) {
-					return;
+					continue;
 				}
 
 				Vector3 localPos = obj.embededObj.transform.localPosition;

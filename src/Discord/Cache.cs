@@ -71,7 +71,7 @@ namespace Discord
 		private string ReadCacheFile(string fileName)
 		{
 			try {
-				using (StreamReader storageFile = new StreamReader(storagePath + fileName)) {
+				using (StreamReader storageFile = new StreamReader(Path.Combine(storagePath, fileName))) {
 					string result = storageFile.ReadToEnd();
 					return result;
 				}
@@ -83,7 +83,7 @@ namespace Discord
 		private void WriteCacheFile(string fileName, string value)
 		{
 			// Overwrites any earlier file for the same key.
-			using (StreamWriter storageFile = new StreamWriter(storagePath + fileName)) {
+			using (StreamWriter storageFile = new StreamWriter(Path.Combine(storagePath, fileName))) {
 				storageFile.WriteLine(value);
 			}
 		}

@@ -34,9 +34,8 @@ namespace Discord
 
 		public void Put(string key, string value)
 		{
-			// Dictionary.Add throws on a duplicate key, so each key can be put only once per
-			// instance and nothing is sent for a repeated key.
-			data.Add(key, value);
+			// A repeated key replaces the stored value, and the new value is sent.
+			data[key] = value;
 
 			DataTable putInfo = new DataTable();
 			putInfo.Add("key", key);

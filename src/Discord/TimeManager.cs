@@ -181,25 +181,25 @@ namespace Discord
 
 		private void UpdateTimers(float deltaTime)
 		{
-			// The map is rebuilt each frame, so a handler may schedule timers during the loop
-			// without breaking the enumeration.
+			// The loop runs over the frame's old map while timers holds a copy, so a handler may
+			// schedule or unschedule timers during the loop without breaking the enumeration.
 			Dictionary<string, Timer> tempTimers = timers;
-			timers = new Dictionary<string, Timer>();
+			timers = new Dictionary<string, Timer>(tempTimers);
 
 			foreach(KeyValuePair<string, Timer> entry in tempTimers) {
+				// A timer that a handler unscheduled or replaced in this pass is skipped.
+				Timer current;
+				if(!timers.TryGetValue(entry.Key, out current) || current != entry.Value) {
+					continue;
+				}
 				// A due timer with a handler fires once and is dropped. Without a handler it stays
 				// and is checked again next frame.
 				if(entry.Value.Process(deltaTime)) {
 					if(timerHandlers.ContainsKey(entry.Value.HandlerName)) {
 						var handler = timerHandlers[entry.Value.HandlerName];
+						timers.Remove(entry.Key);
 						handler(entry.Key);
-					} else {
-						// Add throws if a handler in this pass has already scheduled the same
-						// token.
-						timers.Add(entry.Key, entry.Value);
 					}
-				} else {
-					timers[entry.Key] = entry.Value;
 				}
 			}
 		}

@@ -61,9 +61,9 @@ namespace Discord
 
 		public void CorrectTime(float correctDeltaSeconds)
 		{
-			// Feeds the correction into the fraction, so it takes effect in whole seconds on later
-			// Process calls.
-			secondsLeftFraction += correctDeltaSeconds;
+			// Feeds the correction into the fraction, which counts down, so a forward jump brings
+			// the end nearer in whole seconds on later Process calls, as it moves a watch on.
+			secondsLeftFraction -= correctDeltaSeconds;
 		}
 
 		public bool Paused {
