@@ -11,7 +11,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The client's network core against a server on a free loopback port that answers non-200.
+/// The client's network core against a server on a free loopback port that answers as each test
+/// sets.
 /// </summary>
 public class NetworkTests : IDisposable
 {
