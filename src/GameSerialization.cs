@@ -214,10 +214,8 @@ public class GameSerialization : MonoBehaviour {
 				//и userId делается равно socialId и запись сохраняется в bufferDataSocial в определенное место списка
 				if (socialId == globalManager.GetProfileId ()) {
 					Debug.Log ("its me " + socialId);
-					// The own entry is rebuilt too (the slot may have held another player), with
-					// the server's best height unless the leagues match (below).
+					// The own entry is rebuilt too (the slot may have held another player).
 					globalManager.bufferDataSocial [i] = new PlayerEntry ();
-					globalManager.bufferDataSocial [i].bestHeight = listPlayers [i].bestHeight;
 					//ЕСЛИ ЛИГИ СОВПАДАЮТ
 					if (indexLeagueServer == indexLeagueClient) {
 						// On a league match the higher of the local and server best heights wins;
@@ -232,6 +230,9 @@ public class GameSerialization : MonoBehaviour {
 							//иначе наоборот - локальное значение лучшего результата обновляется
 							globalManager.bufferDataSocial [i].bestHeight = listPlayers[i].bestHeight;
 						}
+					} else {
+						// A higher server league on a first run: the server's best height.
+						globalManager.bufferDataSocial [i].bestHeight = listPlayers [i].bestHeight;
 					}
 
 					globalManager.bufferDataSocial [i].isBot = false;
