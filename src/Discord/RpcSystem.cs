@@ -40,14 +40,14 @@ namespace Discord
 			Error(error);
 		}
 		
-		public event RPCSystemDelegate onRrcError;
+		public event RPCSystemDelegate onRpcError;
 		public delegate void RPCSystemDelegate(ErrorArguments error);
 		public void Error(ErrorArguments error)
 		{
 			LogError(error);
 			// The local copy keeps the null check and the call on the same delegate, even if a
 			// subscriber leaves in between.
-			RPCSystemDelegate call = onRrcError;
+			RPCSystemDelegate call = onRpcError;
 			if (call != null) {
 				call(error);
 			}
@@ -56,7 +56,7 @@ namespace Discord
 		private void Stop()
 		{
 			// Stop drops every subscriber. They must subscribe again to receive later errors.
-			onRrcError = null;
+			onRpcError = null;
 		}
 		
 		[RPCHandler("onError")]

@@ -35,7 +35,7 @@ namespace Discord
 			
 			core.WatchForReadiness(IsServerTimeValid);
 
-			system.onRrcError += onRpcError;
+			system.onRpcError += onRpcError;
 			
 			// An empty handler lets CorrectTime be raised without a null check.
 			CorrectTime += delegate { };

@@ -117,7 +117,7 @@ namespace Discord
 
             // Subscribed once per injection; a second injection of this singleton would handle
             // each error twice.
-            _system.onRrcError += new RpcSystem.RPCSystemDelegate(onRrcError);
+            _system.onRpcError += new RpcSystem.RPCSystemDelegate(onRpcError);
         }
 
         public string UserId
@@ -208,7 +208,7 @@ namespace Discord
         /// and queue a new login, so readiness never waits on the server coming back. Another
         /// call's error queues one only while the user has an id, so one retry is pending at a time.
         /// </summary>
-        private void onRrcError(ErrorArguments error)
+        private void onRpcError(ErrorArguments error)
         {
             string errorName = error.errorName;
             if (errorName == RPCError.SessionOutdated)

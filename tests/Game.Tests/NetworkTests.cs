@@ -101,7 +101,7 @@ public class NetworkTests : IDisposable
 
         Parts parts = StartCore(url);
         List<string> errors = new List<string>();
-        parts.system.onRrcError += error => errors.Add(error.errorName);
+        parts.system.onRpcError += error => errors.Add(error.errorName);
 
         parts.auth.Login("device-token");
         RunUntil(() => errors.Count > 0);
@@ -129,7 +129,7 @@ public class NetworkTests : IDisposable
             HttpListener server = Serve(200, "[[\"time\",\"setServerTime\",{\"serverTime\":\"soon\"}]]", "session=s42", cookies, out url);
             Parts parts = StartCore(url);
             List<string> errors = new List<string>();
-            parts.system.onRrcError += error => errors.Add(error.errorName);
+            parts.system.onRpcError += error => errors.Add(error.errorName);
 
             parts.auth.Login("device-token");
             RunUntil(() => errors.Count > 0);

@@ -123,8 +123,8 @@ namespace ClientUnit.Game
 
                 }));
             // Subscribes once: a subscription left by an earlier call is taken off first.
-            system.onRrcError -= new RpcSystem.RPCSystemDelegate(_onRpcError);
-            system.onRrcError += new RpcSystem.RPCSystemDelegate(_onRpcError);
+            system.onRpcError -= new RpcSystem.RPCSystemDelegate(_onRpcError);
+            system.onRpcError += new RpcSystem.RPCSystemDelegate(_onRpcError);
         }
 
         public void SaveData(int bestHeight)
@@ -135,8 +135,8 @@ namespace ClientUnit.Game
                     bestHeight = bestHeight
 
                 }));
-            system.onRrcError -= new RpcSystem.RPCSystemDelegate(_onRpcError);
-            system.onRrcError += new RpcSystem.RPCSystemDelegate(_onRpcError);
+            system.onRpcError -= new RpcSystem.RPCSystemDelegate(_onRpcError);
+            system.onRpcError += new RpcSystem.RPCSystemDelegate(_onRpcError);
         }
 
         /// <summary>
