@@ -113,11 +113,11 @@ namespace Discord
             _deviceId = UnityEngine.SystemInfo.deviceUniqueIdentifier;
 
             // The core polls this predicate, so readiness changes only through setUserId.
-            core.WatchForReadiness(new System.Func<bool>(IsReady));
+            core.WatchForReadiness(IsReady);
 
             // Subscribed once per injection; a second injection of this singleton would handle
             // each error twice.
-            _system.onRpcError += new RpcSystem.RPCSystemDelegate(onRpcError);
+            _system.onRpcError += onRpcError;
         }
 
         public string UserId
