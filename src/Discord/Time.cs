@@ -79,12 +79,12 @@ namespace Discord
 		public long TimestampCustom {
 			get {
 				if(IsServerTimeValid()) {
-					long sustomServerTime = (long)customServerTime.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
-					if(sustomServerTime==0)
+					long customTimestamp = (long)customServerTime.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
+					if(customTimestamp==0)
 					{		
 						return -1;	
 					}
-					return sustomServerTime;
+					return customTimestamp;
 				} else {
 					return -1;
 				}
@@ -117,9 +117,8 @@ namespace Discord
 				return (int)(Timestamp);
 			}
 			set {
-				int curTime = value;
 				// Converts Unix seconds to a DateTime; for example, 86400 gives 1970-01-02.
-				savedNow = new DateTime(1970, 1, 1).AddSeconds(curTime);
+				savedNow = new DateTime(1970, 1, 1).AddSeconds(value);
 			}
 		}
 		
