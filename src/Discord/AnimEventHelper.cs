@@ -29,10 +29,10 @@ namespace Discord {
 			}
 			go = parentTransform.gameObject;
 			
-			var commponents = go.GetComponents<MonoBehaviour>();
-			foreach(var commponent in commponents) {
-				if (typeof(IAnimEventCatcher).IsAssignableFrom(commponent.GetType())) {
-					return commponent as IAnimEventCatcher;
+			var components = go.GetComponents<MonoBehaviour>();
+			foreach(var component in components) {
+				if (typeof(IAnimEventCatcher).IsAssignableFrom(component.GetType())) {
+					return component as IAnimEventCatcher;
 				}
 			}
 			return FindCatcher(go);

@@ -110,8 +110,8 @@ namespace Discord
                     }
                     if (gameObject)
                     {
-                        var commponents = gameObject.GetComponents<MonoBehaviour>();
-                        foreach (var comp in commponents)
+                        var components = gameObject.GetComponents<MonoBehaviour>();
+                        foreach (var comp in components)
                         {
                             // Every MonoBehaviour is checked, so several catchers on one object
                             // are all notified.
