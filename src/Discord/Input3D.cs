@@ -38,9 +38,8 @@ namespace Discord
             // Built fresh each frame and swapped in at the end, so the previous-frame lookups
             // below still see last frame's list.
             var newTouches = new List<Touch3D>();
-            foreach (var touch in _input.Touches)
+            foreach (var touch2D in _input.Touches)
             {
-                var touch2D = (Touch)touch;
                 // The ray starts at depth 0 under the finger and comes from Camera.main, which is
                 // looked up again for every touch.
                 var ray = Camera.main.ScreenPointToRay(
