@@ -55,8 +55,8 @@ namespace Discord
                 // attributes, an expires date's comma included, up to the next comma. For
                 // "a=1; expires=Wed, 1 Jan 2031 00:00:00 GMT,b=2" it yields a=1 and b=2.
                 const string pattern = "(?<name>[^=;,\\s]+)=(?<val>[^;,]*)(;\\s*([Ee]xpires=[^;,]*,)?[^;,]*)*,?";
-                var mactches = Regex.Matches(this.cookies, pattern);
-                foreach (Match match in mactches)
+                var matches = Regex.Matches(this.cookies, pattern);
+                foreach (Match match in matches)
                 {
                     var name = match.Groups["name"].ToString();
                     var value = match.Groups["val"].ToString();
@@ -71,9 +71,8 @@ namespace Discord
             webRequest.Timeout = this.requestTimeout;
             webRequest.ContentType = "application/x-www-form-urlencoded";
 
-            string encodedPostData = postData;
             webRequest.Method = "POST";
-            byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(encodedPostData);
+            byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(postData);
             // ContentLength counts UTF-8 bytes, not characters: "é" is one character but two
             // bytes.
             webRequest.ContentLength = byteArray.Length;
