@@ -50,7 +50,7 @@ namespace Discord
         {
             this.url = config.Url;
             // Period is counted down by Time.deltaTime, so it is in seconds.
-            this.hearthBeatPeriod = config.Period;
+            this.heartbeatPeriod = config.Period;
 
             this.silenceMode = config.SilenceMode;
         }
@@ -104,14 +104,14 @@ namespace Discord
 
         private void Stop()
         {
-            this.net.StopHttpRequest(this.hearthbeatRequest);
+            this.net.StopHttpRequest(this.heartbeatRequest);
         }
 
         private bool IsNeedSendInvocations(float deltaTime)
         {
             // The timer is frozen while a request is in flight, so the next period starts only
             // after the reply.
-            if (this.hearthbeatRequest != null)
+            if (this.heartbeatRequest != null)
             {
                 return false;
             }
@@ -126,7 +126,7 @@ namespace Discord
             }
             // The timer resets even when the queue is empty. An invocation queued 1 s into a 5 s
             // period therefore waits about 4 s.
-            this.timeForNextSend = this.hearthBeatPeriod;
+            this.timeForNextSend = this.heartbeatPeriod;
             return this.invocationList.Any();
         }
 
@@ -152,13 +152,13 @@ namespace Discord
             // empty list.
             string rpcMessage = this.rpcProtocol.ToMessage(this.sentInvocationList, this.components);
             Log.Info("[OUTPUT] {0}", rpcMessage);
-            this.hearthbeatRequest = this.net.MakeHttpPostRequest(this.url, rpcMessage.ToString(), this.ResultHandler);
+            this.heartbeatRequest = this.net.MakeHttpPostRequest(this.url, rpcMessage, this.ResultHandler);
         }
 
         private void ResultHandler(System.Net.HttpStatusCode responseCode, string responseData)
         {
             // Cleared first so the next Update may send again.
-            this.hearthbeatRequest = null;
+            this.heartbeatRequest = null;
             if (responseCode == System.Net.HttpStatusCode.OK)
             {
                 this.Receive(responseData);
@@ -197,10 +197,10 @@ namespace Discord
         private List<Invocation> notAllowedInvocations = new List<Invocation>();
 
         private string url;
-        private readonly int hearthBeatPeriod;
+        private readonly int heartbeatPeriod;
 
         private float timeForNextSend;
-        private object hearthbeatRequest;
+        private object heartbeatRequest;
 
         [Dependency]
         protected Core core;
@@ -228,11 +228,11 @@ namespace Discord
 
         private string CreateQueryString(NameValueCollection queryParameters)
         {
-            var queryParametersAsPaires = queryParameters
+            var queryParametersAsPairs = queryParameters
                     .AllKeys
                     .SelectMany(key => queryParameters.GetValues(key), (key, value) => string.Format("{0}={1}", key, value));
             // A key with several values gives one pair per value.
-            return string.Join("&", queryParametersAsPaires.ToArray());
+            return string.Join("&", queryParametersAsPairs.ToArray());
         }
     }
 }
