@@ -72,8 +72,7 @@ namespace Discord
 		{
 			try {
 				using (StreamReader storageFile = new StreamReader(Path.Combine(storagePath, fileName))) {
-					string result = storageFile.ReadToEnd();
-					return result;
+					return storageFile.ReadToEnd();
 				}
 			} catch (FileNotFoundException) {
 			}
