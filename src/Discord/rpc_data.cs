@@ -283,18 +283,15 @@ namespace Discord
 			Data result = null;
 			if (type == typeof(bool))
 			{
-				bool? objVal = (bool?)obj;
-				result = new DataBool(objVal.Value);
+				result = new DataBool((bool)obj);
 			}
 			else if (type == typeof(int))
 			{
-				int? objVal = (int?)obj;
-				result = new DataInt(objVal.Value);
+				result = new DataInt((int)obj);
 			}
 			else if (type == typeof(float))
 			{
-				float? objVal = (float?)obj;
-				result = new DataFloat(objVal.Value);
+				result = new DataFloat((float)obj);
 			}
 			else if (type == typeof(string))
 			{
@@ -338,7 +335,7 @@ namespace Discord
 					{
 						var elemData = MakeDataFromObject(element);
 						if (elemData != null)
-							((result as DataArray)).Add(elemData);
+							(result as DataArray).Add(elemData);
 					}
 				}
 			}
@@ -380,8 +377,7 @@ namespace Discord
 			object obj = null;
 			if (t == data.GetType())
 			{
-				obj = data.Clone();
-				return obj;
+				return data.Clone();
 			}
 			var dataType = data.GetDataType();
 			if (dataType == DataType.Bool || dataType == DataType.Float || dataType == DataType.String)
@@ -931,8 +927,7 @@ namespace Discord
 		/// </summary>
 		public override string ToJsonString()
 		{
-			string result = Escape(m_Val);
-			return "\"" + result + "\"";
+			return "\"" + Escape(m_Val) + "\"";
 		}
 		public override object Value
 		{
