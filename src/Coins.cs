@@ -50,7 +50,7 @@ public class Coins : MonoBehaviour {
 
   void OnTriggerEnter2D (Collider2D collider) {
     if (collider.name.Contains ("ball_") && globalManager != null && gameController != null) {
-      string skinNameLoaded = gameController.currentSkinLoad.ToString();
+      string skinNameLoaded = gameController.currentSkinLoad;
       // Only the ball of the loaded skin collects the coin; other ball objects are ignored.
       if (collider.name == "ball_" + skinNameLoaded) {
           audioController.PlayAudio("getCoin", "sfx", false, null);

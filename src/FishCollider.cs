@@ -23,7 +23,7 @@ public class FishCollider : MonoBehaviour
     {
         // The ball object's name carries the loaded skin, so the expected name is rebuilt on each
         // hit, e.g. skin 3 gives "ball_3".
-        string skin = this.gameController.currentSkinLoad.ToString();
+        string skin = this.gameController.currentSkinLoad;
         if (this.gameController.isGameActive)
         {
             // Either the skinned ball body or its bottom part counts as a hit.

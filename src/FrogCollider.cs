@@ -24,7 +24,7 @@ public class FrogCollider : MonoBehaviour
     /// </summary>
     private void OnCollisionEnter2D(Collision2D collision)
     {
-        string skin = this.gameController.currentSkinLoad.ToString();
+        string skin = this.gameController.currentSkinLoad;
         // The expected ball name follows the loaded skin, e.g. "ball_3"; "ball_bottom" also
         // counts.
         if (collision.gameObject.name == "ball_" + skin ||

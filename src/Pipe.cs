@@ -35,7 +35,7 @@ public class Pipe : MonoBehaviour
     private void OnCollisionEnter2D(Collision2D collision)
     {
         
-        string curSkin = gameController.currentSkinLoad.ToString();
+        string curSkin = gameController.currentSkinLoad;
 
         // Only the ball for the current skin or ball_bottom can end the run. Other colliders are
         // ignored.

@@ -12,7 +12,7 @@ public class WaterCollider : MonoBehaviour {
     }
 
     private void OnCollisionEnter2D(Collision2D collision) {
-        string currentSkinLoadStr = gameController.currentSkinLoad.ToString();
+        string currentSkinLoadStr = gameController.currentSkinLoad;
         if(collision.gameObject.name == "ball_" + currentSkinLoadStr || collision.gameObject.name == "ball_bottom") { 
             // These checks stop a second burst, and stop a burst during revival or after the game
             // has ended.

@@ -24,7 +24,7 @@ public class Wind : MonoBehaviour {
     }
 
     private void OnTriggerStay2D(Collider2D collider) {
-        string currentSkinLoadStr = gameController.currentSkinLoad.ToString();
+        string currentSkinLoadStr = gameController.currentSkinLoad;
         if(collider.name == "ball_" + currentSkinLoadStr && gameObject.name == "board_pipe_wind") {
             GameObject ball = GameObject.Find(collider.name);
             float direct = 1.0f;
@@ -45,7 +45,7 @@ public class Wind : MonoBehaviour {
     }
 
     private void OnTriggerEnter2D(Collider2D collider) {
-        string currentSkinLoadStr = gameController.currentSkinLoad.ToString();
+        string currentSkinLoadStr = gameController.currentSkinLoad;
         // Ball taps are turned off for 0.4 s when the ball enters the pipe. isClickDisable stops a
         // second entry from setting another timer before that one ends.
         if(collider.name == "ball_" + currentSkinLoadStr && gameObject.name == "board_pipe_wind" && !isClickDisable) {
