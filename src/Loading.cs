@@ -25,7 +25,7 @@ public class Loading : MonoBehaviour {
 		load_level = globalManager.GetLoadLevel();
 
 		// Random.Range with ints excludes the max, so the bar starts at 40 to 59 percent.
-		loadProgress = Mathf.CeilToInt((float)Random.Range(40, 60));
+		loadProgress = Mathf.CeilToInt(Random.Range(40, 60));
 		SetProgressBar(loadProgress);
 
 		StartCoroutine("StartLevel");
@@ -50,7 +50,7 @@ public class Loading : MonoBehaviour {
 	}
 
 	void SetProgressBar(float progress) {
-		progressFill.GetComponent<Image>().fillAmount = (float)progress/100f;
+		progressFill.GetComponent<Image>().fillAmount = progress/100f;
 	}
 
 	void SwitchScene() {

@@ -202,7 +202,7 @@ public class Tutorial : MonoBehaviour {
                     // Set event info.
                     gameController.eventsTutorial.current_event = "touch_red_pipe";
                     // Set position for window "tutorial".
-                    Vector2 maskPosition = (Vector2)GameObject.Find("check_tutorial_0").transform.position;
+                    Vector2 maskPosition = GameObject.Find("check_tutorial_0").transform.position;
                     TutorialShowFixed("touch_red_pipe", maskPosition, new Vector2(0.0f, 77.0f));
                 }
                 break;
