@@ -64,8 +64,7 @@ public class Block : MonoBehaviour
     {
         string fileNameData = "league_" + globalManager.GetLeague();
         string fileNamePath = globalManager.GetPathFile(fileNameData, true);
-        string dataList = string.Empty;
-        dataList = File.ReadAllText(fileNamePath);
+        string dataList = File.ReadAllText(fileNamePath);
         dataList = DataProtection.Decrypt(dataList, globalManager.keyCryptBlockBases);
         listBlocks = globalManager.JsonListToArrayTemp(dataList);
 
@@ -549,8 +548,7 @@ public class Block : MonoBehaviour
         Sprite boardBack2Part = exampleObj.GetComponent<BodyBlock>().boardBack_2.GetComponent<SpriteRenderer>().sprite;
         // Height in world units is the pixel height divided by pixels per unit, added up over the
         // two back sprites.
-        float result = boardBack1Part.rect.height / boardBack1Part.pixelsPerUnit + boardBack2Part.rect.height / boardBack2Part.pixelsPerUnit;
-        return result;
+        return boardBack1Part.rect.height / boardBack1Part.pixelsPerUnit + boardBack2Part.rect.height / boardBack2Part.pixelsPerUnit;
     }
 
     public int GetCountBlocks()
