@@ -170,15 +170,13 @@ public class FBHandler : Singleton<FBHandler>
         }
         else
         {
-            string tempStr = result.RawResult;
-
             if (gameControllerObj == null)
             {
                 gameControllerObj = GameObject.Find("game_controller");
                 gameController = gameControllerObj.GetComponent<GameController>();
             }
 
-            gameController.GetComponent<GameSerialization>().FBLoginParse(tempStr);
+            gameController.GetComponent<GameSerialization>().FBLoginParse(result.RawResult);
         }
     }
 

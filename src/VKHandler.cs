@@ -67,9 +67,7 @@ public class VKHandler : MonoBehaviour
 
     private void getMyDataCallBack(object obj)
     {
-        string s = JsonWriter.Serialize(obj);
-
-        gameController.GetComponent<GameSerialization>().VKLoginParse(s);
+        gameController.GetComponent<GameSerialization>().VKLoginParse(JsonWriter.Serialize(obj));
     }
 
     public void VKGetUrlPic()
@@ -105,11 +103,11 @@ public class VKHandler : MonoBehaviour
 
     private void getUsersDataCallBack(object obj)
     {
-        string s = JsonWriter.Serialize(obj);
+        string json = JsonWriter.Serialize(obj);
 
-        Log.LogOutCustom("JSON-callback: " + s);
+        Log.LogOutCustom("JSON-callback: " + json);
 
-        gameController.GetComponent<GameSerialization>().VKUsersDataParse(s);
+        gameController.GetComponent<GameSerialization>().VKUsersDataParse(json);
     }
 
     public bool IsLogin()
