@@ -18,7 +18,7 @@ public class PicLoader : MonoBehaviour
 
     private int countLoadTex;
 
-    private int countNeedLoadText;
+    private int countNeedLoadTex;
 
     private Dictionary<string, Texture> loadBufferEntry;
 
@@ -43,7 +43,7 @@ public class PicLoader : MonoBehaviour
         // The first pass counts the downloads so completion can be detected. The second pass
         // starts them.
         countLoadTex = 0;
-        countNeedLoadText = 0;
+        countNeedLoadTex = 0;
 
         loadBufferEntry = new Dictionary<string, Texture>();
 
@@ -53,7 +53,7 @@ public class PicLoader : MonoBehaviour
             {
                 if (globalManager.bufferDataSocial[i].texPic == null)
                 {
-                    ++countNeedLoadText;
+                    ++countNeedLoadTex;
                 }
             }
         }
@@ -96,7 +96,7 @@ public class PicLoader : MonoBehaviour
         // This is why 1 is added. With 3 downloads, the third callback sees countLoadTex 2, and
         // 2+1 == 3. If nothing needs loading, no callback runs and the top list is not refreshed
         // from here.
-        if (countLoadTex + 1 == countNeedLoadText)
+        if (countLoadTex + 1 == countNeedLoadTex)
         {
             CheckStatusLoadTexture();
         }
