@@ -66,7 +66,7 @@ public class Block : MonoBehaviour
         string fileNamePath = globalManager.GetPathFile(fileNameData, true);
         string dataList = File.ReadAllText(fileNamePath);
         dataList = DataProtection.Decrypt(dataList, globalManager.keyCryptBlockBases);
-        listBlocks = globalManager.JsonListToArrayTemp(dataList);
+        listBlocks = globalManager.JsonListToArray(dataList);
 
         originalBlock = new List<GameObject>();
         originalNameBlock = new List<string>();

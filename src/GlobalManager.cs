@@ -569,7 +569,7 @@ public class GlobalManager : MonoBehaviour
         return Path.Combine(folder, name + (isCrypted ? ".bytes" : ".json"));
     }
 
-    public string[] JsonListToArrayTemp(string json)
+    public string[] JsonListToArray(string json)
     {
         return JsonMapper.ToObject<string[]>(json);
     }
