@@ -222,8 +222,7 @@ public class GameController : MonoBehaviour
         // Sources are told apart by clip name: "mus" follows the music flag and "sfx" follows the
         // effects flag. Other clips and sources without a clip are left as they are.
         AudioSource[] componentsInChildren = gameRootObject.GetComponentsInChildren<AudioSource>();
-        AudioSource[] array = componentsInChildren;
-        foreach (AudioSource audioSource in array)
+        foreach (AudioSource audioSource in componentsInChildren)
         {
             if (audioSource.clip != null)
             {
@@ -411,10 +410,9 @@ public class GameController : MonoBehaviour
         gameObject.transform.localRotation = rotation;
         gameObject.name = name;
         SpriteRenderer[] componentsInChildren = gameObject.GetComponentsInChildren<SpriteRenderer>();
-        SpriteRenderer[] array = componentsInChildren;
         // The ball is created invisible. AnimCameraReset and ContinueLevel switch the renderers
         // on.
-        foreach (SpriteRenderer spriteRenderer in array)
+        foreach (SpriteRenderer spriteRenderer in componentsInChildren)
         {
             spriteRenderer.enabled = false;
         }
@@ -466,12 +464,11 @@ public class GameController : MonoBehaviour
 
     private void DisableFx()
     {
-        ParticleSystem[] array;
-        GameObject gameObject = GameObject.Find("game_root_object");
-        array = gameObject.GetComponentsInChildren<ParticleSystem>();
-        for (int i = 0; i < array.Length; i++)
+        GameObject rootObject = GameObject.Find("game_root_object");
+        ParticleSystem[] particleSystems = rootObject.GetComponentsInChildren<ParticleSystem>();
+        for (int i = 0; i < particleSystems.Length; i++)
         {
-            array[i].Stop();
+            particleSystems[i].Stop();
         }
     }
 
@@ -579,8 +576,7 @@ public class GameController : MonoBehaviour
         ball.transform.localPosition = Vector3.zero;
         ball.transform.SetParent(GetComponent<Tutorial>().tutorialBallShell.transform, worldPositionStays: false);
         SpriteRenderer[] componentsInChildren = ball.GetComponentsInChildren<SpriteRenderer>();
-        SpriteRenderer[] array = componentsInChildren;
-        foreach (SpriteRenderer spriteRenderer in array)
+        foreach (SpriteRenderer spriteRenderer in componentsInChildren)
         {
             spriteRenderer.enabled = false;
         }
@@ -612,8 +608,7 @@ public class GameController : MonoBehaviour
     {
         GameObject gameObject = GameObject.Find("ball_" + currentSkinLoad);
         SpriteRenderer[] componentsInChildren = gameObject.GetComponentsInChildren<SpriteRenderer>();
-        SpriteRenderer[] array = componentsInChildren;
-        foreach (SpriteRenderer spriteRenderer in array)
+        foreach (SpriteRenderer spriteRenderer in componentsInChildren)
         {
             spriteRenderer.enabled = true;
         }
@@ -624,10 +619,9 @@ public class GameController : MonoBehaviour
         fxExplosionGroup.GetComponent<FxExplosionGroup>().fxContinue.transform.eulerAngles = new Vector3(0f, 0f, 0f);
         fxExplosionGroup.GetComponent<FxExplosionGroup>().fxContinue.transform.localScale = new Vector2(1.4f, 1.4f);
         componentsInChildren = fxExplosionGroup.GetComponent<FxExplosionGroup>().fxContinue.GetComponentsInChildren<SpriteRenderer>();
-        SpriteRenderer[] array2 = componentsInChildren;
-        foreach (SpriteRenderer spriteRenderer2 in array2)
+        foreach (SpriteRenderer spriteRenderer in componentsInChildren)
         {
-            spriteRenderer2.enabled = true;
+            spriteRenderer.enabled = true;
         }
         fxExplosionGroup.GetComponent<FxExplosionGroup>().fxContinue.SetActive(value: true);
         fxExplosionGroup.GetComponent<FxExplosionGroup>().fxContinue.GetComponent<Animator>().SetTrigger("show");
@@ -727,8 +721,7 @@ public class GameController : MonoBehaviour
         ball.GetComponent<Animator>().SetTrigger("static");
         UnityEngine.Debug.Log("[BoomBall] 1");
         SpriteRenderer[] componentsInChildren = ball.GetComponentsInChildren<SpriteRenderer>();
-        SpriteRenderer[] array = componentsInChildren;
-        foreach (SpriteRenderer spriteRenderer in array)
+        foreach (SpriteRenderer spriteRenderer in componentsInChildren)
         {
             spriteRenderer.enabled = false;
         }
@@ -917,8 +910,7 @@ public class GameController : MonoBehaviour
         ball.GetComponentInChildren<SpriteRenderer>().enabled = false;
         ball.GetComponent<Animator>().SetTrigger("static");
         SpriteRenderer[] componentsInChildren = ball.GetComponentsInChildren<SpriteRenderer>();
-        SpriteRenderer[] array = componentsInChildren;
-        foreach (SpriteRenderer spriteRenderer in array)
+        foreach (SpriteRenderer spriteRenderer in componentsInChildren)
         {
             spriteRenderer.enabled = false;
         }
@@ -992,8 +984,7 @@ public class GameController : MonoBehaviour
             Destroy(ball);
             InitBall();
             SpriteRenderer[] componentsInChildren = ball.GetComponentsInChildren<SpriteRenderer>();
-            SpriteRenderer[] array = componentsInChildren;
-            foreach (SpriteRenderer spriteRenderer in array)
+            foreach (SpriteRenderer spriteRenderer in componentsInChildren)
             {
                 spriteRenderer.enabled = true;
             }
@@ -1518,8 +1509,7 @@ public class GameController : MonoBehaviour
         // Only sources under the audio controller are muted here, selected by "mus" in the clip
         // name.
         AudioSource[] componentsInChildren = audioController.GetComponentsInChildren<AudioSource>();
-        AudioSource[] array = componentsInChildren;
-        foreach (AudioSource audioSource in array)
+        foreach (AudioSource audioSource in componentsInChildren)
         {
             if (audioSource.clip != null && audioSource.clip.name.Contains("mus"))
             {
@@ -1558,8 +1548,7 @@ public class GameController : MonoBehaviour
             gameInterface.interfaceButtons.GetComponent<InterfaceButtons>().interfaceButtonSettingsSoundOff.SetActive(value: false);
         }
         AudioSource[] componentsInChildren = audioController.GetComponentsInChildren<AudioSource>();
-        AudioSource[] array = componentsInChildren;
-        foreach (AudioSource audioSource in array)
+        foreach (AudioSource audioSource in componentsInChildren)
         {
             if (audioSource.clip != null && audioSource.clip.name.Contains("sfx"))
             {
@@ -2075,8 +2064,7 @@ public class GameController : MonoBehaviour
             gameInterface.SetStateTopPanel(state: true);
             gameInterface.topPanelGroup.GetComponentInChildren<Image>().enabled = true;
             Text[] componentsInChildren = gameInterface.topPanelGroup.GetComponentsInChildren<Text>();
-            Text[] array = componentsInChildren;
-            foreach (Text text in array)
+            foreach (Text text in componentsInChildren)
             {
                 text.enabled = true;
             }
