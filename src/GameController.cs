@@ -385,10 +385,9 @@ public class GameController : MonoBehaviour
             // Random.Range with int bounds excludes the upper bound, so index is 0 … Count−1. An
             // empty skin list makes skins[index] throw.
             int index = Convert.ToInt16(UnityEngine.Random.Range(0, skins.Count));
-            string b = skins[index];
             // If the same skin as the current one is drawn, the next one is taken, wrapping to 0.
             // With only one skin it stays the same.
-            if (b == currentSkinLoad)
+            if (skins[index] == currentSkinLoad)
             {
                 index++;
                 if (index > skins.Count - 1)
@@ -401,12 +400,12 @@ public class GameController : MonoBehaviour
             globalManager.SetCurrentSkin(currentSkinLoad);
         }
         Quaternion rotation = new Quaternion(0f, 0f, 0f, 0f);
-        Vector3 a = new Vector3(3.5f, -5.5f, -3.6f);
+        Vector3 spawnPosition = new Vector3(3.5f, -5.5f, -3.6f);
         string path = "main_prefabs/ball/ball_" + currentSkinLoad;
         string name = "ball_" + currentSkinLoad;
         GameObject gameObject = Instantiate(Resources.Load(path)) as GameObject;
         gameObject.transform.SetParent(gameRootObject.transform);
-        gameObject.transform.localPosition = a;
+        gameObject.transform.localPosition = spawnPosition;
         gameObject.transform.localRotation = rotation;
         gameObject.name = name;
         SpriteRenderer[] componentsInChildren = gameObject.GetComponentsInChildren<SpriteRenderer>();
@@ -482,20 +481,20 @@ public class GameController : MonoBehaviour
         {
             // The camera stays at y 2 until the ball climbs above 2, then tracks the ball's y
             // exactly.
-            float num = 2f;
+            float cameraY = 2f;
             // Find by name requires the ball object to be named "ball_" + currentSkinLoad, as
             // InitBall sets it.
             GameObject gameObject = GameObject.Find("ball_" + currentSkinLoad);
             if (gameObject.transform.position.y > 2f)
             {
-                num = gameObject.transform.position.y;
+                cameraY = gameObject.transform.position.y;
             }
             // After leaving a secret room the camera eases toward the ball at 10 units per second
             // for 2 seconds instead of snapping, then goes back to direct tracking.
             if (isSecretRoomOut)
             {
                 Vector3 from = cameraObject.transform.position;
-                Vector3 to = new Vector3(cameraObject.transform.position.x, num, cameraObject.transform.position.z);
+                Vector3 to = new Vector3(cameraObject.transform.position.x, cameraY, cameraObject.transform.position.z);
                 cameraObject.transform.position = Vector3.MoveTowards(from, to, 10f * Time.deltaTime);
                 if (times > 0f)
                 {
@@ -516,7 +515,7 @@ public class GameController : MonoBehaviour
             }
             else
             {
-                Vector3 position = new Vector3(cameraObject.transform.position.x, num, cameraObject.transform.position.z);
+                Vector3 position = new Vector3(cameraObject.transform.position.x, cameraY, cameraObject.transform.position.z);
                 cameraObject.transform.position = position;
             }
         }
@@ -584,16 +583,16 @@ public class GameController : MonoBehaviour
 
     public void RestartLevel()
     {
-        float a = cameraObject.transform.localPosition.y;
-        if (a > 300f)
+        float cameraHeight = cameraObject.transform.localPosition.y;
+        if (cameraHeight > 300f)
         {
-            a = 300f;
+            cameraHeight = 300f;
         }
         // Step per frame = deltaTime × camera height, with height capped at 300. MoveTowards then
         // covers the whole distance in about 1/deltaTime frames, roughly 60 at 60 fps, whatever
         // the height up to 300. Above 300 the step stays at the 300 value, so it takes longer. For
         // example, at y 150 and 0.016 s per frame the step is 2.4 units.
-        timeReset = Time.deltaTime * a;
+        timeReset = Time.deltaTime * cameraHeight;
         isBallStatic = true;
         // The new flight waits for its first tap (a win restarts with no burst to clear this).
         isStartClick = false;
@@ -693,16 +692,16 @@ public class GameController : MonoBehaviour
 
     public void BoomBall(string typeCollider)
     {
-        float num = GetBallHeight();
+        float ballHeight = GetBallHeight();
         // Convert.ToInt16 rounds to the nearest whole number, with halves going to even. It throws
         // OverflowException for heights above 32767. Negative heights are clamped to 0 below.
-        currentHeight = Convert.ToInt16(num);
+        currentHeight = Convert.ToInt16(ballHeight);
         if (currentHeight < 0)
         {
             currentHeight = 0;
         }
         // The Everyplay value keeps the sign. BoomBallAnimEnd replaces a negative value with 1.
-        valueScoreMetaEveryplay = Mathf.RoundToInt(num);
+        valueScoreMetaEveryplay = Mathf.RoundToInt(ballHeight);
         string league = globalManager.GetLeague();
         globalManager.SetFailBlock(currentBlock);
         AnalyticsDataFail(typeCollider, league, currentHeight, currentBlock);
@@ -759,8 +758,8 @@ public class GameController : MonoBehaviour
             gameInterface.EnableButtonDaily(value: false);
         }
         // Retries count every burst, also for guests.
-        int num2 = globalManager.GetRetries() + 1;
-        globalManager.SetRetries(num2);
+        int retries = globalManager.GetRetries() + 1;
+        globalManager.SetRetries(retries);
         // Guests never update or upload the best height. Others upload only when the height beats
         // the stored best.
         if (settings.GetTypeSession() != "guest" && currentHeight > globalManager.GetBestHeight())
@@ -781,10 +780,10 @@ public class GameController : MonoBehaviour
             fishCollider = GameObject.Find("fish_collider");
             fishCollider.GetComponent<BoxCollider2D>().enabled = false;
         }
-        int num3 = globalManager.GetTutorialCountDeath();
-        num3++;
-        globalManager.SetTutorialCountDeath(num3);
-        UnityEngine.Debug.Log("tempDeath = " + num3);
+        int countDeath = globalManager.GetTutorialCountDeath();
+        countDeath++;
+        globalManager.SetTutorialCountDeath(countDeath);
+        UnityEngine.Debug.Log("tempDeath = " + countDeath);
         // deathSession drives the every-third-death interstitial in BoomBallAnimEnd.
         globalManager.deathSession++;
     }
@@ -812,17 +811,17 @@ public class GameController : MonoBehaviour
             }
             else
             {
-                string str = globalManager.queueWindowName[0];
+                string shifted = globalManager.queueWindowName[0];
                 globalManager.queueWindowName[0] = "window_daily";
                 // Puts window_daily at the head of the ten-slot queue and pushes the others back
                 // one slot, each read before it is overwritten. Slot 9 receives the former slot 8.
                 for (int i = 1; i < 9; i++)
                 {
                     string next = globalManager.queueWindowName[i];
-                    globalManager.queueWindowName[i] = str;
-                    str = next;
+                    globalManager.queueWindowName[i] = shifted;
+                    shifted = next;
                 }
-                globalManager.queueWindowName[9] = str;
+                globalManager.queueWindowName[9] = shifted;
             }
             gameInterface.windowDaily.GetComponent<WindowDaily>().SetParametersDoneDailyQuestWindow();
         }
@@ -958,11 +957,11 @@ public class GameController : MonoBehaviour
     public void LoadSkin()
     {
         Quaternion rotation = new Quaternion(0f, 0f, 0f, 0f);
-        Vector3 a = new Vector3(3.5f, -5.5f, -3.6f);
+        Vector3 spawnPosition = new Vector3(3.5f, -5.5f, -3.6f);
 
         ball.transform.SetParent(GameObject.Find("game_root_object").transform);
 
-        ball.transform.localPosition = a;
+        ball.transform.localPosition = spawnPosition;
         ball.transform.localRotation = rotation;
         ball.transform.localScale = Vector3.zero;
     }
@@ -1042,13 +1041,12 @@ public class GameController : MonoBehaviour
             {
                 if (currentRewardsValue == rewardsValueArray[i])
                 {
-                    int num = 0;
                     // Moves to the next entry after the first match. The last entry repeats for
                     // ever. Because the first match wins, 100 goes to 30 and 30 goes to 75 (the
                     // first 30 sits at index 1). Once 25 is reached the result stays 25, since the
                     // lookup always finds the 25 at index 5 and returns the 25 at index 6.
-                    num = ((i != rewardsValueArray.Length - 1) ? rewardsValueArray[i + 1] : rewardsValueArray[i]);
-                    globalManager.SetCurrentRewardsValue(num);
+                    int nextValue = ((i != rewardsValueArray.Length - 1) ? rewardsValueArray[i + 1] : rewardsValueArray[i]);
+                    globalManager.SetCurrentRewardsValue(nextValue);
                     break;
                 }
                 // A stored value that is neither 0 nor in the array leaves the stored value
@@ -1072,11 +1070,10 @@ public class GameController : MonoBehaviour
             {
                 if (currentRewardsEarnValue == rewardsEarnValueArray[i])
                 {
-                    int num = 0;
                     // Earn values run 100, 40, 35 … down to 5. Each call steps one place down, and
                     // once 5 is reached it stays 5.
-                    num = ((i != rewardsEarnValueArray.Length - 1) ? rewardsEarnValueArray[i + 1] : rewardsEarnValueArray[i]);
-                    globalManager.SetCurrentRewardsEarnValue(num);
+                    int nextValue = ((i != rewardsEarnValueArray.Length - 1) ? rewardsEarnValueArray[i + 1] : rewardsEarnValueArray[i]);
+                    globalManager.SetCurrentRewardsEarnValue(nextValue);
                     break;
                 }
                 continue;
@@ -1102,11 +1099,10 @@ public class GameController : MonoBehaviour
             {
                 if (currentTimeLock == timeLockArray[i])
                 {
-                    int num = 0;
                     // Steps through 600, 3600, 21600, 82800 and then stays on 82800. A value not
                     // in the array is left as it is.
-                    num = ((i != timeLockArray.Length - 1) ? timeLockArray[i + 1] : timeLockArray[i]);
-                    globalManager.SetCurrentTimeLock(num);
+                    int nextValue = ((i != timeLockArray.Length - 1) ? timeLockArray[i + 1] : timeLockArray[i]);
+                    globalManager.SetCurrentTimeLock(nextValue);
                     break;
                 }
                 continue;
@@ -1121,26 +1117,26 @@ public class GameController : MonoBehaviour
     public void AddCoinsAfterDailyQuest(int value)
     {
         UnityEngine.Debug.Log("[AddCoinsAfterDailyQuest]");
-        int num = globalManager.GetCoinsCount();
-        num += value;
-        gameInterface.coinsCount.GetComponent<Text>().text = num.ToString();
-        globalManager.SetCoinsCount(num);
+        int coinsCount = globalManager.GetCoinsCount();
+        coinsCount += value;
+        gameInterface.coinsCount.GetComponent<Text>().text = coinsCount.ToString();
+        globalManager.SetCoinsCount(coinsCount);
         globalManager.SaveResult(0);
         AnalyticsDataGetCrystal("dailyquest_completed", value);
     }
 
     public void SendNotification(string typeNotification, DateTime datetimeWhenyouwantittofire, int seconds)
     {
-        string str = string.Empty;
+        string message = string.Empty;
         if (typeNotification == "crystals")
         {
-            str = GetComponent<GameXmlParser>().GetRowText("str_notification_crystals");
+            message = GetComponent<GameXmlParser>().GetRowText("str_notification_crystals");
         }
         else if (typeNotification == "quest")
         {
-            str = GetComponent<GameXmlParser>().GetRowText("str_notification_daily_quest");
+            message = GetComponent<GameXmlParser>().GetRowText("str_notification_daily_quest");
         }
-        LocalNotification.SendNotification(1, seconds, Application.productName, str);
+        LocalNotification.SendNotification(1, seconds, Application.productName, message);
     }
 
     public void IFbLoginManual(string window)
@@ -1353,35 +1349,35 @@ public class GameController : MonoBehaviour
 
     public void ProcessRangeList()
     {
-        int num = globalManager.dataSocial.Length;
-        int num2 = 0;
-        for (int i = 0; i < num; i++)
+        int playersCount = globalManager.dataSocial.Length;
+        int markerIndex = 0;
+        for (int i = 0; i < playersCount; i++)
         {
             // The player's own entry sets the top-panel icon. Every other entry takes the next
             // marker, so arrayRangePlayers needs at least dataSocial.Length − 1 elements.
             if (globalManager.dataSocial[i].userId != globalManager.GetProfileId())
             {
-                arrayRangePlayers[num2].SetActive(value: true);
+                arrayRangePlayers[markerIndex].SetActive(value: true);
                 float bestHeight = globalManager.dataSocial[i].bestHeight;
                 // A marker sits at the player's best height on the y axis.
-                arrayRangePlayers[num2].transform.localPosition = new Vector3(0f, bestHeight, 0f);
+                arrayRangePlayers[markerIndex].transform.localPosition = new Vector3(0f, bestHeight, 0f);
                 Texture2D texPic = globalManager.dataSocial[i].texPic;
                 if (texPic != null)
                 {
                     Rect rect = new Rect(0f, 0f, texPic.width, texPic.height);
                     Vector2 pivot = new Vector2(0.5f, 0.5f);
                     Sprite sprite = Sprite.Create(texPic, rect, pivot);
-                    arrayRangePlayers[num2].GetComponent<Image>().sprite = sprite;
+                    arrayRangePlayers[markerIndex].GetComponent<Image>().sprite = sprite;
                 }
                 else if (globalManager.dataSocial[i].isBot && globalManager.dataSocial[i].botNumPicture >= 0)
                 {
                     int botNumPicture = globalManager.dataSocial[i].botNumPicture;
                     if (gameInterface.windowLosing.GetComponent<WindowLosing>().botPicture != null && gameInterface.windowLosing.GetComponent<WindowLosing>().botPicture.Length > botNumPicture && gameInterface.windowLosing.GetComponent<WindowLosing>().botPicture[botNumPicture] != null)
                     {
-                        arrayRangePlayers[num2].GetComponent<Image>().sprite = gameInterface.windowLosing.GetComponent<WindowLosing>().botPicture[botNumPicture];
+                        arrayRangePlayers[markerIndex].GetComponent<Image>().sprite = gameInterface.windowLosing.GetComponent<WindowLosing>().botPicture[botNumPicture];
                     }
                 }
-                num2++;
+                markerIndex++;
             }
             else
             {
@@ -1435,12 +1431,12 @@ public class GameController : MonoBehaviour
 
     public void SharePost()
     {
-        string rowText = GetComponent<GameXmlParser>().GetRowText("str_league_" + globalManager.GetLeague());
-        string rowText2 = GetComponent<GameXmlParser>().GetRowText("str_post_message_title");
+        string leagueName = GetComponent<GameXmlParser>().GetRowText("str_league_" + globalManager.GetLeague());
+        string title = GetComponent<GameXmlParser>().GetRowText("str_post_message_title");
         string text = GetComponent<GameXmlParser>().GetRowText("str_post_message_body");
         // <param1> becomes the height of the last burst and <param2> becomes the localized league
         // name.
-        text = text.Replace("<param1>", currentHeight.ToString()).Replace("<param2>", rowText);
+        text = text.Replace("<param1>", currentHeight.ToString()).Replace("<param2>", leagueName);
         if (settings.GetTypeSession() == "vk")
         {
             text += " \n https://play.google.com/store/apps/details?id=com.ralmera.balloonupgame";
@@ -1449,7 +1445,7 @@ public class GameController : MonoBehaviour
         else
         {
             string downloadLink = "https://play.google.com/store/apps/details?id=com.ralmera.balloonupgame";
-            fbHandler.SharePost(rowText2, text, downloadLink);
+            fbHandler.SharePost(title, text, downloadLink);
         }
     }
 
@@ -1466,19 +1462,19 @@ public class GameController : MonoBehaviour
 
     public void SharePostStatus()
     {
-        string str = "fail";
+        string status = "fail";
         if (isShareMsgDone)
         {
-            str = "good";
+            status = "good";
         }
-        string rowText = GetComponent<GameXmlParser>().GetRowText("str_window_postmessage_title");
-        string rowText2 = GetComponent<GameXmlParser>().GetRowText("str_window_postmessage_" + str);
+        string title = GetComponent<GameXmlParser>().GetRowText("str_window_postmessage_title");
+        string body = GetComponent<GameXmlParser>().GetRowText("str_window_postmessage_" + status);
         // A non-empty error from the share callback replaces the generic failure text.
-        if (str == "fail" && errorMessagePost != string.Empty)
+        if (status == "fail" && errorMessagePost != string.Empty)
         {
-            rowText2 = errorMessagePost;
+            body = errorMessagePost;
         }
-        gameInterface.windowInfo.GetComponent<WindowInfo>().SetOptions(rowText, rowText2, string.Empty, string.Empty, "postmessage_status", string.Empty, -1);
+        gameInterface.windowInfo.GetComponent<WindowInfo>().SetOptions(title, body, string.Empty, string.Empty, "postmessage_status", string.Empty, -1);
         gameInterface.windowInfo.SetActive(value: true);
         gameInterface.windowInfo.GetComponent<Animator>().SetTrigger("show");
     }
@@ -1687,38 +1683,37 @@ public class GameController : MonoBehaviour
     {
         string league = globalManager.GetLeague();
         globalManager.lastDoneLeague = league;
-        string text = league;
+        string nextLeague = league;
         string[] leaguesList = globalManager.GetLeaguesList();
         for (int i = 0; i < leaguesList.Length; i++)
         {
-            // A league missing from the list, or the last league, leaves text equal to league, so
+            // A league missing from the list, or the last league, leaves nextLeague equal to league, so
             // no promotion happens.
             if (league == leaguesList[i])
             {
                 if (i < leaguesList.Length - 1)
                 {
-                    text = leaguesList[i + 1];
+                    nextLeague = leaguesList[i + 1];
                 }
                 break;
             }
         }
-        if (league != text)
+        if (league != nextLeague)
         {
-            string rowText = GetComponent<GameXmlParser>().GetRowText("str_league_" + text);
+            string leagueName = GetComponent<GameXmlParser>().GetRowText("str_league_" + nextLeague);
             gameInterface.windowWinning.GetComponent<WindowWinning>().windowWinningTextBody.SetActive(value: true);
             Text component = gameInterface.windowWinning.GetComponent<WindowWinning>().windowWinningTextBody.GetComponent<Text>();
             // Appends the league name to the current text. A second call without resetting the
             // window text would append it twice.
-            component.text = component.text + " " + rowText;
+            component.text = component.text + " " + leagueName;
             // The new league is stored before the skin is loaded. The skin uses lastDoneLeague,
             // the league just finished.
-            globalManager.SetLeague(text);
+            globalManager.SetLeague(nextLeague);
             gameInterface.windowWinning.GetComponent<WindowWinning>().windowWinningSkin.GetComponent<Image>().sprite = Resources.Load<Sprite>("main_resources/ball/ball_" + globalManager.lastDoneLeague);
             gameInterface.windowWinning.GetComponent<WindowWinning>().windowWinningSkinBackglow.GetComponent<Image>().sprite = Resources.Load<Sprite>("main_resources/ball/ball_" + globalManager.lastDoneLeague + "_backglow");
             gameInterface.windowWinning.GetComponent<WindowWinning>().windowWinningSkinOverglow.GetComponent<Image>().sprite = Resources.Load<Sprite>("main_resources/ball/ball_" + globalManager.lastDoneLeague + "_overglow");
             gameInterface.windowWinning.GetComponent<WindowWinning>().windowWinningSkinGroup.SetActive(value: true);
-            string item = globalManager.lastDoneLeague;
-            globalManager.AddedSkinToArray(item);
+            globalManager.AddedSkinToArray(globalManager.lastDoneLeague);
         }
         else if (!globalManager.GetSkins().Contains("platinum"))
         {
@@ -1726,8 +1721,7 @@ public class GameController : MonoBehaviour
             gameInterface.windowWinning.GetComponent<WindowWinning>().windowWinningSkinBackglow.GetComponent<Image>().sprite = Resources.Load<Sprite>("main_resources/ball/ball_" + globalManager.lastDoneLeague + "_backglow");
             gameInterface.windowWinning.GetComponent<WindowWinning>().windowWinningSkinOverglow.GetComponent<Image>().sprite = Resources.Load<Sprite>("main_resources/ball/ball_" + globalManager.lastDoneLeague + "_overglow");
             gameInterface.windowWinning.GetComponent<WindowWinning>().windowWinningSkinGroup.SetActive(value: true);
-            string item2 = globalManager.lastDoneLeague;
-            globalManager.AddedSkinToArray(item2);
+            globalManager.AddedSkinToArray(globalManager.lastDoneLeague);
             gameInterface.windowWinning.GetComponent<WindowWinning>().windowWinningTextBody.GetComponent<Text>().text = GetComponent<GameXmlParser>().GetRowText("str_window_winning_text_restart");
         }
         else
@@ -1751,8 +1745,8 @@ public class GameController : MonoBehaviour
     public void LeagueUpHandler()
     {
         int leagueNumber = globalManager.GetLeagueNumber(globalManager.GetLeague());
-        int leagueNumber2 = globalManager.GetLeagueNumber(globalManager.leagueServer);
-        if (leagueNumber2 > leagueNumber)
+        int serverLeagueNumber = globalManager.GetLeagueNumber(globalManager.leagueServer);
+        if (serverLeagueNumber > leagueNumber)
         {
             if (globalManager.queueWindowName[0] == string.Empty)
             {
@@ -1764,38 +1758,38 @@ public class GameController : MonoBehaviour
             // behind it in slot 1.
             if (globalManager.queueWindowName[0] == "window_daily")
             {
-                string str = globalManager.queueWindowName[1];
+                string shiftedEntry = globalManager.queueWindowName[1];
                 globalManager.queueWindowName[1] = "window_info_league_up";
                 for (int i = 2; i < 9; i++)
                 {
                     // Any window_losing met while shifting is dropped (replaced by empty), so
                     // after a league-up the losing window does not follow.
-                    if (str == "window_losing")
+                    if (shiftedEntry == "window_losing")
                     {
-                        str = string.Empty;
+                        shiftedEntry = string.Empty;
                     }
                     string next = globalManager.queueWindowName[i];
-                    globalManager.queueWindowName[i] = str;
-                    str = next;
+                    globalManager.queueWindowName[i] = shiftedEntry;
+                    shiftedEntry = next;
                 }
-                globalManager.queueWindowName[9] = str;
+                globalManager.queueWindowName[9] = shiftedEntry;
                 return;
             }
             // Otherwise the league-up window takes the head and the previous entries move back one
             // slot, again dropping window_losing.
-            string str2 = globalManager.queueWindowName[0];
+            string shifted = globalManager.queueWindowName[0];
             globalManager.queueWindowName[0] = "window_info_league_up";
             for (int j = 1; j < 9; j++)
             {
-                if (str2 == "window_losing")
+                if (shifted == "window_losing")
                 {
-                    str2 = string.Empty;
+                    shifted = string.Empty;
                 }
                 string next = globalManager.queueWindowName[j];
-                globalManager.queueWindowName[j] = str2;
-                str2 = next;
+                globalManager.queueWindowName[j] = shifted;
+                shifted = next;
             }
-            globalManager.queueWindowName[9] = str2;
+            globalManager.queueWindowName[9] = shifted;
         }
         else
         {
@@ -1825,19 +1819,19 @@ public class GameController : MonoBehaviour
         // This formula uses the league number without the +1 that GetRewardsLeague and
         // AddCoinsAfterGetServerRewards add. League number 2 with numRewards 1 gives 2 × 10 × 3 =
         // 60, and league number 0 always gives 0 here.
-        int num = leagueNumber * 10 * (4 - Convert.ToInt16(numRewards));
-        int num2 = globalManager.GetCoinsCount();
+        int addedCoins = leagueNumber * 10 * (4 - Convert.ToInt16(numRewards));
+        int coinsCount = globalManager.GetCoinsCount();
         audioController.PlayAudio("openRewardsCrystal", "sfx", false, null);
         globalManager.Lock(true);
         gameInterface.windowRewardsCrystal.SetActive(value: true);
         // The window gets the balance from before the reward plus the amount, so it can animate
         // from old to new. The stored balance only changes after this call.
-        gameInterface.windowRewardsCrystal.GetComponent<WindowRewardsCrystal>().SetValue(num2, num);
+        gameInterface.windowRewardsCrystal.GetComponent<WindowRewardsCrystal>().SetValue(coinsCount, addedCoins);
         gameInterface.windowRewardsCrystal.GetComponent<Animator>().SetTrigger("show");
-        num2 = globalManager.GetCoinsCount();
-        num2 += num;
-        gameInterface.coinsCount.GetComponent<Text>().text = num2.ToString();
-        globalManager.SetCoinsCount(num2);
+        coinsCount = globalManager.GetCoinsCount();
+        coinsCount += addedCoins;
+        gameInterface.coinsCount.GetComponent<Text>().text = coinsCount.ToString();
+        globalManager.SetCoinsCount(coinsCount);
         globalManager.SaveResult(0);
     }
 
@@ -1848,9 +1842,9 @@ public class GameController : MonoBehaviour
         UnityEngine.Debug.LogWarning("[AddCoinsAfterGetServerRewards] currentIndexLeague = " + leagueNumber);
         // Same formula as GetRewardsLeague with the rewarded league. For example, league number 1
         // with topPlace 2 gives 2 × 10 × 2 = 40.
-        int num = (leagueNumber + 1) * 10 * (4 - Convert.ToInt16(topPlace));
-        int num2 = globalManager.GetCoinsCount();
-        UnityEngine.Debug.LogWarning("[AddCoinsAfterGetServerRewards] addedCountCoins = " + num + " currentCountCoins " + num2);
+        int addedCoins = (leagueNumber + 1) * 10 * (4 - Convert.ToInt16(topPlace));
+        int coinsCount = globalManager.GetCoinsCount();
+        UnityEngine.Debug.LogWarning("[AddCoinsAfterGetServerRewards] addedCountCoins = " + addedCoins + " currentCountCoins " + coinsCount);
         // The buffered server reward is cleared before the coins are granted, so a repeated
         // callback finds nothing pending.
         globalManager.SetIsGetServerReward(0);
@@ -1861,11 +1855,11 @@ public class GameController : MonoBehaviour
         if (SceneManagement.GetActiveScene().name.Contains("level"))
         {
             gameInterface.windowRewardsCrystal.SetActive(value: true);
-            gameInterface.windowRewardsCrystal.GetComponent<WindowRewardsCrystal>().SetValue(num2, num);
+            gameInterface.windowRewardsCrystal.GetComponent<WindowRewardsCrystal>().SetValue(coinsCount, addedCoins);
             gameInterface.windowRewardsCrystal.GetComponent<Animator>().SetTrigger("show");
             // The label shows the new total now. The stored count is written below, after the
             // window is shown.
-            gameInterface.coinsCount.GetComponent<Text>().text = (num2 + num).ToString();
+            gameInterface.coinsCount.GetComponent<Text>().text = (coinsCount + addedCoins).ToString();
         }
         else if (SceneManagement.GetActiveScene().name.Contains("leagues"))
         {
@@ -1873,13 +1867,13 @@ public class GameController : MonoBehaviour
             if (gameObject != null)
             {
                 gameObject.GetComponent<WindowLeagues>().windowRewardsCrystal.SetActive(value: true);
-                gameObject.GetComponent<WindowLeagues>().windowRewardsCrystal.GetComponent<WindowRewardsCrystal>().SetValue(num2, num);
+                gameObject.GetComponent<WindowLeagues>().windowRewardsCrystal.GetComponent<WindowRewardsCrystal>().SetValue(coinsCount, addedCoins);
                 gameObject.GetComponent<WindowLeagues>().windowRewardsCrystal.GetComponent<Animator>().SetTrigger("show");
             }
         }
-        num2 = globalManager.GetCoinsCount();
-        num2 += num;
-        globalManager.SetCoinsCount(num2);
+        coinsCount = globalManager.GetCoinsCount();
+        coinsCount += addedCoins;
+        globalManager.SetCoinsCount(coinsCount);
         globalManager.SaveResult(0);
     }
 
@@ -2071,18 +2065,18 @@ public class GameController : MonoBehaviour
             GameObject.Find("coins_icon_glow").GetComponent<Image>().enabled = true;
             GameObject.Find("fx_coin_object_static_1").GetComponent<ParticleSystem>().Play();
             GameObject gameObject = GameObject.Find("water_group");
-            float num = 0f;
+            float waterDrop = 0f;
             // If the ball is within 7 units above the water (or below it), the water is lowered 2
             // units. For example, ball at y 3 and water at −5 gives a distance of 8, so nothing
             // moves. Water at −3 gives 6, so the water goes to −5.
             if (ball.transform.localPosition.y - gameObject.transform.localPosition.y <= 7f)
             {
-                num = 2f;
+                waterDrop = 2f;
                 waterContinue = true;
             }
             // With no lowering, the target equals the current water y, so the position does not
             // change.
-            continueWaterPos = new Vector3(0f, gameObject.transform.localPosition.y - num, 0f);
+            continueWaterPos = new Vector3(0f, gameObject.transform.localPosition.y - waterDrop, 0f);
             gameInterface.EnableButtonPause(value: true);
             if (globalManager.GetCurrentQuest() != string.Empty)
             {
@@ -2097,7 +2091,7 @@ public class GameController : MonoBehaviour
         {
             gameInterface.windowLosing.GetComponent<WindowLosing>().bonusAds.SetActive(value: false);
             gameInterface.SetBonusFieldVisible();
-            int num2 = globalManager.GetCoinsCount();
+            int coinsCount = globalManager.GetCoinsCount();
             // The earn value is advanced before it is read, so the first rewarded video pays
             // rewardsEarnValueArray[0] (100) and each later one pays the next lower entry.
             SelectRewardsEarnValue();
@@ -2106,12 +2100,12 @@ public class GameController : MonoBehaviour
             gameInterface.windowRewardsCrystal.SetActive(value: true);
             // As with league rewards, the window receives the balance from before the payout and
             // the payout itself.
-            gameInterface.windowRewardsCrystal.GetComponent<WindowRewardsCrystal>().SetValue(num2, currentRewardsEarnValue);
+            gameInterface.windowRewardsCrystal.GetComponent<WindowRewardsCrystal>().SetValue(coinsCount, currentRewardsEarnValue);
             gameInterface.windowRewardsCrystal.GetComponent<Animator>().SetTrigger("show");
-            num2 = globalManager.GetCoinsCount();
-            num2 += currentRewardsEarnValue;
-            gameInterface.coinsCount.GetComponent<Text>().text = num2.ToString();
-            globalManager.SetCoinsCount(num2);
+            coinsCount = globalManager.GetCoinsCount();
+            coinsCount += currentRewardsEarnValue;
+            gameInterface.coinsCount.GetComponent<Text>().text = coinsCount.ToString();
+            globalManager.SetCoinsCount(coinsCount);
             globalManager.SaveResult(0);
             AnalyticsDataGetCrystal("earn_ads", currentRewardsEarnValue);
         }
