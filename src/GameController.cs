@@ -403,19 +403,19 @@ public class GameController : MonoBehaviour
         Vector3 spawnPosition = new Vector3(3.5f, -5.5f, -3.6f);
         string path = "main_prefabs/ball/ball_" + currentSkinLoad;
         string name = "ball_" + currentSkinLoad;
-        GameObject gameObject = Instantiate(Resources.Load(path)) as GameObject;
-        gameObject.transform.SetParent(gameRootObject.transform);
-        gameObject.transform.localPosition = spawnPosition;
-        gameObject.transform.localRotation = rotation;
-        gameObject.name = name;
-        SpriteRenderer[] componentsInChildren = gameObject.GetComponentsInChildren<SpriteRenderer>();
+        GameObject newBall = Instantiate(Resources.Load(path)) as GameObject;
+        newBall.transform.SetParent(gameRootObject.transform);
+        newBall.transform.localPosition = spawnPosition;
+        newBall.transform.localRotation = rotation;
+        newBall.name = name;
+        SpriteRenderer[] componentsInChildren = newBall.GetComponentsInChildren<SpriteRenderer>();
         // The ball is created invisible. AnimCameraReset and ContinueLevel switch the renderers
         // on.
         foreach (SpriteRenderer spriteRenderer in componentsInChildren)
         {
             spriteRenderer.enabled = false;
         }
-        ball = gameObject;
+        ball = newBall;
     }
 
     private void UpdatePlayersProfile()
@@ -484,10 +484,10 @@ public class GameController : MonoBehaviour
             float cameraY = 2f;
             // Find by name requires the ball object to be named "ball_" + currentSkinLoad, as
             // InitBall sets it.
-            GameObject gameObject = GameObject.Find("ball_" + currentSkinLoad);
-            if (gameObject.transform.position.y > 2f)
+            GameObject ballObject = GameObject.Find("ball_" + currentSkinLoad);
+            if (ballObject.transform.position.y > 2f)
             {
-                cameraY = gameObject.transform.position.y;
+                cameraY = ballObject.transform.position.y;
             }
             // After leaving a secret room the camera eases toward the ball at 10 units per second
             // for 2 seconds instead of snapping, then goes back to direct tracking.
@@ -538,22 +538,22 @@ public class GameController : MonoBehaviour
         {
             gameInterface.EnableButtonDaily(false);
         }
-        GameObject gameObject = GameObject.Find("water_glow_main");
-        gameObject.GetComponent<Animator>().SetTrigger("hide");
-        GameObject gameObject2 = GameObject.Find("ball_" + currentSkinLoad);
+        GameObject waterGlow = GameObject.Find("water_glow_main");
+        waterGlow.GetComponent<Animator>().SetTrigger("hide");
+        GameObject ballObject = GameObject.Find("ball_" + currentSkinLoad);
         // Both bodies become kinematic and the colliders are switched off, so physics does not
         // fight the finish animation after the ball is parented to the board.
-        gameObject2.GetComponent<Rigidbody2D>().isKinematic = true;
-        gameObject2.GetComponent<Ball>().ballBottomRigidbody.isKinematic = true;
-        gameObject2.GetComponent<PolygonCollider2D>().enabled = false;
-        gameObject2.GetComponentInChildren<PolygonCollider2D>().enabled = false;
+        ballObject.GetComponent<Rigidbody2D>().isKinematic = true;
+        ballObject.GetComponent<Ball>().ballBottomRigidbody.isKinematic = true;
+        ballObject.GetComponent<PolygonCollider2D>().enabled = false;
+        ballObject.GetComponentInChildren<PolygonCollider2D>().enabled = false;
         cameraObject.GetComponent<Animator>().SetBool("isSize", true);
         cameraObject.GetComponent<Animator>().SetBool("isStatic", false);
         boardFinalBall = GameObject.Find("board_final_ball");
         if (boardFinalBall != null)
         {
             // The ball moves with board_final_ball only when that board exists in the level.
-            gameObject2.transform.SetParent(boardFinalBall.transform);
+            ballObject.transform.SetParent(boardFinalBall.transform);
             boardFinalBall.GetComponent<Animator>().SetBool("isFly", true);
             boardFinalBall.GetComponent<Animator>().SetBool("isStatic", false);
             boardFinalBall.transform.parent.gameObject.GetComponent<Animator>().SetBool("parallax", true);
@@ -605,16 +605,16 @@ public class GameController : MonoBehaviour
 
     public void ContinueLevel()
     {
-        GameObject gameObject = GameObject.Find("ball_" + currentSkinLoad);
-        SpriteRenderer[] componentsInChildren = gameObject.GetComponentsInChildren<SpriteRenderer>();
+        GameObject ballObject = GameObject.Find("ball_" + currentSkinLoad);
+        SpriteRenderer[] componentsInChildren = ballObject.GetComponentsInChildren<SpriteRenderer>();
         foreach (SpriteRenderer spriteRenderer in componentsInChildren)
         {
             spriteRenderer.enabled = true;
         }
-        gameObject.GetComponent<PolygonCollider2D>().enabled = true;
-        gameObject.GetComponentInChildren<PolygonCollider2D>().enabled = true;
-        gameObject.GetComponent<Animator>().SetTrigger("show");
-        fxExplosionGroup.GetComponent<FxExplosionGroup>().fxContinue.transform.SetParent(gameObject.transform);
+        ballObject.GetComponent<PolygonCollider2D>().enabled = true;
+        ballObject.GetComponentInChildren<PolygonCollider2D>().enabled = true;
+        ballObject.GetComponent<Animator>().SetTrigger("show");
+        fxExplosionGroup.GetComponent<FxExplosionGroup>().fxContinue.transform.SetParent(ballObject.transform);
         fxExplosionGroup.GetComponent<FxExplosionGroup>().fxContinue.transform.eulerAngles = new Vector3(0f, 0f, 0f);
         fxExplosionGroup.GetComponent<FxExplosionGroup>().fxContinue.transform.localScale = new Vector2(1.4f, 1.4f);
         componentsInChildren = fxExplosionGroup.GetComponent<FxExplosionGroup>().fxContinue.GetComponentsInChildren<SpriteRenderer>();
@@ -637,20 +637,20 @@ public class GameController : MonoBehaviour
         boardInputRoom.GetComponent<BoxCollider2D>().enabled = false;
         isGameInSecretroom = true;
         isAnimSecretroomRun = true;
-        GameObject gameObject = GameObject.Find("ball_" + currentSkinLoad);
-        gameObject.GetComponent<Rigidbody2D>().isKinematic = true;
-        gameObject.GetComponent<Ball>().ballBottomRigidbody.isKinematic = true;
+        GameObject ballObject = GameObject.Find("ball_" + currentSkinLoad);
+        ballObject.GetComponent<Rigidbody2D>().isKinematic = true;
+        ballObject.GetComponent<Ball>().ballBottomRigidbody.isKinematic = true;
         // The ball follows the board animation, triggered as direction + "_input".
-        gameObject.transform.SetParent(boardBallMove.transform);
+        ballObject.transform.SetParent(boardBallMove.transform);
         boardBallMove.GetComponent<Animator>().SetTrigger(direction + "_input");
         gameInterface.topPanelGroup.GetComponent<TopPanelGroup>().topPanelInfo.SetActive(value: false);
     }
 
     public void BallMoveToSecretRoomEnd(string direction)
     {
-        GameObject gameObject = GameObject.Find("ball_" + currentSkinLoad);
-        gameObject.GetComponent<Rigidbody2D>().isKinematic = false;
-        gameObject.GetComponent<Ball>().ballBottomRigidbody.isKinematic = false;
+        GameObject ballObject = GameObject.Find("ball_" + currentSkinLoad);
+        ballObject.GetComponent<Rigidbody2D>().isKinematic = false;
+        ballObject.GetComponent<Ball>().ballBottomRigidbody.isKinematic = false;
         // The exit collider is armed only after the ball has arrived in the room.
         boardOutputRoom.GetComponent<BoxCollider2D>().enabled = true;
         globalManager.Lock(false);
@@ -660,9 +660,9 @@ public class GameController : MonoBehaviour
     public void BallMoveToGame(string direction)
     {
         globalManager.Lock(true);
-        GameObject gameObject = GameObject.Find("ball_" + currentSkinLoad);
-        gameObject.GetComponent<Rigidbody2D>().isKinematic = true;
-        gameObject.GetComponent<Ball>().ballBottomRigidbody.isKinematic = true;
+        GameObject ballObject = GameObject.Find("ball_" + currentSkinLoad);
+        ballObject.GetComponent<Rigidbody2D>().isKinematic = true;
+        ballObject.GetComponent<Ball>().ballBottomRigidbody.isKinematic = true;
         boardOutputRoom.GetComponent<BoxCollider2D>().enabled = false;
         boardBallMove.GetComponent<Animator>().SetTrigger(direction + "_input_game");
         isAnimSecretroomRun = true;
@@ -670,11 +670,11 @@ public class GameController : MonoBehaviour
 
     public void BallMoveToGameEnd(string direction)
     {
-        GameObject gameObject = GameObject.Find("ball_" + currentSkinLoad);
-        gameObject.GetComponent<Rigidbody2D>().isKinematic = false;
-        gameObject.GetComponent<Ball>().ballBottomRigidbody.isKinematic = false;
+        GameObject ballObject = GameObject.Find("ball_" + currentSkinLoad);
+        ballObject.GetComponent<Rigidbody2D>().isKinematic = false;
+        ballObject.GetComponent<Ball>().ballBottomRigidbody.isKinematic = false;
         // The ball is returned to the game root so it stops following the board.
-        gameObject.transform.SetParent(GameObject.Find("game_root_object").transform);
+        ballObject.transform.SetParent(GameObject.Find("game_root_object").transform);
         isGameInSecretroom = false;
         // Starts the 2-second eased camera move in UpdateCameraPosition.
         isSecretRoomOut = true;
@@ -1144,15 +1144,15 @@ public class GameController : MonoBehaviour
         UnityEngine.Debug.Log("[ImplementFBLoginManual]");
         if (window == "window_auth")
         {
-            GameObject gameObject = GameObject.Find("window_leagues");
-            if (gameObject != null)
+            GameObject windowLeagues = GameObject.Find("window_leagues");
+            if (windowLeagues != null)
             {
-                gameObject.GetComponent<WindowLeagues>().windowAuth.GetComponent<Animator>().SetTrigger("static");
-                gameObject.GetComponent<WindowLeagues>().windowWaiting.SetActive(value: true);
+                windowLeagues.GetComponent<WindowLeagues>().windowAuth.GetComponent<Animator>().SetTrigger("static");
+                windowLeagues.GetComponent<WindowLeagues>().windowWaiting.SetActive(value: true);
                 typeWaiting = "auth_fb";
                 string rowText = GetComponent<GameXmlParser>().GetRowText("str_window_waiting_" + typeWaiting);
-                gameObject.GetComponent<WindowLeagues>().windowWaiting.GetComponent<WindowWaiting>().SetParams(rowText);
-                gameObject.GetComponent<WindowLeagues>().windowWaiting.GetComponent<Animator>().SetTrigger("show");
+                windowLeagues.GetComponent<WindowLeagues>().windowWaiting.GetComponent<WindowWaiting>().SetParams(rowText);
+                windowLeagues.GetComponent<WindowLeagues>().windowWaiting.GetComponent<Animator>().SetTrigger("show");
             }
             else
             {
@@ -1164,20 +1164,20 @@ public class GameController : MonoBehaviour
             globalManager.Lock(true);
             gameInterface.windowWaiting.SetActive(value: true);
             typeWaiting = "auth_fb";
-            string rowText2 = GetComponent<GameXmlParser>().GetRowText("str_window_waiting_" + typeWaiting);
-            gameInterface.windowWaiting.GetComponent<WindowWaiting>().SetParams(rowText2);
+            string rowText = GetComponent<GameXmlParser>().GetRowText("str_window_waiting_" + typeWaiting);
+            gameInterface.windowWaiting.GetComponent<WindowWaiting>().SetParams(rowText);
             gameInterface.windowWaiting.GetComponent<Animator>().SetTrigger("show");
         }
         else if (window == "window_settings")
         {
-            GameObject gameObject2 = GameObject.Find("window_settings");
-            if (gameObject2 != null)
+            GameObject windowSettings = GameObject.Find("window_settings");
+            if (windowSettings != null)
             {
-                gameObject2.GetComponent<WindowSettings>().windowWaiting.SetActive(value: true);
+                windowSettings.GetComponent<WindowSettings>().windowWaiting.SetActive(value: true);
                 typeWaiting = "auth_fb";
-                string rowText3 = GetComponent<GameXmlParser>().GetRowText("str_window_waiting_" + typeWaiting);
-                gameObject2.GetComponent<WindowSettings>().windowWaiting.GetComponent<WindowWaiting>().SetParams(rowText3);
-                gameObject2.GetComponent<WindowSettings>().windowWaiting.GetComponent<Animator>().SetTrigger("show");
+                string rowText = GetComponent<GameXmlParser>().GetRowText("str_window_waiting_" + typeWaiting);
+                windowSettings.GetComponent<WindowSettings>().windowWaiting.GetComponent<WindowWaiting>().SetParams(rowText);
+                windowSettings.GetComponent<WindowSettings>().windowWaiting.GetComponent<Animator>().SetTrigger("show");
             }
             else
             {
@@ -1192,15 +1192,15 @@ public class GameController : MonoBehaviour
         globalManager.Lock(true);
         if (window == "window_auth")
         {
-            GameObject gameObject = GameObject.Find("window_leagues");
-            if (gameObject != null)
+            GameObject windowLeagues = GameObject.Find("window_leagues");
+            if (windowLeagues != null)
             {
-                gameObject.GetComponent<WindowLeagues>().windowAuth.GetComponent<Animator>().SetTrigger("static");
-                gameObject.GetComponent<WindowLeagues>().windowWaiting.SetActive(value: true);
+                windowLeagues.GetComponent<WindowLeagues>().windowAuth.GetComponent<Animator>().SetTrigger("static");
+                windowLeagues.GetComponent<WindowLeagues>().windowWaiting.SetActive(value: true);
                 typeWaiting = "auth_vk";
                 string rowText = GetComponent<GameXmlParser>().GetRowText("str_window_waiting_" + typeWaiting);
-                gameObject.GetComponent<WindowLeagues>().windowWaiting.GetComponent<WindowWaiting>().SetParams(rowText);
-                gameObject.GetComponent<WindowLeagues>().windowWaiting.GetComponent<Animator>().SetTrigger("show");
+                windowLeagues.GetComponent<WindowLeagues>().windowWaiting.GetComponent<WindowWaiting>().SetParams(rowText);
+                windowLeagues.GetComponent<WindowLeagues>().windowWaiting.GetComponent<Animator>().SetTrigger("show");
             }
             else
             {
@@ -1211,20 +1211,20 @@ public class GameController : MonoBehaviour
         {
             gameInterface.windowWaiting.SetActive(value: true);
             typeWaiting = "auth_vk";
-            string rowText2 = GetComponent<GameXmlParser>().GetRowText("str_window_waiting_" + typeWaiting);
-            gameInterface.windowWaiting.GetComponent<WindowWaiting>().SetParams(rowText2);
+            string rowText = GetComponent<GameXmlParser>().GetRowText("str_window_waiting_" + typeWaiting);
+            gameInterface.windowWaiting.GetComponent<WindowWaiting>().SetParams(rowText);
             gameInterface.windowWaiting.GetComponent<Animator>().SetTrigger("show");
         }
         else if (window == "window_settings")
         {
-            GameObject gameObject2 = GameObject.Find("window_settings");
-            if (gameObject2 != null)
+            GameObject windowSettings = GameObject.Find("window_settings");
+            if (windowSettings != null)
             {
-                gameObject2.GetComponent<WindowSettings>().windowWaiting.SetActive(value: true);
+                windowSettings.GetComponent<WindowSettings>().windowWaiting.SetActive(value: true);
                 typeWaiting = "auth_vk";
-                string rowText3 = GetComponent<GameXmlParser>().GetRowText("str_window_waiting_" + typeWaiting);
-                gameObject2.GetComponent<WindowSettings>().windowWaiting.GetComponent<WindowWaiting>().SetParams(rowText3);
-                gameObject2.GetComponent<WindowSettings>().windowWaiting.GetComponent<Animator>().SetTrigger("show");
+                string rowText = GetComponent<GameXmlParser>().GetRowText("str_window_waiting_" + typeWaiting);
+                windowSettings.GetComponent<WindowSettings>().windowWaiting.GetComponent<WindowWaiting>().SetParams(rowText);
+                windowSettings.GetComponent<WindowSettings>().windowWaiting.GetComponent<Animator>().SetTrigger("show");
             }
             else
             {
@@ -1243,18 +1243,18 @@ public class GameController : MonoBehaviour
         }
         else if (SceneManagement.GetActiveScene().name.Contains("settings"))
         {
-            GameObject gameObject = GameObject.Find("window_settings");
-            if (gameObject != null)
+            GameObject windowSettings = GameObject.Find("window_settings");
+            if (windowSettings != null)
             {
-                gameObject.GetComponent<WindowSettings>().WindowWaitingHide();
+                windowSettings.GetComponent<WindowSettings>().WindowWaitingHide();
             }
         }
         else if (SceneManagement.GetActiveScene().name.Contains("leagues"))
         {
-            GameObject gameObject2 = GameObject.Find("window_leagues");
-            if (gameObject2 != null)
+            GameObject windowLeagues = GameObject.Find("window_leagues");
+            if (windowLeagues != null)
             {
-                gameObject2.GetComponent<WindowLeagues>().HideWindowAuth();
+                windowLeagues.GetComponent<WindowLeagues>().HideWindowAuth();
             }
         }
     }
@@ -1269,11 +1269,11 @@ public class GameController : MonoBehaviour
         globalManager.SetPlayersStorageFromBuffer();
         if (SceneManagement.GetActiveScene().name.Contains("leagues"))
         {
-            GameObject gameObject = GameObject.Find("window_leagues");
-            if (gameObject != null)
+            GameObject windowLeagues = GameObject.Find("window_leagues");
+            if (windowLeagues != null)
             {
                 UnityEngine.Debug.Log("[CheckStatusLoadTexture] удачная загрузка текстур");
-                gameObject.GetComponent<WindowLeagues>().ProcessTopList();
+                windowLeagues.GetComponent<WindowLeagues>().ProcessTopList();
             }
         }
         else if (SceneManagement.GetActiveScene().name.Contains("level"))
@@ -1283,11 +1283,11 @@ public class GameController : MonoBehaviour
         }
         else if (SceneManagement.GetActiveScene().name.Contains("settings"))
         {
-            GameObject gameObject2 = GameObject.Find("window_settings");
-            if (gameObject2 != null)
+            GameObject windowSettings = GameObject.Find("window_settings");
+            if (windowSettings != null)
             {
                 UnityEngine.Debug.Log("[CheckStatusLoadTexture] удачная загрузка текстур");
-                gameObject2.GetComponent<WindowSettings>().ProcessInfoPlayer();
+                windowSettings.GetComponent<WindowSettings>().ProcessInfoPlayer();
             }
         }
     }
@@ -1305,13 +1305,13 @@ public class GameController : MonoBehaviour
         globalManager.typeConnectionFailed = typeSession + "connect";
         if (SceneManagement.GetActiveScene().name.Contains("login"))
         {
-            GameObject gameObject = GameObject.Find("login_interface");
-            if (gameObject != null)
+            GameObject loginInterface = GameObject.Find("login_interface");
+            if (loginInterface != null)
             {
-                if (gameObject.GetComponent<Login>().windowWaiting.activeSelf)
+                if (loginInterface.GetComponent<Login>().windowWaiting.activeSelf)
                 {
                     globalManager.Lock(true);
-                    gameObject.GetComponent<Login>().windowWaiting.GetComponent<Animator>().SetTrigger("hide");
+                    loginInterface.GetComponent<Login>().windowWaiting.GetComponent<Animator>().SetTrigger("hide");
                 }
                 else
                 {
@@ -1331,18 +1331,18 @@ public class GameController : MonoBehaviour
         }
         else if (SceneManagement.GetActiveScene().name.Contains("leagues"))
         {
-            GameObject gameObject2 = GameObject.Find("window_leagues");
-            if (gameObject2 != null)
+            GameObject windowLeagues = GameObject.Find("window_leagues");
+            if (windowLeagues != null)
             {
-                gameObject2.GetComponent<WindowLeagues>().windowWaiting.GetComponent<Animator>().SetTrigger("hide");
+                windowLeagues.GetComponent<WindowLeagues>().windowWaiting.GetComponent<Animator>().SetTrigger("hide");
             }
         }
         else if (SceneManagement.GetActiveScene().name.Contains("settings"))
         {
-            GameObject gameObject3 = GameObject.Find("window_settings");
-            if (gameObject3 != null)
+            GameObject windowSettings = GameObject.Find("window_settings");
+            if (windowSettings != null)
             {
-                gameObject3.GetComponent<WindowSettings>().windowWaiting.GetComponent<Animator>().SetTrigger("hide");
+                windowSettings.GetComponent<WindowSettings>().windowWaiting.GetComponent<Animator>().SetTrigger("hide");
             }
         }
     }
@@ -1385,11 +1385,11 @@ public class GameController : MonoBehaviour
                 gameInterface.topPanelPlayerIcon.SetActive(value: true);
                 if (globalManager.dataSocial[i].texPic != null)
                 {
-                    Texture2D texPic2 = globalManager.dataSocial[i].texPic;
-                    Rect rect2 = new Rect(0f, 0f, texPic2.width, texPic2.height);
-                    Vector2 pivot2 = new Vector2(0.5f, 0.5f);
-                    Sprite sprite2 = Sprite.Create(texPic2, rect2, pivot2);
-                    gameInterface.topPanelPlayerIcon.GetComponent<Image>().sprite = sprite2;
+                    Texture2D texPic = globalManager.dataSocial[i].texPic;
+                    Rect rect = new Rect(0f, 0f, texPic.width, texPic.height);
+                    Vector2 pivot = new Vector2(0.5f, 0.5f);
+                    Sprite sprite = Sprite.Create(texPic, rect, pivot);
+                    gameInterface.topPanelPlayerIcon.GetComponent<Image>().sprite = sprite;
                 }
             }
         }
@@ -1597,48 +1597,48 @@ public class GameController : MonoBehaviour
         }
         else if (SceneManagement.GetActiveScene().name.Contains("login"))
         {
-            GameObject gameObject = GameObject.Find("login_interface");
-            if (gameObject != null)
+            GameObject loginInterface = GameObject.Find("login_interface");
+            if (loginInterface != null)
             {
-                gameObject.GetComponent<Login>().windowNetworkError.GetComponent<WindowNetworkError>().windowNetworkErrorTextBody.GetComponent<Text>().text = GetComponent<GameXmlParser>().GetRowText("str_network_error_" + type);
+                loginInterface.GetComponent<Login>().windowNetworkError.GetComponent<WindowNetworkError>().windowNetworkErrorTextBody.GetComponent<Text>().text = GetComponent<GameXmlParser>().GetRowText("str_network_error_" + type);
                 globalManager.Lock(true);
-                gameObject.GetComponent<Login>().windowNetworkError.SetActive(value: true);
-                gameObject.GetComponent<Login>().windowNetworkError.GetComponent<Animator>().SetTrigger("show");
+                loginInterface.GetComponent<Login>().windowNetworkError.SetActive(value: true);
+                loginInterface.GetComponent<Login>().windowNetworkError.GetComponent<Animator>().SetTrigger("show");
             }
         }
         else if (SceneManagement.GetActiveScene().name.Contains("leagues"))
         {
-            GameObject gameObject2 = GameObject.Find("window_leagues");
-            if (gameObject2 != null)
+            GameObject windowLeagues = GameObject.Find("window_leagues");
+            if (windowLeagues != null)
             {
-                gameObject2.GetComponent<WindowLeagues>().windowNetworkError.GetComponent<WindowNetworkError>().windowNetworkErrorTextBody.GetComponent<Text>().text = GetComponent<GameXmlParser>().GetRowText("str_network_error_" + type);
+                windowLeagues.GetComponent<WindowLeagues>().windowNetworkError.GetComponent<WindowNetworkError>().windowNetworkErrorTextBody.GetComponent<Text>().text = GetComponent<GameXmlParser>().GetRowText("str_network_error_" + type);
                 globalManager.Lock(true);
-                gameObject2.GetComponent<WindowLeagues>().windowNetworkError.SetActive(value: true);
-                gameObject2.GetComponent<WindowLeagues>().windowNetworkError.GetComponent<Animator>().SetTrigger("show");
+                windowLeagues.GetComponent<WindowLeagues>().windowNetworkError.SetActive(value: true);
+                windowLeagues.GetComponent<WindowLeagues>().windowNetworkError.GetComponent<Animator>().SetTrigger("show");
             }
         }
         else if (SceneManagement.GetActiveScene().name.Contains("settings"))
         {
-            GameObject gameObject3 = GameObject.Find("window_settings");
-            if (gameObject3 != null)
+            GameObject windowSettings = GameObject.Find("window_settings");
+            if (windowSettings != null)
             {
                 UnityEngine.Debug.Log("[windowNetworkError]");
-                gameObject3.GetComponent<WindowSettings>().windowNetworkError.GetComponent<WindowNetworkError>().windowNetworkErrorTextBody.GetComponent<Text>().text = GetComponent<GameXmlParser>().GetRowText("str_network_error_" + type);
+                windowSettings.GetComponent<WindowSettings>().windowNetworkError.GetComponent<WindowNetworkError>().windowNetworkErrorTextBody.GetComponent<Text>().text = GetComponent<GameXmlParser>().GetRowText("str_network_error_" + type);
                 globalManager.Lock(true);
-                gameObject3.GetComponent<WindowSettings>().windowNetworkError.SetActive(value: true);
-                gameObject3.GetComponent<WindowSettings>().windowNetworkError.GetComponent<Animator>().SetTrigger("show");
+                windowSettings.GetComponent<WindowSettings>().windowNetworkError.SetActive(value: true);
+                windowSettings.GetComponent<WindowSettings>().windowNetworkError.GetComponent<Animator>().SetTrigger("show");
             }
         }
         else if (SceneManagement.GetActiveScene().name.Contains("shopskin"))
         {
-            GameObject gameObject4 = GameObject.Find("window_shopskin");
-            if (gameObject4 != null)
+            GameObject windowShopSkin = GameObject.Find("window_shopskin");
+            if (windowShopSkin != null)
             {
                 UnityEngine.Debug.Log("[windowNetworkError]");
-                gameObject4.GetComponent<WindowShopSkin>().windowNetworkError.GetComponent<WindowNetworkError>().windowNetworkErrorTextBody.GetComponent<Text>().text = GetComponent<GameXmlParser>().GetRowText("str_network_error_" + type);
+                windowShopSkin.GetComponent<WindowShopSkin>().windowNetworkError.GetComponent<WindowNetworkError>().windowNetworkErrorTextBody.GetComponent<Text>().text = GetComponent<GameXmlParser>().GetRowText("str_network_error_" + type);
                 globalManager.Lock(true);
-                gameObject4.GetComponent<WindowShopSkin>().windowNetworkError.SetActive(value: true);
-                gameObject4.GetComponent<WindowShopSkin>().windowNetworkError.GetComponent<Animator>().SetTrigger("show");
+                windowShopSkin.GetComponent<WindowShopSkin>().windowNetworkError.SetActive(value: true);
+                windowShopSkin.GetComponent<WindowShopSkin>().windowNetworkError.GetComponent<Animator>().SetTrigger("show");
             }
         }
     }
@@ -1656,20 +1656,20 @@ public class GameController : MonoBehaviour
         }
         else if (SceneManagement.GetActiveScene().name.Contains("leagues"))
         {
-            GameObject gameObject = GameObject.Find("window_leagues");
-            if (gameObject != null && gameObject.GetComponent<WindowLeagues>().windowWaiting.activeSelf)
+            GameObject windowLeagues = GameObject.Find("window_leagues");
+            if (windowLeagues != null && windowLeagues.GetComponent<WindowLeagues>().windowWaiting.activeSelf)
             {
                 globalManager.Lock(true);
-                gameObject.GetComponent<WindowLeagues>().windowWaiting.GetComponent<Animator>().SetTrigger("hide");
+                windowLeagues.GetComponent<WindowLeagues>().windowWaiting.GetComponent<Animator>().SetTrigger("hide");
             }
         }
         else if (SceneManagement.GetActiveScene().name.Contains("settings"))
         {
-            GameObject gameObject2 = GameObject.Find("window_settings");
-            if (gameObject2 != null)
+            GameObject windowSettings = GameObject.Find("window_settings");
+            if (windowSettings != null)
             {
                 globalManager.Lock(true);
-                gameObject2.GetComponent<WindowSettings>().windowWaiting.GetComponent<Animator>().SetTrigger("hide");
+                windowSettings.GetComponent<WindowSettings>().windowWaiting.GetComponent<Animator>().SetTrigger("hide");
             }
         }
         // Any request error also logs out of Facebook when logged in.
@@ -1863,12 +1863,12 @@ public class GameController : MonoBehaviour
         }
         else if (SceneManagement.GetActiveScene().name.Contains("leagues"))
         {
-            GameObject gameObject = GameObject.Find("window_leagues");
-            if (gameObject != null)
+            GameObject windowLeagues = GameObject.Find("window_leagues");
+            if (windowLeagues != null)
             {
-                gameObject.GetComponent<WindowLeagues>().windowRewardsCrystal.SetActive(value: true);
-                gameObject.GetComponent<WindowLeagues>().windowRewardsCrystal.GetComponent<WindowRewardsCrystal>().SetValue(coinsCount, addedCoins);
-                gameObject.GetComponent<WindowLeagues>().windowRewardsCrystal.GetComponent<Animator>().SetTrigger("show");
+                windowLeagues.GetComponent<WindowLeagues>().windowRewardsCrystal.SetActive(value: true);
+                windowLeagues.GetComponent<WindowLeagues>().windowRewardsCrystal.GetComponent<WindowRewardsCrystal>().SetValue(coinsCount, addedCoins);
+                windowLeagues.GetComponent<WindowLeagues>().windowRewardsCrystal.GetComponent<Animator>().SetTrigger("show");
             }
         }
         coinsCount = globalManager.GetCoinsCount();
@@ -1928,13 +1928,13 @@ public class GameController : MonoBehaviour
             }
             else if (SceneManagement.GetActiveScene().name.Contains("settings"))
             {
-                GameObject gameObject = GameObject.Find("window_settings");
-                if (gameObject != null)
+                GameObject windowSettings = GameObject.Find("window_settings");
+                if (windowSettings != null)
                 {
-                    if (gameObject.GetComponent<WindowSettings>().windowCredits.activeSelf)
+                    if (windowSettings.GetComponent<WindowSettings>().windowCredits.activeSelf)
                     {
                         globalManager.Lock(true);
-                        gameObject.GetComponent<WindowSettings>().CreditsHide();
+                        windowSettings.GetComponent<WindowSettings>().CreditsHide();
                     }
                     else
                     {
@@ -1945,10 +1945,10 @@ public class GameController : MonoBehaviour
             }
             else if (SceneManagement.GetActiveScene().name.Contains("login"))
             {
-                GameObject gameObject2 = GameObject.Find("login_interface");
-                if (gameObject2 != null)
+                GameObject loginInterface = GameObject.Find("login_interface");
+                if (loginInterface != null)
                 {
-                    gameObject2.GetComponent<Login>().windowExit.SetActive(value: true);
+                    loginInterface.GetComponent<Login>().windowExit.SetActive(value: true);
                 }
             }
             // The debounce is released on a timer even when none of the scene branches matched.
@@ -1971,10 +1971,10 @@ public class GameController : MonoBehaviour
         }
         if (SceneManagement.GetActiveScene().name.Contains("login"))
         {
-            GameObject gameObject = GameObject.Find("login_interface");
-            if (gameObject != null)
+            GameObject loginInterface = GameObject.Find("login_interface");
+            if (loginInterface != null)
             {
-                gameObject.GetComponent<Login>().windowExit.SetActive(value: false);
+                loginInterface.GetComponent<Login>().windowExit.SetActive(value: false);
             }
         }
         else
@@ -2064,19 +2064,19 @@ public class GameController : MonoBehaviour
             }
             GameObject.Find("coins_icon_glow").GetComponent<Image>().enabled = true;
             GameObject.Find("fx_coin_object_static_1").GetComponent<ParticleSystem>().Play();
-            GameObject gameObject = GameObject.Find("water_group");
+            GameObject water = GameObject.Find("water_group");
             float waterDrop = 0f;
             // If the ball is within 7 units above the water (or below it), the water is lowered 2
             // units. For example, ball at y 3 and water at −5 gives a distance of 8, so nothing
             // moves. Water at −3 gives 6, so the water goes to −5.
-            if (ball.transform.localPosition.y - gameObject.transform.localPosition.y <= 7f)
+            if (ball.transform.localPosition.y - water.transform.localPosition.y <= 7f)
             {
                 waterDrop = 2f;
                 waterContinue = true;
             }
             // With no lowering, the target equals the current water y, so the position does not
             // change.
-            continueWaterPos = new Vector3(0f, gameObject.transform.localPosition.y - waterDrop, 0f);
+            continueWaterPos = new Vector3(0f, water.transform.localPosition.y - waterDrop, 0f);
             gameInterface.EnableButtonPause(value: true);
             if (globalManager.GetCurrentQuest() != string.Empty)
             {
@@ -2178,13 +2178,13 @@ public class GameController : MonoBehaviour
         }
         Log.LogOutCustom("changeProfile " + changeProfile);
         typeWaiting = "auth_" + changeProfile;
-        GameObject gameObject = GameObject.Find("window_settings");
-        if (gameObject != null)
+        GameObject windowSettings = GameObject.Find("window_settings");
+        if (windowSettings != null)
         {
-            gameObject.GetComponent<WindowSettings>().windowWaiting.SetActive(value: true);
+            windowSettings.GetComponent<WindowSettings>().windowWaiting.SetActive(value: true);
             string rowText = GetComponent<GameXmlParser>().GetRowText("str_window_waiting_" + typeWaiting);
-            gameObject.GetComponent<WindowSettings>().windowWaiting.GetComponent<WindowWaiting>().SetParams(rowText);
-            gameObject.GetComponent<WindowSettings>().windowWaiting.GetComponent<Animator>().SetTrigger("show");
+            windowSettings.GetComponent<WindowSettings>().windowWaiting.GetComponent<WindowWaiting>().SetParams(rowText);
+            windowSettings.GetComponent<WindowSettings>().windowWaiting.GetComponent<Animator>().SetTrigger("show");
         }
         else
         {
