@@ -103,12 +103,12 @@ public class WindowLeagues : MonoBehaviour
     {
         DateTime dateTime = DateTime.Now;
         int hour = 0;
-        int num = 0;
+        int hoursLeft = 0;
 
         hour = dateTime.Hour;
-        num = 24 - hour;
+        hoursLeft = 24 - hour;
 
-        windowLeaguesTitleLeftTime.GetComponent<Text>().text += " " + num.ToString() + " " + stringHour;
+        windowLeaguesTitleLeftTime.GetComponent<Text>().text += " " + hoursLeft.ToString() + " " + stringHour;
     }
 
 	/// <summary>
@@ -378,10 +378,10 @@ public class WindowLeagues : MonoBehaviour
         windowDark.SetActive(true);
         windowDark.GetComponent<Animator>().SetTrigger("show");
         
-        string str = gameController.GetComponent<GameXmlParser>().GetRowText("str_window_league_reward") ;
+        string title = gameController.GetComponent<GameXmlParser>().GetRowText("str_window_league_reward") ;
         int reward = rewardsValue[Convert.ToInt16(numRewards) - 1];
         
-        windowInfo.GetComponent<WindowInfo>().SetOptions(str, string.Empty, string.Empty, string.Empty, "leagues_rewards", "leagues_rewards", reward);
+        windowInfo.GetComponent<WindowInfo>().SetOptions(title, string.Empty, string.Empty, string.Empty, "leagues_rewards", "leagues_rewards", reward);
         windowInfo.SetActive(true);
         windowInfo.GetComponent<Animator>().SetTrigger("show");
     }

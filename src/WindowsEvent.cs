@@ -31,10 +31,10 @@ public class WindowsEvent : MonoBehaviour {
 	public void WindowBonusEventShow(){
 		// The star effect is parented to the bonus window so it follows its transform, and it is
 		// destroyed after 2 s.
-		GameObject gameObject1 = (GameObject)Instantiate(Resources.Load ("main_prefabs/other/fx_star"));
-		gameObject1.transform.SetParent(GetComponent<WindowBonus>().windowBonusGame.transform);
-		gameObject1.transform.localPosition = Vector3.zero;
-		Destroy(gameObject1, 2);
+		GameObject fxStar = (GameObject)Instantiate(Resources.Load ("main_prefabs/other/fx_star"));
+		fxStar.transform.SetParent(GetComponent<WindowBonus>().windowBonusGame.transform);
+		fxStar.transform.localPosition = Vector3.zero;
+		Destroy(fxStar, 2);
 		gameController.isShowWindowBonus = true;
 	}
 
@@ -51,10 +51,10 @@ public class WindowsEvent : MonoBehaviour {
 	}		
 	/** WINDOW BONUS RANGE EVENT SHOW (START) */
 	public void WindowBonusRangeEventShow(){
-		GameObject gameObject1 = (GameObject)Instantiate(Resources.Load ("main_prefabs/other/fx_star"));
-		gameObject1.transform.SetParent(GetComponent<WindowBonusRange>().windowBonusRangeGame.transform);
-		gameObject1.transform.localPosition = Vector3.zero;
-		Destroy(gameObject1, 2);
+		GameObject fxStar = (GameObject)Instantiate(Resources.Load ("main_prefabs/other/fx_star"));
+		fxStar.transform.SetParent(GetComponent<WindowBonusRange>().windowBonusRangeGame.transform);
+		fxStar.transform.localPosition = Vector3.zero;
+		Destroy(fxStar, 2);
 		gameController.isShowWindowBonusRange = true;
 	}
 
