@@ -135,14 +135,14 @@ public class GameInterface : MonoBehaviour
         	// Milestone step in metres, read from Block. UpdateCheckBonus treats 0 as "not
         	// configured" and pays nothing.
         	metr_bonus = (gameController.GetComponent<Block>()).metr_bonus;			
-        	int li = objectGameController.GetComponent<Block>().GetLengthBonusCoin();
+        	int bonusCoinLength = objectGameController.GetComponent<Block>().GetLengthBonusCoin();
 		// The array length comes from Block. Milestones past the last index are never paid.
-		bonusCoin = new bool[li];
+		bonusCoin = new bool[bonusCoinLength];
 
 		// Index 0 stands for height 0, and UpdateCheckBonus only runs for heights above 0, so this
 		// slot is marked as paid from the start.
 		bonusCoin[0] = true;
-       		for (int i = 1; i < li; i++)
+       		for (int i = 1; i < bonusCoinLength; i++)
 		{
 			bonusCoin[i] = false;
 		}
@@ -227,14 +227,14 @@ public class GameInterface : MonoBehaviour
                     		UpdateHightText(valueScore.ToString());
                 	}
 
-			float mbh = gameController.GetBallHeight();
+			float ballHeight = gameController.GetBallHeight();
 		    	// The strip target uses the ball height minus diffRange, while the icon target
 		    	// uses the raw height. This lets the strip wrap around while the icons keep true
 		    	// height spacing.
-		    	float fy = mbh - diffRange;
-		    	targetRangeVector = new Vector3(targetRangeVector.x, (-1f * (fy)), targetRangeVector.z);
+		    	float stripHeight = ballHeight - diffRange;
+		    	targetRangeVector = new Vector3(targetRangeVector.x, (-1f * (stripHeight)), targetRangeVector.z);
 
-		    	targetIconsRangeVector = new Vector3(targetIconsRangeVector.x, (-1f * mbh), targetIconsRangeVector.z);
+		    	targetIconsRangeVector = new Vector3(targetIconsRangeVector.x, (-1f * ballHeight), targetIconsRangeVector.z);
 
                 	UpdateCheckBonus(valueScore);
 		}
@@ -295,24 +295,24 @@ public class GameInterface : MonoBehaviour
 			// A bonus is paid only when the height is an exact multiple of metr_bonus. Because the
 			// height is rounded to whole metres, a fast climb that skips the exact value in
 			// between frames misses that milestone.
-			float br = height % metr_bonus;			
-			int bi = height / metr_bonus;		
+			float remainder = height % metr_bonus;			
+			int milestone = height / metr_bonus;		
 			
 			// если монетка не начислялась ранее
-			if ((bi < bonusCoin.Length) && (height > globalManager.GetBestHeight()) && (br == 0) && (!bonusCoin[bi])) 
+			if ((milestone < bonusCoin.Length) && (height > globalManager.GetBestHeight()) && (remainder == 0) && (!bonusCoin[milestone])) 
 			{							
-				bonusCoin[bi] = true; 
+				bonusCoin[milestone] = true; 
 				
-				int car = globalManager.GetCoinsCount();
+				int coins = globalManager.GetCoinsCount();
 				// The payout scales with the height, 5 coins per 100 m. For example, a 300 m
-				// milestone with metr_bonus 100 gives bi = 3 and value = 3 × 5 = 15.
+				// milestone with metr_bonus 100 gives milestone = 3 and value = 3 × 5 = 15.
 				int value = Convert.ToInt16(height / 100f) * 5;
 
-				car = car + value;
-				globalManager.SetCoinsCount(car);
+				coins = coins + value;
+				globalManager.SetCoinsCount(coins);
 
 				// The coin label is updated on this same line, after the bonus title.
-				windowBonus.GetComponent<WindowBonus>().windowBonusGameHeight.text = gameController.GetComponent<GameXmlParser>().GetRowText("str_height_bonus") + height + " m";   						    	coinsCount.GetComponent<Text>().text = car.ToString();	
+				windowBonus.GetComponent<WindowBonus>().windowBonusGameHeight.text = gameController.GetComponent<GameXmlParser>().GetRowText("str_height_bonus") + height + " m";   						    	coinsCount.GetComponent<Text>().text = coins.ToString();	
 				windowBonus.GetComponent<WindowBonus>().windowBonusGameCount.text = "+ " + value.ToString();
 				audioController.PlayAudio("bonus", "sfx", false);	
 				
@@ -361,11 +361,11 @@ public class GameInterface : MonoBehaviour
 							globalManager.SetPlayersStorageFromBuffer();						
 
 							// начисляем бонус
-							int car = globalManager.GetCoinsCount();
-							car += 1;
-							globalManager.SetCoinsCount(car);
+							int coins = globalManager.GetCoinsCount();
+							coins += 1;
+							globalManager.SetCoinsCount(coins);
 
-					    		coinsCount.GetComponent<Text>().text = car.ToString();	
+					    		coinsCount.GetComponent<Text>().text = coins.ToString();	
 							audioController.PlayAudio("bonus", "sfx", false);	
 			
 			    				windowBonusRange.SetActive(true);
@@ -393,11 +393,11 @@ public class GameInterface : MonoBehaviour
 		
 		for (int i = 0; i < 14; i++)
 		{
-			GameObject ob = Instantiate(Resources.Load("main_prefabs/interface/top_panel_enemy_icon")) as GameObject;
-			ob.name = "top_panel_enemy_icon_" + i;
-			gameController.arrayRangePlayers.Add(ob);
-			ob.transform.SetParent(topPanelRangeIcons.transform,false);
-			ob.SetActive(false);
+			GameObject enemyIcon = Instantiate(Resources.Load("main_prefabs/interface/top_panel_enemy_icon")) as GameObject;
+			enemyIcon.name = "top_panel_enemy_icon_" + i;
+			gameController.arrayRangePlayers.Add(enemyIcon);
+			enemyIcon.transform.SetParent(topPanelRangeIcons.transform,false);
+			enemyIcon.SetActive(false);
 		}
 	}
 	
