@@ -252,9 +252,9 @@ public class WindowShopSkin : MonoBehaviour
 
 			// A missing base sprite is still assigned; only the glow layers are optional and get
 			// hidden when missing.
-			Sprite back								= (Sprite)Resources.Load<Sprite>(pathBack);
-			Sprite backglow							= (Sprite)Resources.Load<Sprite>(pathBackglow);
-			Sprite overglow							= (Sprite)Resources.Load<Sprite>(pathOverglow);
+			Sprite back								= Resources.Load<Sprite>(pathBack);
+			Sprite backglow							= Resources.Load<Sprite>(pathBackglow);
+			Sprite overglow							= Resources.Load<Sprite>(pathOverglow);
 
 			// не активировать эффекты свечения без текстур эффектов свечения
 			if(backglow == null)
