@@ -207,16 +207,16 @@ public class GameController : MonoBehaviour
     {
         // Settings are read here, so settings is null in loading scenes.
         settings = globalManager.GetComponent<SettingsSerialization>();
-        AudioSource component = globalManager.GetComponent<AudioSource>();
-        if (component != null)
+        AudioSource musicSource = globalManager.GetComponent<AudioSource>();
+        if (musicSource != null)
         {
             if (settings.GetIsMusicOn() == 1)
             {
-                component.mute = false;
+                musicSource.mute = false;
             }
             else
             {
-                component.mute = true;
+                musicSource.mute = true;
             }
         }
         // Sources are told apart by clip name: "mus" follows the music flag and "sfx" follows the
@@ -1702,10 +1702,10 @@ public class GameController : MonoBehaviour
         {
             string leagueName = GetComponent<GameXmlParser>().GetRowText("str_league_" + nextLeague);
             gameInterface.windowWinning.GetComponent<WindowWinning>().windowWinningTextBody.SetActive(value: true);
-            Text component = gameInterface.windowWinning.GetComponent<WindowWinning>().windowWinningTextBody.GetComponent<Text>();
+            Text textBody = gameInterface.windowWinning.GetComponent<WindowWinning>().windowWinningTextBody.GetComponent<Text>();
             // Appends the league name to the current text. A second call without resetting the
             // window text would append it twice.
-            component.text = component.text + " " + leagueName;
+            textBody.text = textBody.text + " " + leagueName;
             // The new league is stored before the skin is loaded. The skin uses lastDoneLeague,
             // the league just finished.
             globalManager.SetLeague(nextLeague);
