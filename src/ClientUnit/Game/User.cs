@@ -91,7 +91,7 @@ namespace ClientUnit.Game
         /// </summary>
         private void _onRpcError(ErrorArguments error)
         {
-            UnityEngine.Debug.LogError("_onRrcError ERROR_NAME " + error.errorName +
+            UnityEngine.Debug.LogError("_onRpcError ERROR_NAME " + error.errorName +
                             " ERROR_MESSAGE " + error.errorMessage +
                             " ERROR_INVOCATION " + error.invocation);
         }
@@ -123,8 +123,8 @@ namespace ClientUnit.Game
 
                 }));
             // Subscribes once: a subscription left by an earlier call is taken off first.
-            system.onRpcError -= new RpcSystem.RPCSystemDelegate(_onRpcError);
-            system.onRpcError += new RpcSystem.RPCSystemDelegate(_onRpcError);
+            system.onRpcError -= _onRpcError;
+            system.onRpcError += _onRpcError;
         }
 
         public void SaveData(int bestHeight)
@@ -135,8 +135,8 @@ namespace ClientUnit.Game
                     bestHeight = bestHeight
 
                 }));
-            system.onRpcError -= new RpcSystem.RPCSystemDelegate(_onRpcError);
-            system.onRpcError += new RpcSystem.RPCSystemDelegate(_onRpcError);
+            system.onRpcError -= _onRpcError;
+            system.onRpcError += _onRpcError;
         }
 
         /// <summary>
