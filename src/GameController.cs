@@ -314,7 +314,7 @@ public class GameController : MonoBehaviour
     private void InitVariable()
     {
         gameInterface = GameObject.Find("game_interface").GetComponent<GameInterface>();
-        currentSkinLoad = globalManager.GetCurrentSkin().ToString();
+        currentSkinLoad = globalManager.GetCurrentSkin();
         InitBall();
         InitTutorialBody();
         currentHeight = 0;
