@@ -102,11 +102,8 @@ public class WindowLeagues : MonoBehaviour
     private void SetCurrentTime()
     {
         DateTime dateTime = DateTime.Now;
-        int hour = 0;
-        int hoursLeft = 0;
-
-        hour = dateTime.Hour;
-        hoursLeft = 24 - hour;
+        int hour = dateTime.Hour;
+        int hoursLeft = 24 - hour;
 
         windowLeaguesTitleLeftTime.GetComponent<Text>().text += " " + hoursLeft.ToString() + " " + stringHour;
     }
